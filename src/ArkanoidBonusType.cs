@@ -1,0 +1,12 @@
+public enum ArkanoidBonusType
+{
+    /// <summary>
+    /// Values run from 0 in declaration order; reordering renumbers them.
+    /// </summary>
+    MachineGun,
+    Magnet,
+    Life,
+    MultiBalls,
+    Bomb,
+    Kama
+}

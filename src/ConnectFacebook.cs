@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+using FB = Facebook.Unity.FB;
+using FBResult = Facebook.Unity.IResult;
+using Facebook.Unity;
+using Com.Pelnerix.Dofuspets.Swagger.Model;
+using com.ootii.Messages;
+using IO.Swagger.Client;
+
+/// <summary>
+/// Exchanges an auth code for a game session and passes it to the constructor callback. Any error
+/// shows the no-account box, and the callback is never called.
+/// </summary>
+public class ConnectFacebook
+{
+	private readonly System.Action<Session> _success;
+
+	public ConnectFacebook(System.Action<Session> success)
+	{
+		_success = success;
+	}
+
+	public void Start()
+	{
+		Debug.Log("[CONNECT FACEBOOK] Authenticate");
+	}
+
+	private void AuthLoginFacebook(string authCode)
+	{
+		Debug.Log("[CONNECT FACEBOOK] AuthLoginFacebook");
+
+		DofusPetsApi.Instance.AuthLoginFacebook(authCode).
+			OnSuccess(session => { _success(session); }).
+			OnError(e =>
+				{
+					var box = MessageBox2.Instance.Create(MessageBox2.BoxType.Default);
+					box.Message.text = TranslationBase.Instance.GetTranslationFor(I18n.PelnerixNoAccount);
+					box.SetDefaultButton(UiMessageBoxController.Color.Green, TranslationBase.Instance.GetTranslationFor(I18n.Ok));
+					box.ScrollIn(); 
+				}).Call();
+	}
+}

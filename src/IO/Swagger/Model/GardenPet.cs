@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Runtime.Serialization;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace IO.Swagger.Model {
+  [DataContract]
+  public class GardenPet {
+    public GardenPet() {}
+    [DataMember(Name="uid", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "uid")]
+    public string _Uid { get; set; }
+    [DataMember(Name="account", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "account")]
+    public string _Account { get; set; }
+    /// <summary>
+    /// Date is text and is not parsed into a DateTime by this class.
+    /// </summary>
+    [DataMember(Name="date", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "date")]
+    public string _Date { get; set; }
+    /// <summary>
+    /// Nested records are written as nested JSON objects under these keys. A null one is omitted.
+    /// </summary>
+    [DataMember(Name="creation", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "creation")]
+    public Creation _Creation { get; set; }
+    [DataMember(Name="customization", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "customization")]
+    public Customization _Customization { get; set; }
+    [DataMember(Name="evolution", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "evolution")]
+    public Evolution _Evolution { get; set; }
+    /// <summary>
+    /// Get the string presentation of the object
+    /// </summary>
+    /// <returns>String presentation of the object</returns>
+    public override string ToString()  {
+      var sb = new StringBuilder();
+      sb.Append("class GardenPet {\n");
+      sb.Append("  Uid: ").Append(_Uid).Append("\n");
+      sb.Append("  Account: ").Append(_Account).Append("\n");
+      sb.Append("  Date: ").Append(_Date).Append("\n");
+      // Appending a nested record calls its own ToString, so its multi-line block is embedded
+      // after the label. A null one prints nothing.
+      sb.Append("  Creation: ").Append(_Creation).Append("\n");
+      sb.Append("  Customization: ").Append(_Customization).Append("\n");
+      sb.Append("  Evolution: ").Append(_Evolution).Append("\n");
+      sb.Append("}\n");
+      return sb.ToString();
+    }
+  
+  /// <summary>
+  /// Get the JSON string presentation of the object
+  /// </summary>
+  /// <returns>JSON string presentation of the object</returns>
+    public string ToJson() {
+      return JsonConvert.SerializeObject(this, Formatting.Indented);
+    }
+  }
+}

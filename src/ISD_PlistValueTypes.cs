@@ -1,0 +1,12 @@
+public enum ISD_PlistValueTypes
+{
+	/// <summary>
+	/// String is 0 and the default; order fixes each value.
+	/// </summary>
+	String,
+	Integer,
+	Float,
+	Boolean,
+	Array,
+	Dictionary
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RadialMenu : MonoBehaviour {
+
+	void Start ()
+    {
+	}
+	
+	void Update ()
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members and adds no behaviour of its own.
+/// </summary>
+public class UiMiniGameFooterHandler : MonoBehaviour
+{
+}
