@@ -1,4 +1,3 @@
-using ClientMorphling.Manager;
 using DG.Tweening;
 using GAF.Core;
 using GAFInternal.Core;
@@ -8,8 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMorphling;
 using UnityEngine;
-using Pelnerix.Utilities;
-using ClientMorphling.Managers.ResourceManager;
 using FMOD.Studio;
 using Pelnerix.OMG.Audio;
 
@@ -91,7 +88,7 @@ public class PetAnimation : MonoBehaviour
         InvokeRepeating("UpdateIdleAnim", 3.0f, 3.0f);
     }
 
-    protected void OnDestroy()
+    protected virtual void OnDestroy()
     {
         if (_evolutionSound != null)
         {

@@ -1,4 +1,4 @@
-using Pelnerix.Purchasing.PelnerixIapButton;
+using static Pelnerix.Purchasing.PelnerixIapButton;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using System.Linq;
-using Pelnerix.Purchasing.PelnerixIapButton;
+using Pelnerix.Purchasing;
 using Com.Pelnerix.Haapi.Swagger.Api;
 using Com.Pelnerix.Haapi.Swagger.Model;
 using DG.Tweening;

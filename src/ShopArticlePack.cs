@@ -1,5 +1,5 @@
 using System;
-using Pelnerix.Purchasing.PelnerixIapButton;
+using Pelnerix.Purchasing;
 using Com.Pelnerix.Haapi.Swagger.Model;
 using DG.Tweening;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Pelnerix.Purchasing.PelnerixIapButton;
+using static Pelnerix.Purchasing.PelnerixIapButton;
 
 public class ShopGondolaManager : MonoBehaviour {
 	public class GondolaDay {

@@ -1,0 +1,142 @@
+// Stand-in for the Unity engine: JsonUtility, RemoteSettings, UnityEngine.Assertions, UnityEngine.SocialPlatforms and AndroidJavaClass (no Java here: calls are logged). Not the real engine (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    // Like Unity's: fields only (public or [SerializeField]), never properties.
+    public static class JsonUtility
+    {
+        sealed class FieldsOnly : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                List<MemberInfo> list = new List<MemberInfo>();
+                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) list.Add(f);
+                return list;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty p = base.CreateProperty(member, memberSerialization);
+                p.Readable = true;
+                p.Writable = true;
+                return p;
+            }
+        }
+
+        static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly() };
+
+        public static string ToJson(object obj)
+        {
+            return ToJson(obj, false);
+        }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json, s_Settings);
+        }
+
+        public static object FromJson(string json, Type type)
+        {
+            return JsonConvert.DeserializeObject(json, type, s_Settings);
+        }
+    }
+
+    // No remote configuration here: every key gives its default.
+    public static class RemoteSettings
+    {
+        public static string GetString(string key, string defaultValue)
+        {
+            return defaultValue;
+        }
+    }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        protected readonly string m_ClassName;
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            m_ClassName = className;
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+            Debug.Log("[AndroidJava] " + m_ClassName + "." + methodName + " (no Java here)");
+        }
+
+        public void CallStatic(string methodName, params object[] args)
+        {
+            Debug.Log("[AndroidJava] " + m_ClassName + "." + methodName + " (no Java here)");
+        }
+
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
+
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : Exception
+    {
+        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
+    }
+
+    public static class Assert
+    {
+        public static void IsTrue(bool condition, string message = null)
+        {
+            if (!condition) throw new AssertionException("Value was False", message);
+        }
+
+        public static void IsFalse(bool condition, string message = null)
+        {
+            if (condition) throw new AssertionException("Value was True", message);
+        }
+
+        public static void IsNotNull(object value, string message = null)
+        {
+            if (value == null || (value is Object && !(Object)value)) throw new AssertionException("Value was Null", message);
+        }
+
+        public static void AreEqual<T>(T expected, T actual, string message = null)
+        {
+            if (!EqualityComparer<T>.Default.Equals(expected, actual))
+                throw new AssertionException("Values are not equal.\nExpected: " + expected + " == " + actual, message);
+        }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+        bool isFriend { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        bool underage { get; }
+        IUserProfile[] friends { get; }
+        void Authenticate(Action<bool> callback);
+    }
+}
