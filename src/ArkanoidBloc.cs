@@ -86,7 +86,7 @@ public class ArkanoidBloc : MonoBehaviour
 
     private void InitColor()
     {
-        Color pureWhite = new Color(0f, 0f, 1f, 1f);
+        Color pureWhite = new Color(1f, 1f, 1f, 1f);
 
         switch (_arkanoidBlocType)
         {

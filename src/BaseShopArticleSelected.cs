@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using Pelnerix.Cube.Audio;
 using Pelnerix.OMG;
-using Pelnerix.Cube.Data;
-using Pelnerix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -46,7 +46,7 @@ public class BeautyContestCameraDialogController : MonoBehaviour
                 Age = petData.Age,
                 Type = petData.EvolutionTypeId
             },
-            Decoration = new Decoration
+            Decoration = new Com.Pelnerix.Dofuspets.Swagger.Model.Decoration
             {
                 BottomLeft = petData.BottomLeftDecoration,
                 BottomRight = petData.BottomRightDecoration,
@@ -67,10 +67,10 @@ public class BeautyContestCameraDialogController : MonoBehaviour
 
         // Poo positions are copied into new Poo objects, so later edits to the pet's data do not
         // change this snapshot.
-        _beautyContestPet.Poos = new List<Poo>();
+        _beautyContestPet.Poos = new List<Com.Pelnerix.Dofuspets.Swagger.Model.Poo>();
         petData.PooPositions.ForEach(p =>
         {
-            var poo = new Poo
+            var poo = new Com.Pelnerix.Dofuspets.Swagger.Model.Poo
             {
                 X = p.X,
                 Y = p.Y

@@ -2,7 +2,6 @@ using DG.Tweening;
 using Pelnerix.OMG.Audio;
 using System.Linq;
 using System.Linq.Expressions;
-using IO.Swagger.Model;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -203,7 +203,7 @@ public class CommonMiniGameHandler : MonoBehaviour
 										{
 											var msgBox = MessageBox2.Instance.Create(MessageBox2.BoxType.Default);
 											msgBox.Message.text = TranslationBase.Instance.GetTranslationFor("QUESTION_QUIT_APP");
-											msgBox.AddButton(UiMessageBoxController.Color.Blue, TranslationBase.Instance.GetTranslationFor("YES"),
+											msgBox.AddButton(UiMessageBoxController.Color.Green, TranslationBase.Instance.GetTranslationFor("YES"),
 											                 () => { GameHandler.Instance.CurrentMiniGameHandler.OnGameOver(false); });
 											msgBox.SetDefaultButton(UiMessageBoxController.Color.Red, TranslationBase.Instance.GetTranslationFor("NO"),
 											                        () => { GlobalInputManager.Instance.OnBack(QuitAction); });

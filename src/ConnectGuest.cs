@@ -5,6 +5,7 @@ using Com.Pelnerix.Dofuspets.Swagger.Model;
 using IO.Swagger.Client;
 using System.Linq;
 using UnityEngine.Events;
+using Account = Com.Pelnerix.Haapi.Swagger.Model.Account;
 
 /// <summary>
 /// Guest sign-in reuses what the device remembers and falls back step by step. It tries the saved

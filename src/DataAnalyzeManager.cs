@@ -1,4 +1,3 @@
-using IO.Swagger.Model;
 using Newtonsoft.Json;
 using UnityEngine;
 

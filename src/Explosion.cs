@@ -1,7 +1,5 @@
 using Pelnerix.OMG.Audio;
 using UnityEngine;
-using X3.Internal.models;
-using X3.Internal.services;
 
 /// <summary>
 /// Short-lived blast. It can damage only during its first 0.1 s and removes itself after 1 s.

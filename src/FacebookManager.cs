@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 using Com.Pelnerix.Dofuspets.Swagger.Api;
-using Swagger.Common;
 using IO.Swagger.Client;
 using IO.Swagger.Model;
 using Facebook.Unity;

@@ -12,7 +12,6 @@ using Com.Pelnerix.Haapi.Swagger.Model;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Inventory = DofusPets.Inventory;
 
 /// <summary>
 /// Screen controller for hatching pets. Awake keeps a single Instance, and the evolution and pet

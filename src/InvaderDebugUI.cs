@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using X3.Internal.models;
-using X3.Internal.services;
 
 
 public class InvaderDebugUI : MonoBehaviour {

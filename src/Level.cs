@@ -1,4 +1,3 @@
-using Assets.Scripts.game.miniGames.WhacAMole;
 using UnityEngine;
 
 public class Level

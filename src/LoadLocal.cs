@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using com.evlefen.LocalSave;
-using Item;
 using UnityEngine;
 
 /// <summary>

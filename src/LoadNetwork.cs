@@ -5,11 +5,9 @@ using Com.Pelnerix.Dofuspets.Swagger.Api;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using Com.Pelnerix.Haapi.Swagger.Api;
 using Com.Pelnerix.Haapi.Swagger.Model;
-using Item;
 using IO.Swagger.Client;
 using UnityEngine;
 using Account = Com.Pelnerix.Dofuspets.Swagger.Model.Account;
-using Pet = Com.Pelnerix.Dofuspets.Swagger.Model.Drarovio;
 
 /// <summary>
 /// Online startup path run after sign-in. It fetches the platform account, then the game account,
@@ -114,7 +112,7 @@ public class LoadNetwork
 		}
 	}
 
-	private void StartGame(Pet pet)
+	private void StartGame(Drarovio pet)
 	{
 		Debug.Log("[LOAD NETWORK] StartGame");
 		PetData petData = new PetData();

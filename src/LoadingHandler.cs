@@ -4,7 +4,6 @@ using GAF.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 

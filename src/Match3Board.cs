@@ -1070,7 +1070,7 @@ public class Match3Board : MonoBehaviour
                     typeBefore = rType;
 
                     var piece = pieceGO.GetComponent<Match3Piece>();
-                    if (piece.PieceType != Match3PieceType.MONSTER) m_nextMonsterIn--;
+                    if (rType != Match3PieceType.MONSTER) m_nextMonsterIn--;
                     piece.SpecialType = Match3SpecialType.NONE;
                     piece.PieceType = rType;
 

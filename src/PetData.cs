@@ -158,7 +158,7 @@ public class PetData
             PooItemId = PooItemId
         };
 
-        drarovio.Decoration = new Decoration
+        drarovio.Decoration = new Com.Pelnerix.Dofuspets.Swagger.Model.Decoration
         {
             BottomLeft = BottomLeftDecoration,
             BottomRight = BottomRightDecoration,
@@ -169,7 +169,7 @@ public class PetData
         drarovio.Meters = new Meters
         {
             States = States.ConvertAll<int?>(i => new int?(i)),
-            Poos = PooPositions.ConvertAll<Poo>(input => new Poo { X = input.X, Y = input.Y }),
+            Poos = PooPositions.ConvertAll<Com.Pelnerix.Dofuspets.Swagger.Model.Poo>(input => new Com.Pelnerix.Dofuspets.Swagger.Model.Poo { X = input.X, Y = input.Y }),
             Life = Health,
             Joy = Happiness,
             Satiety = Hungriness,

@@ -1,7 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using X3.Internal.models;
-using X3.Internal.services;
 
 /// <summary>
 /// Coin dropped for the pet to collect. It arcs out, lands at y = -3 and vanishes after MaxLifeTime

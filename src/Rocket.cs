@@ -1,7 +1,5 @@
 using Pelnerix.OMG.Audio;
 using UnityEngine;
-using X3.Internal.models;
-using X3.Internal.services;
 
 /// <summary>
 /// Accelerating projectile. Enemy rockets burst on contact, and player rockets hit monsters

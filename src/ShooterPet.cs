@@ -167,7 +167,7 @@ public class ShooterPet : MonoBehaviour
         // While the game is ending or the wave is waiting, nothing ticks: no shooting and no bonus
         // countdown.
         if (ShooterGameHandler.Instance.IsEnding() ||
-            ShooterBoard.Instance.WaveControler.state == WaveControler.WaveState.Wait)
+            ShooterBoard.Instance.WaveControler.state == WaveControlerState.WAIT)
             return;
         if (_shootTimer > 0f)
         {
@@ -349,7 +349,7 @@ public class ShooterPet : MonoBehaviour
         // Reaching zero ends the game. Otherwise the pet blinks while briefly immune.
         if (Life <= 0)
         {
-            CommonMiniGameHandler.Instance.OnGameOver();
+            CommonMiniGameHandler.Instance.OnGameOver(false);
         }
         else
         {

@@ -32,7 +32,7 @@ public class SnakeBonus : SnakePiece
 
 	public void OnCollect()
 	{
-		if (Type == SnakeBonusType.COIN)
+		if (Type == SnakeBonusType.KAMA)
 		{
 			Pelnerix.OMG.Audio.AudioManager.Play("event:/GAME/Snake/GAM_Snake_Coin");
 			// Random.Range with ints excludes the upper bound, so 5 to 14 coins are given.

@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Pelnerix.Cube;
 using UnityEngine;
 using RestSharp.Authenticators.OAuth.Extensions;
 using System;
-using Pelnerix.Cube.Effects;
 
 public class SnakeGameHandler : MonoBehaviour, IMiniGameHandler {
     public static SnakeGameHandler Instance;

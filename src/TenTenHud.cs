@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Pelnerix.Fog.MiniGame;
 using TenTenHandlers;
 using UnityEngine;
 using UnityEngine.UI;

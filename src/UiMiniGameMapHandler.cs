@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pelnerix.OMG.GameTools;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

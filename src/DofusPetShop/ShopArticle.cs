@@ -1,5 +1,3 @@
-using Pelnerix.Cube.Data;
-using Pelnerix.OMG.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -195,7 +195,13 @@ namespace UnityEngine
             m_Bools[name] = false;
         }
 
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
+        /// <summary>A bool turned on starts its state, as a transition on it would.</summary>
+        public void SetBool(string name, bool value)
+        {
+            if (value && !GetBool(name))
+                StartState(name);
+            m_Bools[name] = value;
+        }
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
         public void SetInteger(string name, int value) { m_Ints[name] = value; }
         public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
@@ -225,7 +231,8 @@ namespace UnityEngine
                 m_NameHash = m_State.GetHashCode(),
                 normalizedTime = (Time.time - m_StateStart) * m_Speed,
                 length = 1f,
-                loop = false
+                // The entry state (nothing played yet) loops, like an idle state.
+                loop = float.IsNegativeInfinity(m_StateStart)
             };
         }
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   /// <summary>
   /// Four optional corner values sent as one JSON object. Each maps to the key in its JsonProperty,
   /// so renaming a C# property leaves the JSON name unchanged.
@@ -19,16 +19,16 @@ namespace IO.Swagger.Model {
     /// </summary>
     [DataMember(Name="bottomLeft", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "bottomLeft")]
-    public int? _BottomLeft { get; set; }
+    public int? BottomLeft { get; set; }
     [DataMember(Name="bottomRight", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "bottomRight")]
-    public int? _BottomRight { get; set; }
+    public int? BottomRight { get; set; }
     [DataMember(Name="topLeft", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "topLeft")]
-    public int? _TopLeft { get; set; }
+    public int? TopLeft { get; set; }
     [DataMember(Name="topRight", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "topRight")]
-    public int? _TopRight { get; set; }
+    public int? TopRight { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -36,10 +36,10 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class Decoration {\n");
-      sb.Append("  BottomLeft: ").Append(_BottomLeft).Append("\n");
-      sb.Append("  BottomRight: ").Append(_BottomRight).Append("\n");
-      sb.Append("  TopLeft: ").Append(_TopLeft).Append("\n");
-      sb.Append("  TopRight: ").Append(_TopRight).Append("\n");
+      sb.Append("  BottomLeft: ").Append(BottomLeft).Append("\n");
+      sb.Append("  BottomRight: ").Append(BottomRight).Append("\n");
+      sb.Append("  TopLeft: ").Append(TopLeft).Append("\n");
+      sb.Append("  TopRight: ").Append(TopRight).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

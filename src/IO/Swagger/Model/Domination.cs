@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   /// <summary>
   /// With [DataContract], only members carrying DataMember or JsonProperty are serialized, so a new
   /// property needs these attributes to be sent or read.
@@ -15,25 +15,25 @@ namespace IO.Swagger.Model {
     public Domination() {}
     [DataMember(Name="uid", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "uid")]
-    public string _Uid { get; set; }
+    public string Uid { get; set; }
     [DataMember(Name="accountOne", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "accountOne")]
-    public string _AccountOne { get; set; }
+    public string AccountOne { get; set; }
     [DataMember(Name="accountTwo", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "accountTwo")]
-    public string _AccountTwo { get; set; }
+    public string AccountTwo { get; set; }
     [DataMember(Name="game", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "game")]
-    public int? _Game { get; set; }
+    public int? Game { get; set; }
     [DataMember(Name="accountWin", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "accountWin")]
-    public string _AccountWin { get; set; }
+    public string AccountWin { get; set; }
     /// <summary>
     /// Score is long?, so values beyond the int range survive a round trip.
     /// </summary>
     [DataMember(Name="score", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "score")]
-    public long? _Score { get; set; }
+    public long? Score { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -43,12 +43,12 @@ namespace IO.Swagger.Model {
       sb.Append("class Domination {\n");
       // A null string or number appends nothing, so a missing field shows as the bare label, e.g.
       // "  Uid: ".
-      sb.Append("  Uid: ").Append(_Uid).Append("\n");
-      sb.Append("  AccountOne: ").Append(_AccountOne).Append("\n");
-      sb.Append("  AccountTwo: ").Append(_AccountTwo).Append("\n");
-      sb.Append("  Game: ").Append(_Game).Append("\n");
-      sb.Append("  AccountWin: ").Append(_AccountWin).Append("\n");
-      sb.Append("  Score: ").Append(_Score).Append("\n");
+      sb.Append("  Uid: ").Append(Uid).Append("\n");
+      sb.Append("  AccountOne: ").Append(AccountOne).Append("\n");
+      sb.Append("  AccountTwo: ").Append(AccountTwo).Append("\n");
+      sb.Append("  Game: ").Append(Game).Append("\n");
+      sb.Append("  AccountWin: ").Append(AccountWin).Append("\n");
+      sb.Append("  Score: ").Append(Score).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Haapi.Swagger.Model {
   /// <summary>
   /// Error reply carrying only a reason string. With EmitDefaultValue=false a null reason is
   /// omitted, so ToJson gives an empty object "{}".
@@ -18,7 +18,7 @@ namespace IO.Swagger.Model {
     public ErrorAccountLogin() {}
     [DataMember(Name="reason", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "reason")]
-    public string _Reason { get; set; }
+    public string Reason { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -26,7 +26,7 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class ErrorAccountLogin {\n");
-      sb.Append("  Reason: ").Append(_Reason).Append("\n");
+      sb.Append("  Reason: ").Append(Reason).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   /// <summary>
   /// Same shape as ErrorAccountLogin: one "reason" key, which is left out of the JSON when null.
   /// </summary>
@@ -14,7 +14,7 @@ namespace IO.Swagger.Model {
     public ErrorRelation() {}
     [DataMember(Name="reason", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "reason")]
-    public string _Reason { get; set; }
+    public string Reason { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -23,7 +23,7 @@ namespace IO.Swagger.Model {
       var sb = new StringBuilder();
       sb.Append("class ErrorRelation {\n");
       // A null reason prints as "  Reason: " with nothing after the label.
-      sb.Append("  Reason: ").Append(_Reason).Append("\n");
+      sb.Append("  Reason: ").Append(Reason).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -6,23 +6,23 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class Evolution {
     public Evolution() {}
     [DataMember(Name="age", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "age")]
-    public int? _Age { get; set; }
+    public int? Age { get; set; }
     [DataMember(Name="type", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "type")]
-    public int? _Type { get; set; }
+    public int? Type { get; set; }
     /// <summary>
     /// A null list is omitted from the JSON and an empty list is written as []. Null entries inside
     /// the list are still written as null, since EmitDefaultValue applies only to the property.
     /// </summary>
     [DataMember(Name="games", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "games")]
-    public List<long?> _Games { get; set; }
+    public List<long?> Games { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -30,10 +30,10 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class Evolution {\n");
-      sb.Append("  Age: ").Append(_Age).Append("\n");
-      sb.Append("  Type: ").Append(_Type).Append("\n");
+      sb.Append("  Age: ").Append(Age).Append("\n");
+      sb.Append("  Type: ").Append(Type).Append("\n");
       // Appending a List prints its type name, not its elements.
-      sb.Append("  Games: ").Append(_Games).Append("\n");
+      sb.Append("  Games: ").Append(Games).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   /// <summary>
   /// The JSON keys come from PropertyName alone. Changing the spelling of "pelnerix" there changes
   /// the key that is read and written.
@@ -15,17 +15,17 @@ namespace IO.Swagger.Model {
     public Friend() {}
     [DataMember(Name="account", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "account")]
-    public string _Account { get; set; }
+    public string Account { get; set; }
     /// <summary>
     /// long? holds 64-bit values. A null value is omitted from the JSON rather than written as
     /// null.
     /// </summary>
     [DataMember(Name="pelnerix", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "pelnerix")]
-    public long? _Pelnerix { get; set; }
+    public long? Pelnerix { get; set; }
     [DataMember(Name="nickName", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "nickName")]
-    public string _NickName { get; set; }
+    public string NickName { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -34,9 +34,9 @@ namespace IO.Swagger.Model {
       var sb = new StringBuilder();
       sb.Append("class Friend {\n");
       // Null fields print as an empty value after the label.
-      sb.Append("  Account: ").Append(_Account).Append("\n");
-      sb.Append("  Pelnerix: ").Append(_Pelnerix).Append("\n");
-      sb.Append("  NickName: ").Append(_NickName).Append("\n");
+      sb.Append("  Account: ").Append(Account).Append("\n");
+      sb.Append("  Pelnerix: ").Append(Pelnerix).Append("\n");
+      sb.Append("  NickName: ").Append(NickName).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -6,23 +6,23 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class Game {
     public Game() {}
     [DataMember(Name="level", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "level")]
-    public int? _Level { get; set; }
+    public int? Level { get; set; }
     [DataMember(Name="bestScore", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "bestScore")]
-    public long? _BestScore { get; set; }
+    public long? BestScore { get; set; }
     /// <summary>
     /// A null list is omitted and an empty list is written as []. Entries are int?, so a JSON null
     /// inside the array deserializes without error.
     /// </summary>
     [DataMember(Name="missions", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "missions")]
-    public List<int?> _Missions { get; set; }
+    public List<int?> Missions { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -30,10 +30,10 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class Game {\n");
-      sb.Append("  Level: ").Append(_Level).Append("\n");
-      sb.Append("  BestScore: ").Append(_BestScore).Append("\n");
+      sb.Append("  Level: ").Append(Level).Append("\n");
+      sb.Append("  BestScore: ").Append(BestScore).Append("\n");
       // Prints the List type name, not the mission values; ToJson shows them.
-      sb.Append("  Missions: ").Append(_Missions).Append("\n");
+      sb.Append("  Missions: ").Append(Missions).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   /// <summary>
   /// Single-field record. With EmitDefaultValue=false, a null slots value makes ToJson return "{}",
   /// while 0 is still written as "slots": 0.
@@ -15,7 +15,7 @@ namespace IO.Swagger.Model {
     public Garden() {}
     [DataMember(Name="slots", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "slots")]
-    public int? _Slots { get; set; }
+    public int? Slots { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -23,7 +23,7 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class Garden {\n");
-      sb.Append("  Slots: ").Append(_Slots).Append("\n");
+      sb.Append("  Slots: ").Append(Slots).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

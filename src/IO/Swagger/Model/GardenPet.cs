@@ -5,34 +5,34 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class GardenPet {
     public GardenPet() {}
     [DataMember(Name="uid", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "uid")]
-    public string _Uid { get; set; }
+    public string Uid { get; set; }
     [DataMember(Name="account", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "account")]
-    public string _Account { get; set; }
+    public string Account { get; set; }
     /// <summary>
     /// Date is text and is not parsed into a DateTime by this class.
     /// </summary>
     [DataMember(Name="date", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "date")]
-    public string _Date { get; set; }
+    public string Date { get; set; }
     /// <summary>
     /// Nested records are written as nested JSON objects under these keys. A null one is omitted.
     /// </summary>
     [DataMember(Name="creation", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "creation")]
-    public Creation _Creation { get; set; }
+    public Creation Creation { get; set; }
     [DataMember(Name="customization", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "customization")]
-    public Customization _Customization { get; set; }
+    public Customization Customization { get; set; }
     [DataMember(Name="evolution", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "evolution")]
-    public Evolution _Evolution { get; set; }
+    public Evolution Evolution { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -40,14 +40,14 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class GardenPet {\n");
-      sb.Append("  Uid: ").Append(_Uid).Append("\n");
-      sb.Append("  Account: ").Append(_Account).Append("\n");
-      sb.Append("  Date: ").Append(_Date).Append("\n");
+      sb.Append("  Uid: ").Append(Uid).Append("\n");
+      sb.Append("  Account: ").Append(Account).Append("\n");
+      sb.Append("  Date: ").Append(Date).Append("\n");
       // Appending a nested record calls its own ToString, so its multi-line block is embedded
       // after the label. A null one prints nothing.
-      sb.Append("  Creation: ").Append(_Creation).Append("\n");
-      sb.Append("  Customization: ").Append(_Customization).Append("\n");
-      sb.Append("  Evolution: ").Append(_Evolution).Append("\n");
+      sb.Append("  Creation: ").Append(Creation).Append("\n");
+      sb.Append("  Customization: ").Append(Customization).Append("\n");
+      sb.Append("  Evolution: ").Append(Evolution).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class PetLike {
     public PetLike() {}
@@ -14,19 +14,19 @@ namespace IO.Swagger.Model {
     /// </summary>
     [DataMember(Name="uid", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "uid")]
-    public string _Uid { get; set; }
+    public string Uid { get; set; }
     [DataMember(Name="accountFrom", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "accountFrom")]
-    public string _AccountFrom { get; set; }
+    public string AccountFrom { get; set; }
     [DataMember(Name="petLiked", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "petLiked")]
-    public string _PetLiked { get; set; }
+    public string PetLiked { get; set; }
     /// <summary>
     /// The date is kept as text, so no parsing or time-zone conversion is done on it here.
     /// </summary>
     [DataMember(Name="date", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "date")]
-    public string _Date { get; set; }
+    public string Date { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -35,10 +35,10 @@ namespace IO.Swagger.Model {
       var sb = new StringBuilder();
       sb.Append("class PetLike {\n");
       // Null fields print as the bare label with nothing after it.
-      sb.Append("  Uid: ").Append(_Uid).Append("\n");
-      sb.Append("  AccountFrom: ").Append(_AccountFrom).Append("\n");
-      sb.Append("  PetLiked: ").Append(_PetLiked).Append("\n");
-      sb.Append("  Date: ").Append(_Date).Append("\n");
+      sb.Append("  Uid: ").Append(Uid).Append("\n");
+      sb.Append("  AccountFrom: ").Append(AccountFrom).Append("\n");
+      sb.Append("  PetLiked: ").Append(PetLiked).Append("\n");
+      sb.Append("  Date: ").Append(Date).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class PetLikeRandom {
     public PetLikeRandom() {}
@@ -16,7 +16,7 @@ namespace IO.Swagger.Model {
     /// </summary>
     [DataMember(Name="pets", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "pets")]
-    public List<string> _Pets { get; set; }
+    public List<string> Pets { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -25,7 +25,7 @@ namespace IO.Swagger.Model {
       var sb = new StringBuilder();
       sb.Append("class PetLikeRandom {\n");
       // Prints the List type name, not the strings.
-      sb.Append("  Pets: ").Append(_Pets).Append("\n");
+      sb.Append("  Pets: ").Append(Pets).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class PetVisit {
     public PetVisit() {}
@@ -15,10 +15,10 @@ namespace IO.Swagger.Model {
     /// </summary>
     [DataMember(Name="likes", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "likes")]
-    public long? _Likes { get; set; }
+    public long? Likes { get; set; }
     [DataMember(Name="like", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "like")]
-    public PetLike _Like { get; set; }
+    public PetLike Like { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -26,9 +26,9 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class PetVisit {\n");
-      sb.Append("  Likes: ").Append(_Likes).Append("\n");
+      sb.Append("  Likes: ").Append(Likes).Append("\n");
       // A nested PetLike embeds its own multi-line ToString block.
-      sb.Append("  Like: ").Append(_Like).Append("\n");
+      sb.Append("  Like: ").Append(Like).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

@@ -5,20 +5,20 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IO.Swagger.Model {
+namespace Com.Pelnerix.Dofuspets.Swagger.Model {
   [DataContract]
   public class Pong {
     public Pong() {}
     [DataMember(Name="message", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "message")]
-    public string _Message { get; set; }
+    public string Message { get; set; }
     /// <summary>
     /// Unlike the string dates elsewhere, time is a DateTime?, so Json.NET parses it on read and
     /// writes it in ISO 8601 form.
     /// </summary>
     [DataMember(Name="time", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "time")]
-    public DateTime? _Time { get; set; }
+    public DateTime? Time { get; set; }
     /// <summary>
     /// Get the string presentation of the object
     /// </summary>
@@ -26,10 +26,10 @@ namespace IO.Swagger.Model {
     public override string ToString()  {
       var sb = new StringBuilder();
       sb.Append("class Pong {\n");
-      sb.Append("  Message: ").Append(_Message).Append("\n");
+      sb.Append("  Message: ").Append(Message).Append("\n");
       // Here the time is formatted with the current culture, not ISO 8601, so this text differs
       // from ToJson.
-      sb.Append("  Time: ").Append(_Time).Append("\n");
+      sb.Append("  Time: ").Append(Time).Append("\n");
       sb.Append("}\n");
       return sb.ToString();
     }

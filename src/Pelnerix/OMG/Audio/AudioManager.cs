@@ -174,6 +174,7 @@ namespace Pelnerix.OMG.Audio
         protected Dictionary<string, AudioParameterLink> m_parameterNames;
         protected Dictionary<AudioParameterLink, AudioParameterState> m_parameterStates;
         protected Dictionary<AudioParameterLink, int> m_parameterValueTweenIds;
+        protected int m_lastParameterTweenId;
 
         protected FMOD.Studio.EventInstance m_musicEventInstance = null;
         protected FMOD.Studio.EventInstance m_ambienceEventInstance = null;
@@ -873,6 +874,8 @@ namespace Pelnerix.OMG.Audio
             {
                 if (tweenId != -1)
                 {
+                    // Stops the running tween: its coroutine sees its id is no longer current.
+                    m_parameterValueTweenIds[link] = -1;
                 }
             }
 
@@ -895,9 +898,34 @@ namespace Pelnerix.OMG.Audio
                 }
             }
             
-            Debug.LogError("Set tween on Parameters");
+            tweenId = ++m_lastParameterTweenId;
+            StartCoroutine(ParameterTweenCoroutine(link, currentValue, value, duration, tweenId));
 
             m_parameterValueTweenIds[link] = tweenId;
+        }
+
+        /// <summary>
+        /// Moves the parameter linearly from one value to the other over duration seconds; gives
+        /// up as soon as another update on the same link replaces its id.
+        /// </summary>
+        protected IEnumerator ParameterTweenCoroutine(AudioParameterLink link, float from, float to, float duration, int tweenId)
+        {
+            float elapsed = 0f;
+            while (elapsed < duration)
+            {
+                yield return null;
+
+                int currentId;
+                if (!m_parameterValueTweenIds.TryGetValue(link, out currentId) || currentId != tweenId)
+                {
+                    yield break;
+                }
+
+                elapsed += Time.deltaTime;
+                m_parameterStates[link].value = Mathf.Lerp(from, to, elapsed / duration);
+            }
+
+            m_parameterValueTweenIds[link] = -1;
         }
 
         public void RegisterAudioTimelineController(AudioTimelineController instance)

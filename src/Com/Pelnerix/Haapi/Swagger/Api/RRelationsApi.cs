@@ -1,5 +1,4 @@
 using RestSharp;
-using Com.Pelnerix.Haapi.Swagger.Client;
 using Com.Pelnerix.Haapi.Swagger.Model;
 
 namespace Com.Pelnerix.Haapi.Swagger.Api {

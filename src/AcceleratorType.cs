@@ -1,0 +1,5 @@
+public enum AcceleratorType
+{
+    DIRTY,
+    WEIGHTNESS
+}

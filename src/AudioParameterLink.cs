@@ -1,0 +1,7 @@
+/// <summary>
+/// The sound parameters AudioManager tracks; each is named by an AudioParameterDefinition.
+/// </summary>
+public enum AudioParameterLink
+{
+    Background
+}

@@ -1,0 +1,5 @@
+public enum Boss2States
+{
+    NORMAL,
+    MOVING
+}

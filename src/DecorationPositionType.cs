@@ -1,0 +1,7 @@
+public enum DecorationPositionType
+{
+    BottomLeft,
+    BottomRight,
+    TopLeft,
+    TopRight
+}

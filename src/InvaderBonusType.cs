@@ -1,0 +1,8 @@
+public enum InvaderBonusType
+{
+    Invicibility,
+    Speed,
+    RocketLauncher,
+    Laser,
+    Life
+}

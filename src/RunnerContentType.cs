@@ -1,0 +1,8 @@
+public enum RunnerContentType
+{
+    Wall,
+    EnemyBullet,
+    Coin,
+    Bonus,
+    Cloud
+}

@@ -1,0 +1,5 @@
+public enum ShieldType
+{
+    CLASSIC,
+    FREEZE
+}

@@ -1,0 +1,9 @@
+public enum ShooterBonusType
+{
+    Invincincibility,
+    Freeze,
+    Magnet,
+    Shoot,
+    Life,
+    Satelites
+}

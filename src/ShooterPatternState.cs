@@ -1,0 +1,5 @@
+public enum ShooterPatternState
+{
+    INTRO,
+    RUNNING
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The network a SocialFriend comes from.
+/// </summary>
+public enum SocialType
+{
+    Facebook,
+    Google
+}

@@ -1,0 +1,28 @@
+// Stand-in for the game's two servers (the game API and the account/shop API): the console program. Not the real servers (see README.md).
+using System;
+using System.Threading;
+
+namespace ServerStandIn
+{
+    public static class Program
+    {
+        /// <summary>
+        /// dotnet run --project stubs/Server [port]   (default 5080); Ctrl+C stops it.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 5080;
+            var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (sender, e) =>
+            {
+                e.Cancel = true;
+                stop.Set();
+            };
+            using (ServerStub.Start(port))
+            {
+                Console.WriteLine("Server stand-in listening on http://127.0.0.1:" + port + "/ (set API_HOST=http://127.0.0.1:" + port + ")");
+                stop.Wait();
+            }
+        }
+    }
+}
