@@ -146,7 +146,7 @@ public class BeautyContestPetView : MonoBehaviour
         BgLayer04.sprite = bgPatronageItemInfo.BackgroundTexture4;
     }
 
-    private void InitDeco(Decoration deco)
+    private void InitDeco(Com.Pelnerix.Dofuspets.Swagger.Model.Decoration deco)
     {
         var itemsInfossss = ItemManager.Instance.ItemsInfos;
         // A 0 id still indexes ItemsInfos; anything not a DecorationItemInfo clears that corner's

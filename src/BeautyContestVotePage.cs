@@ -313,7 +313,7 @@ public class BeautyContestVotePage : MonoBehaviour
         if (!GetCurrentAdStatus(true))
             return;
 
-        AdManager.Instance.ShowRewardedVideo(delegate { RefillVoteCount(); });
+        AdManager.Instance.ShowRewardedVideo(delegate { RefillVoteCount(); }, null);
     }
 
     private void VoteFor(BeautyContestCandidate beautyContestCandidate, BeautyContestPetView beautyContextPetViewLeft)

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Com.Pelnerix.Dofuspets.Swagger.Api;
 using IO.Swagger.Client;
-using IO.Swagger.Model;
 using Facebook.Unity;
 
 public class FacebookManager

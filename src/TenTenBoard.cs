@@ -78,7 +78,7 @@ public class TenTenBoard : MonoBehaviour
         {
             for (int i = 0; i < shapeDef.GetLength(0); i++)
             {
-                if (shapeDef[i, j] == TenTenSquareType.None)
+                if (shapeDef[i, j] == TenTenSquareType.Empty)
                 {
                     continue;
                 }
@@ -133,7 +133,7 @@ public class TenTenBoard : MonoBehaviour
         {
             for (int i = 0; i < shapeDef.GetLength(0); i++)
             {
-                if (shapeDef[i, j] == TenTenSquareType.None)
+                if (shapeDef[i, j] == TenTenSquareType.Empty)
                 {
                     continue;
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using TenTenHandlers;
 using UnityEngine;
 using UnityEngine.UI;
 

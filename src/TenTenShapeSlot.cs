@@ -1,5 +1,4 @@
 using Pelnerix.OMG.Audio;
-using TenTenHandlers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -23,6 +23,15 @@ public class Tutos : MonoBehaviour, PetDataListener
         }
     }
 
+    /// <summary>
+    /// Tutorial ids under the names the mini-game menu uses.
+    /// </summary>
+    public static class Tutorial
+    {
+        public const int MinigameMenuT1 = MiniGamesTutorialId;
+        public const int MiniGameT3 = DeathTutorialId;
+    }
+
     public static Tutos Instance;
     /// <summary>
     /// While this is above zero, Spawn queues instead of showing. Each AllowTuto call releases one

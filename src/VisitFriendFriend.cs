@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using DG.Tweening;
 using Facebook.Unity;
-using IO.Swagger.Api;
 using IO.Swagger.Client;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using Facebook.Unity;
-using IO.Swagger.Api;
 using IO.Swagger.Client;
 using UnityEngine;
 using UnityEngine.UI;

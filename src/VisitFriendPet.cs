@@ -1,6 +1,5 @@
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using Facebook.Unity;
-using IO.Swagger.Api;
 using IO.Swagger.Client;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Pelnerix.OMG.Audio;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
-using IO.Swagger.Api;
 using IO.Swagger.Client;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -15,25 +16,56 @@ public static class Program
     private const int MaxSeconds = 120;
 
     /// <summary>
-    /// dotnet run --project stubs/Player [-- BUTTON...]: each BUTTON (a label such as YES or OK)
-    /// answers the next message box; the run ends at the first box left unanswered or at a scene
-    /// change. API_HOST points the game at a server (stubs/Server).
+    /// dotnet run --project stubs/Player [-- [--fresh] [--guest] [BUTTON...]]
+    /// --fresh empties the device's data (PlayerPrefs and local saves) first. --guest: when the
+    /// game goes to the login screen, the player opens it and taps the guest sign-in (accepting the
+    /// terms of use). Each BUTTON (a label such as yes, retry or ok, in any case) answers the next message box.
+    /// The run ends at a scene change or at a box left unanswered. API_HOST points the game at a
+    /// server (stubs/Server).
     /// </summary>
     public static int Main(string[] args)
     {
-        var answers = new Queue<string>(args);
+        var options = new List<string>(args);
+        bool fresh = options.Remove("--fresh");
+        bool guest = options.Remove("--guest");
+        var answers = new Queue<string>(options);
         var answered = new HashSet<UiMessageBoxController>();
+
+        var data = new DirectoryInfo(Application.persistentDataPath);
+        if (fresh)
+        {
+            foreach (var file in data.GetFiles()) file.Delete();
+            foreach (var dir in data.GetDirectories()) dir.Delete(true);
+        }
+        Console.WriteLine("=== Device data: " + data.FullName);
+
         StartScene.Open();
+        string scene = StartScene.Name;
         var clock = Stopwatch.StartNew();
         for (int frame = 1; frame <= MaxSeconds * 30; frame++)
         {
             FrameDriver.Step(FrameTime);
 
-            string scene = SceneManager.GetActiveScene().name;
-            if (scene != StartScene.Name)
+            string active = SceneManager.GetActiveScene().name;
+            if (active != scene && active != SceneHandler.Loading)
             {
-                Console.WriteLine("=== Ended: scene change to " + scene + " (" + Time.time.ToString("0.0") + " s)");
-                return 0;
+                Console.WriteLine("=== Scene change to " + active + " (" + Time.time.ToString("0.0") + " s)");
+                if (!guest || active != SceneHandler.Login)
+                {
+                    return 0;
+                }
+                guest = false;
+                scene = active;
+                Console.WriteLine("=== Login screen: guest sign-in");
+                LoginScene.Open().CreateGuestButton.onClick.Invoke();
+                continue;
+            }
+
+            var terms = UnityEngine.Object.FindObjectOfType<CGUProvider>();
+            if (terms != null)
+            {
+                Console.WriteLine("=== Accepting the terms of use");
+                terms.AcceptButton.onClick.Invoke();
             }
 
             foreach (var box in UnityEngine.Object.FindObjectsOfType<UiMessageBoxController>().Where(b => !answered.Contains(b)))
@@ -44,11 +76,11 @@ public static class Program
                 Console.WriteLine("=== Message box: \"" + box.Message.text + "\" buttons: " + string.Join(", ", labels));
                 if (answers.Count == 0)
                 {
-                    Console.WriteLine("=== Ended: message box (" + Time.time.ToString("0.0") + " s)");
+                    Console.WriteLine("=== Ended on the message box (" + Time.time.ToString("0.0") + " s)");
                     return 0;
                 }
                 string answer = answers.Dequeue();
-                int index = labels.IndexOf(answer);
+                int index = labels.FindIndex(l => string.Equals(l, answer, StringComparison.OrdinalIgnoreCase));
                 if (index < 0)
                 {
                     Console.WriteLine("=== No button " + answer + " on the box");
@@ -65,7 +97,7 @@ public static class Program
                 Thread.Sleep(ahead);
             }
         }
-        Console.WriteLine("=== Ended: nothing happened in " + MaxSeconds + " s");
+        Console.WriteLine("=== Nothing happened in " + MaxSeconds + " s");
         return 1;
     }
 }

@@ -41,8 +41,7 @@ public static class StartScene
         cloudController.CloudBack02 = Cloud(clouds, "CloudBack02");
         cloudController.CloudBack03 = Cloud(clouds, "CloudBack03");
 
-        var ui = Inactive("UI");
-        ui.AddComponent<RectTransform>();
+        var ui = Inactive("UI", typeof(RectTransform));
         ui.AddComponent<Canvas>();
         var uiController = ui.AddComponent<StartUiController>();
         var progress = new GameObject("Progress", typeof(RectTransform));
@@ -64,9 +63,9 @@ public static class StartScene
         return handler;
     }
 
-    private static GameObject Inactive(string name)
+    private static GameObject Inactive(string name, params Type[] components)
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name, components);
         go.SetActive(false);
         return go;
     }
@@ -105,7 +104,7 @@ public static class StartScene
 
         var achievements = Asset("Prefabs/AchievementManager");
         var achievementManager = achievements.AddComponent<AchievementManager>();
-        achievementManager.AchievementsList = ScriptableObject.CreateInstance<AchievementsList>();
+        achievementManager.AchievementsList = Populate(ScriptableObject.CreateInstance<AchievementsList>(), Json("Achievements"));
         achievementManager.AchievementView = Child(achievements, "AchievementView").AddComponent<AchievementView>();
 
         Asset("Prefabs/CommonResources").AddComponent<CommonResources>();
@@ -142,8 +141,7 @@ public static class StartScene
     /// </summary>
     private static UiMessageBoxController MessageBox(string path, string message)
     {
-        var root = Asset(path);
-        root.AddComponent<RectTransform>();
+        var root = Asset(path, typeof(RectTransform));
         root.AddComponent<Canvas>();
         var box = root.AddComponent<UiMessageBoxController>();
         var panel = Child(root, "ScrollPanel");
@@ -153,14 +151,12 @@ public static class StartScene
         box.InputLayout = Child(panel, "Inputs").AddComponent<VerticalLayoutGroup>();
         box.ButtonLayout = Child(panel, "Buttons").AddComponent<HorizontalLayoutGroup>();
 
-        var button = Asset(path + "Button");
-        button.AddComponent<RectTransform>();
+        var button = Asset(path + "Button", typeof(RectTransform));
         button.AddComponent<Image>();
         box.Button = button.AddComponent<Button>();
         Child(button, "Text").AddComponent<Text>();
 
-        var input = Asset(path + "Input");
-        input.AddComponent<RectTransform>();
+        var input = Asset(path + "Input", typeof(RectTransform));
         box.InputText = input.AddComponent<MessageBoxInputLayout>();
         box.InputText.InputField = Child(input, "InputField").AddComponent<InputField>();
         box.InputText.Message = Child(input, "Message").AddComponent<Text>();
@@ -171,9 +167,9 @@ public static class StartScene
     /// <summary>
     /// A prefab: registered first, so the components added to it stay asleep until it is copied.
     /// </summary>
-    private static GameObject Asset(string path)
+    private static GameObject Asset(string path, params Type[] components)
     {
-        var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+        var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), components);
         Resources.Register(path, go);
         return go;
     }

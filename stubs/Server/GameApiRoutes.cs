@@ -198,7 +198,12 @@ namespace ServerStandIn
             var old = c.State.PetOf(player.Uid);
             if (old != null) c.State.Pets.Remove((string) old["uid"]);
             var uid = State.NewUid();
-            var pet = new JObject { ["uid"] = uid, ["account"] = player.Uid, ["saveDate"] = State.Now(), ["creation"] = creation };
+            // A new pet has its parts, still empty: age 0, nothing worn or placed, no meters yet.
+            var pet = new JObject
+            {
+                ["uid"] = uid, ["account"] = player.Uid, ["saveDate"] = State.Now(), ["creation"] = creation,
+                ["evolution"] = new JObject(), ["customization"] = new JObject(), ["decoration"] = new JObject(), ["meters"] = new JObject()
+            };
             c.State.Pets[uid] = pet;
             return c.State.PetView(pet);
         }

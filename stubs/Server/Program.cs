@@ -7,7 +7,8 @@ namespace ServerStandIn
     public static class Program
     {
         /// <summary>
-        /// dotnet run --project stubs/Server [port]   (default 5080); Ctrl+C stops it.
+        /// dotnet run --project stubs/Server [port]   (default 5080); Ctrl+C stops it. The chat relay
+        /// listens on 8111 (TCPConnection's port) and the SMTP receiver on 2525.
         /// </summary>
         public static void Main(string[] args)
         {
@@ -19,6 +20,8 @@ namespace ServerStandIn
                 stop.Set();
             };
             using (ServerStub.Start(port))
+            using (ChatRelay.Start(8111))
+            using (SmtpSink.Start(2525))
             {
                 Console.WriteLine("Server stand-in listening on http://127.0.0.1:" + port + "/ (set API_HOST=http://127.0.0.1:" + port + ")");
                 stop.Wait();

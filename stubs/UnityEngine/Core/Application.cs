@@ -120,10 +120,10 @@ namespace UnityEngine
             return AsyncOperation.Done();
         }
 
-        // No device here grants a permission.
+        // Only a microphone a test plugged in (Microphone.Connect) is allowed; nothing else is.
         public static bool HasUserAuthorization(UserAuthorization mode)
         {
-            return false;
+            return mode == UserAuthorization.Microphone && Microphone.devices.Length > 0;
         }
 
         public static void CaptureScreenshot(string filename)

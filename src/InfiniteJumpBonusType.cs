@@ -1,0 +1,8 @@
+public enum InfiniteJumpBonusType
+{
+	COIN,
+	AIMANT,
+	PARA,
+	ROCKET,
+	SHIELD
+}
