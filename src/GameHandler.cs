@@ -178,8 +178,8 @@ public class GameHandler : MonoBehaviour
         }
 
         // At the dropping limit DoDefecate has the main scene's pet check for illness instead,
-        // so the step leaves that case to the pet.
-        if (pet.PooCount < settings.POO_MAX_VALUE && pet.IsDefecating())
+        // so the step leaves that case out while no such pet is there.
+        if ((pet.PooCount < settings.POO_MAX_VALUE || Pet.Instance != null) && pet.IsDefecating())
         {
             pet.DoDefecate();
         }

@@ -30,7 +30,7 @@ public static class MonoGmail
             return;
         }
 
-        using (var message = new MailMessage(From, To, "Demo mails", mails.Replace(";", "\n")))
+        using (var message = new MailMessage(From, To, "Demo mails", mails))
         using (var client = new SmtpClient(SmtpHost, SmtpPort))
         {
             client.EnableSsl = EnableSsl;

@@ -224,7 +224,7 @@ public class PetDataController
             float old = this.PetData.Kindness;
             // Positive changes go through MitigateWith for item bonuses; there is no upper bound.
             // The event carries the change actually stored, not the requested one.
-            this.PetData.Kindness = Mathf.Max(0, value + MitigateWith(value - old, ItemStatType.KindnessBonus, EvolutionType.Reflection));
+            this.PetData.Kindness = Mathf.Max(0, old + MitigateWith(value - old, ItemStatType.KindnessBonus, EvolutionType.Reflection));
 
             if (OnKindnessUpdate != null)
             {
@@ -243,7 +243,7 @@ public class PetDataController
         set
         {
             float old = this.PetData.Malice;
-            this.PetData.Malice = Mathf.Max(0, value + MitigateWith(value - old, ItemStatType.MaliceBonus, EvolutionType.Evil));
+            this.PetData.Malice = Mathf.Max(0, old + MitigateWith(value - old, ItemStatType.MaliceBonus, EvolutionType.Evil));
 
             if (OnMaliceUpdate != null)
             {
@@ -263,7 +263,7 @@ public class PetDataController
         {
             float old = this.PetData.Dirtiness;
             // Unlike the other tendencies, Dirtiness is clamped to the gauge range.
-            this.PetData.Dirtiness = ClampValue(value + MitigateWith(value - old, ItemStatType.DirtinessBonus, EvolutionType.Dirty));
+            this.PetData.Dirtiness = ClampValue(old + MitigateWith(value - old, ItemStatType.DirtinessBonus, EvolutionType.Dirty));
 
             if (OnDirtinessUpdate != null)
             {
@@ -412,7 +412,7 @@ public class PetDataController
         {
             float old = PetData.Weight;
             // Weight is also clamped to the gauge range, which GetDisplayedWeight relies on.
-            this.PetData.Weight = ClampValue(value + MitigateWith(value - old, ItemStatType.WeightBonus, EvolutionType.Fat));
+            this.PetData.Weight = ClampValue(old + MitigateWith(value - old, ItemStatType.WeightBonus, EvolutionType.Fat));
 
             if (OnWeightUpdate != null)
             {
@@ -431,7 +431,7 @@ public class PetDataController
         set
         {
             float old = this.PetData.Beauty;
-            this.PetData.Beauty = Mathf.Max(0, value + MitigateWith(value - old, ItemStatType.BeautyBonus, EvolutionType.Gorgeous));
+            this.PetData.Beauty = Mathf.Max(0, old + MitigateWith(value - old, ItemStatType.BeautyBonus, EvolutionType.Gorgeous));
 
             if (OnBeautyUpdate != null)
             {

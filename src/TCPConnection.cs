@@ -113,8 +113,8 @@ public class TCPConnection : MonoBehaviour
                         Debug.LogError("Connection lost");
                         // Clearing this lets Update start a reconnect.
                         SocketReady = false;
-                        // The abort is caught by the outer handler below, which ends the loop.
-                        Thread.CurrentThread.Abort();
+                        // Ends the receiver thread (Thread.Abort is not supported on .NET).
+                        return;
                     }
 
                     if (mySocket.Client.Available > 0)
@@ -161,8 +161,7 @@ public class TCPConnection : MonoBehaviour
         }
         catch
         {
-            // Cancels the pending abort so this thread exits quietly instead of rethrowing.
-            Thread.ResetAbort();
+            // Any failure, such as the socket closed by CloseSocket, ends this thread quietly.
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>Base of the tests: each starts in an empty stand-in world.</summary>
@@ -12,6 +13,23 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         FrameDriver.Reset();
+    }
+
+    /// <summary>
+    /// Frames go on at a real pace while a server answers (its answers come back on worker threads)
+    /// until done holds or the time is up.
+    /// </summary>
+    protected static bool WaitFor(Func<bool> done, int seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done())
+        {
+            if (DateTime.UtcNow > end)
+                return false;
+            FrameDriver.Step();
+            Thread.Sleep(2);
+        }
+        return true;
     }
 
     /// <summary>A new active GameObject carrying a component of type T, as a scene would hold it.</summary>

@@ -527,7 +527,9 @@ namespace ServerStandIn
                 ["account"] = me,
                 ["date"] = State.Now(),
                 ["creation"] = new JObject { ["name"] = incubator["name"], ["breed"] = incubator["breed"], ["birthDate"] = State.Now() },
-                ["evolution"] = new JObject { ["type"] = incubator["type"] }
+                ["customization"] = new JObject(),
+                // Born grown: the garden's age (AgeType.GARDEN).
+                ["evolution"] = new JObject { ["age"] = 4, ["type"] = incubator["type"] }
             });
             return null;
         }

@@ -24,6 +24,7 @@ namespace ServerStandIn
             using (SmtpSink.Start(2525))
             {
                 Console.WriteLine("Server stand-in listening on http://127.0.0.1:" + port + "/ (set API_HOST=http://127.0.0.1:" + port + ")");
+                Console.WriteLine("Chat relay on 127.0.0.1:8111, SMTP receiver on 127.0.0.1:2525");
                 stop.Wait();
             }
         }

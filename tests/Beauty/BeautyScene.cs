@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
@@ -14,23 +15,45 @@ using State = ServerStandIn.State;
 /// (EvoScene), the player's pet as last saved on the server stand-in, other accounts' candidates,
 /// and the contest scene's objects with their fields and buttons wired as the scene holds them.
 /// </summary>
-public abstract class BeautyScene : EvoScene
+public abstract class BeautyScene : EvoScene, IDisposable
 {
+    private EvoServer _server;
+
     protected BeautyContestDialogController Dialog;
     protected BeautyContestCameraDialogController Camera;
     protected SmileyButton[] Smileys;
 
     /// <summary>
-    /// Steps frames until done holds, giving the server stand-in's thread time to answer.
+    /// Saves of its own, empty at each test.
     /// </summary>
-    protected static bool Until(Func<bool> done)
+    protected BeautyScene()
     {
-        return FrameDriver.RunUntil(() =>
+        var saves = Path.Combine(Path.GetTempPath(), "beauty-tests-" + Environment.ProcessId);
+        if (Directory.Exists(saves))
+            Directory.Delete(saves, true);
+        Application.persistentDataPath = Directory.CreateDirectory(saves).FullName;
+    }
+
+    /// <summary>
+    /// Both servers' stand-in with the player signed in, stopped when the test ends.
+    /// </summary>
+    protected EvoServer Online()
+    {
+        return _server = new EvoServer();
+    }
+
+    /// <summary>
+    /// The saves the test's last steps sent are answered before the servers stop, so no late
+    /// answer reaches the next test.
+    /// </summary>
+    void IDisposable.Dispose()
+    {
+        if (_server != null)
         {
-            if (done()) return true;
-            Thread.Sleep(1);
-            return false;
-        }, 5000);
+            Settle();
+            _server.Dispose();
+        }
+        Dispose();
     }
 
     /// <summary>
@@ -73,16 +96,6 @@ public abstract class BeautyScene : EvoScene
         lock (StateOf(server))
             StateOf(server).Pets[pet.Uid] = JObject.FromObject(pet.ToNetwork());
 
-        // Pet clips carry the skin bones (clip instance, then its first grandchild) the pictures
-        // read.
-        var clip = Prefab("PetClip", typeof(GAFMovieClip));
-        foreach (var bone in new[] { "chapo", "masque", "objet" })
-            Child(Child(Child(clip, bone), "Skin"), "Bone");
-        AnimationResourceLibrary.Instance.PetAnimations.Clear();
-        foreach (var type in new[] { PetTypeManager.Instance.GetDrarovioType(1), PetTypeManager.Instance.GetDrarovioType(2) })
-            foreach (var evolution in EvolutionManager.Instance.ToList().Where(e => e.AgeType <= AgeType.CHILD))
-                Resources.Register("flash/pets/" + type.AnimName + "/" + type.AnimName + "_" + evolution.AgeType.ToString().ToLower()
-                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip);
         AnimationResourceLibrary.Instance.PooAnimations.Clear();
         Resources.Register("flash/poos/poo_classic", Prefab("PooClip", typeof(GAFBakedMovieClip)));
         return pet;

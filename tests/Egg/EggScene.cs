@@ -14,20 +14,4 @@ public abstract class EggScene : EvoScene
         Inventory.Instance.Initialize(new List<SerializedItem>());
         Make<ScreenFader>();
     }
-
-    /// <summary>
-    /// Frames go on while a server answers: each frame waits a little real time.
-    /// </summary>
-    protected static bool WaitFor(Func<bool> done, int seconds = 10)
-    {
-        var end = DateTime.Now.AddSeconds(seconds);
-        while (DateTime.Now < end)
-        {
-            FrameDriver.Step();
-            if (done())
-                return true;
-            Thread.Sleep(2);
-        }
-        return false;
-    }
 }

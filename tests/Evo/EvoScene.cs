@@ -22,7 +22,8 @@ public abstract class EvoScene : EngineTest
 
     protected EvoScene()
     {
-        var saves = Path.Combine(Path.GetTempPath(), "evo-tests");
+        // One folder per test run: runs side by side must not share their saves.
+        var saves = Path.Combine(Path.GetTempPath(), "evo-tests-" + Environment.ProcessId);
         if (Directory.Exists(saves))
             Directory.Delete(saves, true);
         Directory.CreateDirectory(saves);
@@ -89,6 +90,27 @@ public abstract class EvoScene : EngineTest
                 var path = "flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
                     + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName);
                 Resources.Register(path, Prefab("Clip", typeof(GAFMovieClip)));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The clip of every breed and evolution with the bones the skins hang on, for the screens that
+    /// show a pet (over MainSceneParts' plain clips).
+    /// </summary>
+    protected static void PetClipsWithBones()
+    {
+        AnimationResourceLibrary.Instance.PetAnimations.Clear();
+        for (int i = 0; i < 4; i++)
+        {
+            var petType = PetTypeManager.Instance.GetDrarovioType(i);
+            foreach (var evolution in EvolutionManager.Instance.ToList())
+            {
+                var clip = Prefab("PetClip", typeof(GAFMovieClip));
+                foreach (SkinType skin in Enum.GetValues(typeof(SkinType)))
+                    Child(Child(Child(clip, AnimationResourceLibrary.GetClipInstanceNameBySkinType(skin)), "Part"), "Bone");
+                Resources.Register("flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
+                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip);
             }
         }
     }

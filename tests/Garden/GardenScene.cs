@@ -114,22 +114,6 @@ public abstract class GardenScene : EvoScene
         return dialog;
     }
 
-    /// <summary>
-    /// Steps frames until done holds, giving the server's answers (worker threads) real time to
-    /// come back.
-    /// </summary>
-    protected static bool Until(Func<bool> done)
-    {
-        for (int i = 0; i < 1000; i++)
-        {
-            if (done())
-                return true;
-            FrameDriver.Step();
-            System.Threading.Thread.Sleep(2);
-        }
-        return done();
-    }
-
     protected static GardenListItem[] Listed(GardenDialog dialog)
     {
         return dialog.List.List.GetComponentsInChildren<GardenListItem>();
@@ -179,6 +163,6 @@ public abstract class GardenScene : EvoScene
     {
         var done = false;
         GardenMissionManager.Instance.Refresh(() => done = true);
-        Until(() => done);
+        WaitFor(() => done);
     }
 }

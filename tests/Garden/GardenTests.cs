@@ -14,7 +14,7 @@ public class GardenTests : GardenScene
         var second = HatchedPet(server, "Beta", 2, 1);
         var dialog = OpenGarden();
 
-        Assert.True(Until(() => Listed(dialog).Length == 2));
+        Assert.True(WaitFor(() => Listed(dialog).Length == 2));
         Assert.Equal(new[] { first, second }.OrderBy(u => u), Listed(dialog).Select(i => i.Pet.Uid).OrderBy(u => u));
         var mru = dialog.Pet.Mru;
         Select(dialog, first);
@@ -24,7 +24,7 @@ public class GardenTests : GardenScene
         Tab(dialog, true);
         Assert.True(mru.Actions.activeSelf);
         mru.Actions.GetComponentsInChildren<GardenMissionButton>().Single(b => b.Type == GardenMissionType.H6).GetComponent<Button>().onClick.Invoke();
-        Assert.True(Until(() => mru.Timers.gameObject.activeSelf));
+        Assert.True(WaitFor(() => mru.Timers.gameObject.activeSelf));
         Assert.Equal("H6", (string)MissionOnServer(server, first)["type"]);
 
         // The garden is full: the second pet is offered a slot, 25 gems per slot owned plus one.
@@ -43,7 +43,7 @@ public class GardenTests : GardenScene
         Assert.True(mru.Timers.gameObject.activeSelf);
         mru.Timers.DeleteBtn.onClick.Invoke();
         Answer("YES");
-        Assert.True(Until(() => mru.Actions.activeSelf));
+        Assert.True(WaitFor(() => mru.Actions.activeSelf));
         Assert.Null(MissionOnServer(server, first));
         Assert.Empty(GardenMissionManager.Instance.Missions());
     }
@@ -57,11 +57,11 @@ public class GardenTests : GardenScene
         badge.Text = Child(badge.gameObject, "Count", typeof(Text)).GetComponent<Text>();
         badge.gameObject.SetActive(true);
         var dialog = OpenGarden();
-        Assert.True(Until(() => Listed(dialog).Length == 1));
+        Assert.True(WaitFor(() => Listed(dialog).Length == 1));
         var mru = dialog.Pet.Mru;
         Tab(dialog, true);
         mru.Actions.GetComponentsInChildren<GardenMissionButton>().Single(b => b.Type == GardenMissionType.H2).GetComponent<Button>().onClick.Invoke();
-        Assert.True(Until(() => mru.Timers.gameObject.activeSelf));
+        Assert.True(WaitFor(() => mru.Timers.gameObject.activeSelf));
 
         FrameDriver.Step();
         // No ad to watch: the speed-up is not offered.
@@ -87,7 +87,7 @@ public class GardenTests : GardenScene
         mru.Gift.OnPointerClick(null);
         mru.Gift.OnPointerClick(null);
         GiftListDialog gifts = null;
-        Assert.True(Until(() => (gifts = UnityEngine.Object.FindObjectOfType<GiftListDialog>()) != null));
+        Assert.True(WaitFor(() => (gifts = UnityEngine.Object.FindObjectOfType<GiftListDialog>()) != null));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GiftListDialog>());
         Assert.Null(MissionOnServer(server, pet));
         var rows = gifts.GetComponentsInChildren<GiftListItem>().ToDictionary(r => r.Item.ItemId, r => r.Qty);

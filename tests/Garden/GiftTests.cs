@@ -52,7 +52,7 @@ public class GiftTests : GardenScene
         GiftOnServer(server, (Middle, 1));
         var done = false;
         GiftRequestManager.Instance.Refresh(() => done = true);
-        Assert.True(Until(() => done));
+        Assert.True(WaitFor(() => done));
         Assert.Equal(2, GiftRequestManager.Instance.GameActions().Count);
 
         var panel = OpenGifts();

@@ -164,7 +164,7 @@ public class ShooterTests : ArcadeScene
         Assert.Equal(-3.5f, Pet.transform.position.y, 3);
 
         // A kill scores 10 times the combo, which the kill raises first.
-        var seen = new HashSet<ShooterMonster>();
+        var seen = new HashSet<ShooterMonster>(ReferenceEqualityComparer.Instance);
         System.Action track = () => seen.UnionWith(Object.FindObjectsOfType<ShooterMonster>());
         Assert.True(Play(() => common.Score > 0, 400, track));
         Assert.Equal(20f, common.Score);
@@ -183,8 +183,9 @@ public class ShooterTests : ArcadeScene
         var escorts = Object.FindObjectsOfType<ShooterMonster>().Where(m => m.IsInvulnerable).ToList();
         Assert.Equal(2, escorts.Count);
         Assert.True(Play(() => !bossMonster.IsAlive(), 600));
-        float score = common.Score;
-        Assert.False(Play(() => false, 45));
+        float score = common.Score, squash = 1;
+        Assert.False(Play(() => false, 45, () => squash = Mathf.Min(squash, escorts.Min(e => e.Shield.transform.localScale.x))));
+        Assert.True(squash < 1);
         Assert.All(escorts, e => Assert.True(e != null && e.IsAlive()));
         Assert.True(Play(() => bossMonster == null, 100));
         Assert.All(escorts, e => Assert.True(e == null));

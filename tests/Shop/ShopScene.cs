@@ -32,6 +32,9 @@ public abstract class ShopScene : EngineTest
         Directory.CreateDirectory(saves);
         Application.persistentDataPath = saves;
         ConnectionType.Instance.Type = ConnectionType.CType.Offline;
+        // A save that an earlier test left in flight may come back refused (401): the game then
+        // turns saving off, as for an expired session.
+        SaveManager.Instance.SaveEnabled = true;
         User.Instance.Reset();
         Inventory.Instance.Initialize(new List<SerializedItem>());
 
@@ -124,22 +127,6 @@ public abstract class ShopScene : EngineTest
         BaseShopArticleSelected card = null;
         FrameDriver.RunUntil(() => (card = Object.FindObjectsOfType<BaseShopArticleSelected>().FirstOrDefault(c => c.Item == item)) != null, 30);
         return card;
-    }
-
-    /// <summary>
-    /// Frames go on while a server answers: each frame waits a little real time.
-    /// </summary>
-    protected static bool WaitFor(Func<bool> done, int seconds = 10)
-    {
-        var end = DateTime.Now.AddSeconds(seconds);
-        while (DateTime.Now < end)
-        {
-            FrameDriver.Step();
-            if (done())
-                return true;
-            Thread.Sleep(5);
-        }
-        return false;
     }
 
     protected static void Click(Button button)

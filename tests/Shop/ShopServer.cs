@@ -58,6 +58,7 @@ public sealed class ShopServer : IDisposable
                 {
                     ReferenceGameaction = new ShopReferenceGameaction
                     {
+                        GameId = GameId,
                         Definition = new GameActionsDefinition
                         {
                             Actions = new List<GameActionsActionsMeta> { new GameActionsActionsMeta { ItemId = itemId, Quantity = 1 } }
@@ -66,10 +67,8 @@ public sealed class ShopServer : IDisposable
                 }
             }
         };
-        var json = JObject.FromObject(article);
-        json["references"][0]["referenceGameaction"]["gameId"] = GameId;
         lock (Stub.State)
-            Stub.State.Articles.Add(json);
+            Stub.State.Articles.Add(JObject.FromObject(article));
     }
 
     public List<JObject> Orders()

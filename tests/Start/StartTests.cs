@@ -71,7 +71,7 @@ public class StartTests : EngineTest, IDisposable
             Assert.Equal(T("AccountCreateTitle"), box.Message.text);
             box.InputLayout.GetComponentInChildren<InputField>().text = "Momo";
             Press(box, "OK");
-            Assert.True(Until(() => Scene() == SceneHandler.Tutorial));
+            Assert.True(WaitFor(() => Scene() == SceneHandler.Tutorial));
         }
         finally
         {
@@ -92,13 +92,13 @@ public class StartTests : EngineTest, IDisposable
 
         login.CreateGuestButton.onClick.Invoke();
         CGUProvider terms = null;
-        Assert.True(Until(() => (terms = Object.FindObjectOfType<CGUProvider>()) != null && terms.Content.text != ""));
+        Assert.True(WaitFor(() => (terms = Object.FindObjectOfType<CGUProvider>()) != null && terms.Content.text != ""));
         Assert.Equal((string) _server.State.TermsOfUse["content"], terms.Content.text);
         terms.AcceptButton.onClick.Invoke();
         var box = NextBox(null);
         Assert.Equal(T("LinkWarningMessage"), box.Message.text);
         Press(box, "OK");
-        Assert.True(Until(() => Scene() == SceneHandler.Tutorial));
+        Assert.True(WaitFor(() => Scene() == SceneHandler.Tutorial));
 
         var guest = _server.State.Platform.Values.Single();
         Assert.True(guest.Guest);
@@ -109,7 +109,7 @@ public class StartTests : EngineTest, IDisposable
         // Next launch: the stored guest key is refreshed and the game goes on without the login screen.
         Relaunch();
         StartScene.Open();
-        Assert.True(Until(() => Scene() != StartScene.Name));
+        Assert.True(WaitFor(() => Scene() != StartScene.Name));
         Assert.Equal(SceneHandler.Tutorial, Scene());
         Assert.NotEqual(key, PlayerPrefs.GetString(LoginGlobal.PrefPelnerixGuestApiKey));
         Assert.Equal(ConnectionType.CType.Online, ConnectionType.Instance.Type);
@@ -157,7 +157,7 @@ public class StartTests : EngineTest, IDisposable
 
         login.PelnerixPassword.text = "secret";
         login.PelnerixConnectButton.onClick.Invoke();
-        Assert.True(Until(() => Scene() == SceneHandler.Tutorial));
+        Assert.True(WaitFor(() => Scene() == SceneHandler.Tutorial));
         Assert.NotEmpty(PlayerPrefs.GetString(LoginGlobal.PrefPelnerixAccountApikey));
     }
 
@@ -171,7 +171,7 @@ public class StartTests : EngineTest, IDisposable
         SceneHandler.Load(SceneHandler.Main);
         FrameDriver.Step();
         SceneHandler.Load(SceneHandler.Garden);
-        Assert.True(Until(() =>
+        Assert.True(WaitFor(() =>
         {
             if (scenes.LastOrDefault() != Scene()) scenes.Add(Scene());
             return !SceneHandler.LoadingScene;
@@ -179,7 +179,7 @@ public class StartTests : EngineTest, IDisposable
         Assert.Equal(new[] { "", SceneHandler.Loading, SceneHandler.Main }, scenes);
 
         SceneHandler.Load(SceneHandler.Garden);
-        Assert.True(Until(() => !SceneHandler.LoadingScene));
+        Assert.True(WaitFor(() => !SceneHandler.LoadingScene));
         Assert.Equal(SceneHandler.Garden, Scene());
     }
 
@@ -208,7 +208,7 @@ public class StartTests : EngineTest, IDisposable
     private static void LaunchToLogin()
     {
         StartScene.Open();
-        Assert.True(Until(() => Scene() != StartScene.Name));
+        Assert.True(WaitFor(() => Scene() != StartScene.Name));
         Assert.Equal(SceneHandler.Login, Scene());
     }
 
@@ -222,24 +222,11 @@ public class StartTests : EngineTest, IDisposable
         return TranslationBase.Instance.GetTranslationFor(key);
     }
 
-    /// <summary>Frames at a real pace (answers from the network come in on other threads) until done.</summary>
-    private static bool Until(Func<bool> done, int seconds = 30)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done())
-        {
-            if (DateTime.UtcNow > end) return false;
-            FrameDriver.Step();
-            Thread.Sleep(2);
-        }
-        return true;
-    }
-
     /// <summary>The box that comes after the given one has gone.</summary>
     private static UiMessageBoxController NextBox(UiMessageBoxController previous)
     {
         UiMessageBoxController box = null;
-        Assert.True(Until(() => previous == null && (box = Object.FindObjectOfType<UiMessageBoxController>()) != null));
+        Assert.True(WaitFor(() => previous == null && (box = Object.FindObjectOfType<UiMessageBoxController>()) != null));
         return box;
     }
 

@@ -235,7 +235,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Stops the tween for good (OnKill fires); with <paramref name="complete"/> it first goes to its end.</summary>
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (!active) return;
             if (complete) CompleteNow();

@@ -102,6 +102,12 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Stops the tween for good (OnKill fires); with <paramref name="complete"/> it first goes to its end. A null tween is ignored.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null) t.KillTween(complete);
+        }
+
         /// <summary>Back to the start (values too) and plays again.</summary>
         public static void Restart(this Tween t, bool includeDelay = true)
         {

@@ -18,14 +18,16 @@ namespace UnityEngine
                 Uri uri;
                 if (Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile)
                 {
-                    if (!System.IO.File.Exists(uri.LocalPath))
+                    // "file:///" + an absolute path ("file:////tmp/x") reads as a UNC path whose host is the first folder.
+                    string path = uri.IsUnc && System.IO.Path.DirectorySeparatorChar == '/' ? "/" + uri.Host + Uri.UnescapeDataString(uri.AbsolutePath) : uri.LocalPath;
+                    if (!System.IO.File.Exists(path))
                     {
-                        error = "Couldn't open file " + uri.LocalPath;
+                        error = "Couldn't open file " + path;
                         return new byte[0];
                     }
                     status = 200;
                     error = null;
-                    return System.IO.File.ReadAllBytes(uri.LocalPath);
+                    return System.IO.File.ReadAllBytes(path);
                 }
                 using (HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Get, url))
                 using (HttpResponseMessage resp = s_Client.Send(req))

@@ -8,6 +8,9 @@ namespace Com.Pelnerix.Haapi.Swagger.Model {
   [DataContract]
   public class ShopReferenceGameaction {
     public ShopReferenceGameaction() {}
+    [DataMember(Name="gameId", EmitDefaultValue=false)]
+    [JsonProperty(PropertyName = "gameId")]
+    public long? GameId { get; set; }
     [DataMember(Name="definition", EmitDefaultValue=false)]
     [JsonProperty(PropertyName = "definition")]
     public GameActionsDefinition Definition { get; set; }

@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class EvolutionTests : EvoScene
+{
+    /// <summary>
+    /// The main scene around the saved pet: the pet with its clip, the overlay's frost effect, the
+    /// desire bubble, the tutorial dialogs and the scene's controller with its evolution particles.
+    /// </summary>
+    private static void OpenMainScene(PetData saved)
+    {
+        MainSceneParts(saved.DrarovioTypeId);
+        PetClipsWithBones();
+        GameHandler.Instance.SetPetData(saved);
+        new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<Pelnerix.OMG.Audio.AudioManager>();
+        var tutos = Inactive("Tutos").AddComponent<Tutos>();
+        tutos.TutoPrefab = Wire(Prefab("TutoDialog").AddComponent<UiTutoController>());
+        tutos.gameObject.SetActive(true);
+        Make<ShopPackManager>();
+
+        var overlay = Inactive("InGameUI").AddComponent<InGameUIController>();
+        overlay.FrostEffect = Child(overlay.gameObject, "Frost").AddComponent<FrostEffect>();
+        var pet = Inactive("Pet").AddComponent<Pet>();
+        pet.InGameUiController = overlay;
+        pet.PetAnimationHandler = Child(pet.gameObject, "Animation").AddComponent<PetAnimationHandler>();
+        var desire = Inactive("Desire");
+        Wire(desire.AddComponent<PetDesireManager>()).DesireParticleSystem = Child(desire, "Particles").AddComponent<ParticleSystem>();
+        new GameObject("PetFxParent");
+        var main = Inactive("MainScene").AddComponent<MainScene>();
+        main.ShopWarning = Wire(Child(main.gameObject, "ShopWarning").AddComponent<ShopTimerWarning>());
+        main.EvolutionParticleSystem = Prefab("EvolutionFx", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        main.CrossPromoSplashScreenPrfab = Prefab("CrossPromo");
+
+        foreach (var root in new Component[] { pet, desire.transform, main })
+            root.gameObject.SetActive(true);
+    }
+
+    [Theory]
+    [InlineData(AgeType.BABY, EvolutionType.None, 40f, 0f, AgeType.CHILD, EvolutionType.Gorgeous)]
+    [InlineData(AgeType.CHILD, EvolutionType.Gorgeous, 0f, 40f, AgeType.ADULT, EvolutionType.Evil)]
+    public void FullGaugeEvolvesToTheNextEvolutionOfItsLeaningWhichJoinsTheCollection(
+        AgeType age, EvolutionType type, float beauty, float malice, AgeType nextAge, EvolutionType nextType)
+    {
+        var saved = new PetData
+        {
+            Uid = "pet", Name = "Pet", DrarovioTypeId = 1, Age = (int)age, EvolutionTypeId = (int)type, StartDate = DateTime.Now,
+            Health = 100, Happiness = 80, Hungriness = 80, Energy = 80, Beauty = beauty, Malice = malice
+        };
+        saved.Evolution = PetSettingsHandler.Instance.PetSettings.DEFAULT_MAX_VALUE;
+        OpenMainScene(saved);
+
+        Assert.True(FrameDriver.RunUntil(() => saved.Age == (int)nextAge, 90));
+        Assert.Equal((int)nextType, saved.EvolutionTypeId);
+        Assert.Equal(EvolutionManager.Instance.GetEvolution((int)nextAge, (int)nextType), GameHandler.Instance.PetDataController.CurrentLocalEvolution);
+        Assert.Equal(0f, saved.Evolution);
+        Assert.Contains(new CollectionEvolutionEntry { Evolution = (int)nextType, Age = (int)nextAge }, User.Instance.CollectionEvolutionEntries[1]);
+        Assert.Equal((int)nextAge, LocalSaveManager.LoadPet().Age);
+    }
+
+    [Fact]
+    public void MaturePetGoesNoFurtherOnItsOwn()
+    {
+        var saved = new PetData
+        {
+            Uid = "pet", Name = "Pet", DrarovioTypeId = 1, Age = (int)AgeType.MATURE, EvolutionTypeId = (int)EvolutionType.Fat,
+            StartDate = DateTime.Now, Health = 100, Happiness = 80, Hungriness = 80, Energy = 80, Malice = 40
+        };
+        saved.Evolution = PetSettingsHandler.Instance.PetSettings.DEFAULT_MAX_VALUE;
+        OpenMainScene(saved);
+
+        FrameDriver.Run(60);
+        Assert.Equal((int)AgeType.MATURE, saved.Age);
+        Assert.Equal((int)EvolutionType.Fat, saved.EvolutionTypeId);
+        Assert.False(User.Instance.CollectionEvolutionEntries.ContainsKey(1));
+    }
+}
