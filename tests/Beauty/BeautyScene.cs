@@ -86,6 +86,7 @@ public abstract class BeautyScene : EvoScene, IDisposable
     protected static PetData Player(EvoServer server)
     {
         MainSceneParts(1);
+        PetClipsWithBones();
         Make<AdManager>();
         User.Instance.Uid = server.Player;
         User.Instance.Name = "player";

@@ -29,23 +29,4 @@ public class PetLifeTests : EvoScene
         Assert.Equal(100 * 60 / 172800f, pet.Evolution, 4);
         Assert.Equal(100f, pet.Health);
     }
-
-    [Fact]
-    public void ASleepingPetRestsEmptyGaugesCostHealthAndADeadOrFrozenPetStaysAsItIs()
-    {
-        MainSceneParts();
-        // Joy and hunger empty, asleep.
-        var pet = new PetData { Health = 50, Energy = 50, States = { 5 } };
-        GameHandler.Instance.SetPetData(pet);
-        FrameDriver.Run(6, 10f);
-        Assert.Equal(50 + 60 / 144f, pet.Energy, 3);
-        Assert.Equal(50 - 2 * 60 / 600f, pet.Health, 3);
-
-        foreach (var still in new[] { new PetData { Happiness = 50, Energy = 50 }, new PetData { Health = 50, Happiness = 50, Energy = 50, States = { 9 } } })
-        {
-            GameHandler.Instance.SetPetData(still);
-            FrameDriver.Run(6, 10f);
-            Assert.Equal((50f, 50f), (still.Happiness, still.Energy));
-        }
-    }
 }

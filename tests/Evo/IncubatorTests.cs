@@ -57,9 +57,9 @@ public class IncubatorTests : EvoScene
         using var server = new EvoServer();
         Inventory.Instance.AddItem(SlotItem, 1);
         var screen = OpenScreen(server);
-        Assert.True(WaitFor(() => screen.PriceText.text == "x 1"));
+        // No incubator yet: only the editor tab can be used.
+        Assert.True(WaitFor(() => screen.PriceText.text == "x 1" && !screen.IncubatorButton.GetComponent<Button>().interactable));
         Assert.True(screen.EditorParent.activeSelf);
-        Assert.False(screen.IncubatorButton.GetComponent<Button>().interactable);
 
         _breeds.Single(b => b.PetType == NetworkDrarovioType.CHACHA).GetComponent<Button>().onClick.Invoke();
         _evolutions.Single(b => b.EvolutionType == EvolutionType.Evil).GetComponent<Button>().onClick.Invoke();

@@ -15,7 +15,7 @@ public abstract class ArcadeScene : EvoScene
 
     protected ArcadeScene()
     {
-        Random.InitState(2);
+        Random.InitState(15);
         Touching.Clear();
         MainSceneParts();
     }

@@ -35,6 +35,7 @@ public class OnlineTests : EvoScene, IDisposable
         Environment.SetEnvironmentVariable("API_HOST", "http://127.0.0.1:" + port);
         ConnectionType.Instance.Type = ConnectionType.CType.Online;
         DofusPetsApi.Instance.BadVersion = false;
+        // The kept GameHandler of the start; its Awake brings MainThread.
         Make<GameHandler>();
     }
 
@@ -112,17 +113,18 @@ public class OnlineTests : EvoScene, IDisposable
         }
         DofusPetsApi.Instance.ApiClient.DefaultHeader["Authorization"] = "Bearer " + session;
 
-        ApiException wrongPassword = null, unknownFriend = null;
+        // A refusal of the API (601) and an HTTP error (404) take the builder's two error paths.
+        ApiException wrongPassword = null, unknownPet = null;
         var answered = false;
         PelnerixApi.Instance.CreateApiKey("momo", "wrong").OnSuccess(r => answered = true).OnError(e => wrongPassword = Seen(e)).Call();
-        DofusPetsApi.Instance.FriendInvite(4242).OnSuccess(() => answered = true).OnError(e => unknownFriend = Seen(e)).Call();
-        Assert.True(WaitFor(() => wrongPassword != null && unknownFriend != null));
+        DofusPetsApi.Instance.DrarovioGetById("nope").OnSuccess(r => answered = true).OnError(e => unknownPet = Seen(e)).Call();
+        Assert.True(WaitFor(() => wrongPassword != null && unknownPet != null));
 
         Assert.False(answered);
         Assert.Equal(601, wrongPassword.ErrorCode);
         Assert.Contains("FAILED", wrongPassword.ErrorContent.ToString());
-        Assert.Equal(602, unknownFriend.ErrorCode);
-        Assert.Contains("UNKNOWN_ACCOUNT", unknownFriend.ErrorContent.ToString());
+        Assert.Equal(404, unknownPet.ErrorCode);
+        Assert.Contains("UNKNOWN_PET", unknownPet.ErrorContent.ToString());
         Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, _callbackThreads.Distinct());
     }
 

@@ -135,8 +135,8 @@ namespace UnityEngine
             t.m_Children.AddRange(old.m_Children);
             foreach (Transform ch in t.m_Children) ch.m_Parent = t;
             old.m_Children.Clear();
-            old.m_Destroyed = true;
             m_Components[m_Components.IndexOf(old)] = t;
+            old.m_Destroyed = true;
             m_Transform = t;
         }
 
