@@ -15,7 +15,7 @@ public abstract class ArcadeScene : EvoScene
 
     protected ArcadeScene()
     {
-        Random.InitState(15);
+        Random.InitState(2);
         Touching.Clear();
         MainSceneParts();
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: JsonUtility, RemoteSettings, UnityEngine.Assertions, UnityEngine.SocialPlatforms and AndroidJavaClass (no Java here: calls are logged). Not the real engine (see README.md).
+// Stand-in for the Unity engine: JsonUtility, RemoteSettings, UnityEngine.Assertions, UnityEngine.SocialPlatforms and AndroidJavaClass (no Java here: calls are logged and recorded until FrameDriver.Reset). Not the real engine (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -65,6 +65,14 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
+        /// <summary>The static calls made since the last FrameDriver.Reset, in order: "class.method" and the arguments.</summary>
+        public static readonly List<KeyValuePair<string, object[]>> StaticCalls = new List<KeyValuePair<string, object[]>>();
+
+        static AndroidJavaObject()
+        {
+            FrameDriver.ResetDone += () => { lock (StaticCalls) StaticCalls.Clear(); };
+        }
+
         protected readonly string m_ClassName;
 
         public AndroidJavaObject(string className, params object[] args)
@@ -80,6 +88,7 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args)
         {
             Debug.Log("[AndroidJava] " + m_ClassName + "." + methodName + " (no Java here)");
+            lock (StaticCalls) StaticCalls.Add(new KeyValuePair<string, object[]>(m_ClassName + "." + methodName, args));
         }
 
         public void Dispose() { }
