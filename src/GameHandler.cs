@@ -236,12 +236,14 @@ public class GameHandler : MonoBehaviour
     // Mini-games -------------------------------------
 
     /// <summary>
-    /// Keeps the game and level for the mini-game scene, then loads it.
+    /// Keeps the game and level for the mini-game scene, activates the game's achievements (the end
+    /// dialog deactivates them), then loads it.
     /// </summary>
     public void SelectMiniGame(int gameId, int level)
     {
         CurrentMiniGameId = gameId;
         MiniGameLevel = level;
+        MiniGameLibrary.Instance.GetMiniGameView(gameId).ActivateAchievements();
         SceneHandler.Load(MiniGameLibrary.Instance.GetMiniGameView(gameId).SceneName);
     }
 

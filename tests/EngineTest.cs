@@ -1,10 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>Base of the tests: each starts in an empty stand-in world.</summary>
 public abstract class EngineTest : IDisposable
 {
+    private static int _prefabs;
+
     protected EngineTest()
     {
         FrameDriver.Reset();
@@ -36,5 +44,100 @@ public abstract class EngineTest : IDisposable
     protected static T Make<T>(string name = null) where T : Component
     {
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A prefab: out of the scene, its scripts wake only in the copies Instantiate makes.
+    /// </summary>
+    protected static GameObject Prefab(string name, params Type[] components)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        Resources.Register("TestPrefabs/" + name + ++_prefabs, go);
+        foreach (var type in components)
+            go.AddComponent(type);
+        return go;
+    }
+
+    /// <summary>
+    /// A scene object that wakes once activated, after its fields are wired.
+    /// </summary>
+    protected static GameObject Inactive(string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        return go;
+    }
+
+    protected static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        foreach (var type in components)
+            go.AddComponent(type);
+        return go;
+    }
+
+    /// <summary>
+    /// Gives each unset UI field of the component (image, text, button, toggle, slider, input,
+    /// rect or plain object) a blank child of its own, as the prefab does.
+    /// </summary>
+    protected static T Wire<T>(T component) where T : Component
+    {
+        foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (!ReferenceEquals(field.GetValue(component), null))
+                continue;
+            var type = field.FieldType;
+            if (type == typeof(GameObject))
+                field.SetValue(component, Child(component.gameObject, field.Name));
+            else if (type == typeof(RectTransform))
+                field.SetValue(component, Child(component.gameObject, field.Name).transform);
+            else if (type == typeof(Button) || type == typeof(Toggle))
+                field.SetValue(component, Child(component.gameObject, field.Name, typeof(Image), type).GetComponent(type));
+            else if (type == typeof(Image) || type == typeof(Text) || type == typeof(Slider) || type == typeof(InputField))
+                field.SetValue(component, Child(component.gameObject, field.Name, type).GetComponent(type));
+        }
+        return component;
+    }
+
+    /// <summary>
+    /// A new account, offline, saving into this folder (emptied) of the temp folder.
+    /// </summary>
+    protected static void NewAccount(string folder)
+    {
+        var saves = Path.Combine(Path.GetTempPath(), folder);
+        if (Directory.Exists(saves))
+            Directory.Delete(saves, true);
+        Directory.CreateDirectory(saves);
+        Application.persistentDataPath = saves;
+        ConnectionType.Instance.Type = ConnectionType.CType.Offline;
+        // A save that an earlier test left in flight may come back refused (401): the game then
+        // turns saving off, as for an expired session.
+        SaveManager.Instance.SaveEnabled = true;
+        User.Instance.Reset();
+    }
+
+    /// <summary>
+    /// The main scene's game handler with the player's pet of this breed, and the message boxes.
+    /// </summary>
+    protected static void GameHandlerAndMessageBoxes(int breed = 0)
+    {
+        var handler = Inactive("GameHandler").AddComponent<GameHandler>();
+        handler.GenericLoadingCanvas = Prefab("LoadingCanvas");
+        handler.gameObject.SetActive(true);
+        // A pet with no health: its life does not step while the screens are tested.
+        handler.SetPetData(new PetData { Uid = "pet", Name = "Pet", DrarovioTypeId = breed });
+
+        var boxes = Inactive("MessageBox2").AddComponent<MessageBox2>();
+        var box = Wire(Prefab("MessageBox", typeof(Canvas)).AddComponent<UiMessageBoxController>());
+        box.ButtonLayout = Child(box.gameObject, "Buttons", typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>();
+        Child(box.Button.gameObject, "Label", typeof(Text));
+        boxes.MessageBoxPrefab = box;
+        boxes.gameObject.SetActive(true);
+    }
+
+    protected static List<string> MessageBoxTexts()
+    {
+        return Object.FindObjectsOfType<UiMessageBoxController>().Select(b => b.Message.text).ToList();
     }
 }

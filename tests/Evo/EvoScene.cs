@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -23,14 +20,7 @@ public abstract class EvoScene : EngineTest
     protected EvoScene()
     {
         // One folder per test run: runs side by side must not share their saves.
-        var saves = Path.Combine(Path.GetTempPath(), "evo-tests-" + Environment.ProcessId);
-        if (Directory.Exists(saves))
-            Directory.Delete(saves, true);
-        Directory.CreateDirectory(saves);
-        Application.persistentDataPath = saves;
-        ConnectionType.Instance.Type = ConnectionType.CType.Offline;
-        SaveManager.Instance.SaveEnabled = true;
-        User.Instance.Reset();
+        NewAccount("evo-tests-" + Environment.ProcessId);
 
         Make<TranslationBase>();
         Make<PetSettingsHandler>();
@@ -65,33 +55,12 @@ public abstract class EvoScene : EngineTest
     /// </summary>
     protected static void MainSceneParts(int breed = 0)
     {
-        var handler = Inactive("GameHandler").AddComponent<GameHandler>();
-        handler.GenericLoadingCanvas = Prefab("LoadingCanvas");
-        handler.gameObject.SetActive(true);
-        // A pet with no health: its life does not step while the screens are tested.
-        handler.SetPetData(new PetData { Uid = "pet", Name = "Pet", DrarovioTypeId = breed });
-
-        var boxes = Inactive("MessageBox2").AddComponent<MessageBox2>();
-        var box = Wire(Prefab("MessageBox", typeof(Canvas)).AddComponent<UiMessageBoxController>());
-        box.ButtonLayout = Child(box.gameObject, "Buttons", typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>();
-        Child(box.Button.gameObject, "Label", typeof(Text));
-        boxes.MessageBoxPrefab = box;
-        boxes.gameObject.SetActive(true);
+        GameHandlerAndMessageBoxes(breed);
 
         Make<PetGestures>();
 
         // The clip of every breed and evolution (the library keeps what it loaded before).
-        AnimationResourceLibrary.Instance.PetAnimations.Clear();
-        for (int i = 0; i < 4; i++)
-        {
-            var petType = PetTypeManager.Instance.GetDrarovioType(i);
-            foreach (var evolution in EvolutionManager.Instance.ToList())
-            {
-                var path = "flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
-                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName);
-                Resources.Register(path, Prefab("Clip", typeof(GAFMovieClip)));
-            }
-        }
+        PetClips(() => Prefab("Clip", typeof(GAFMovieClip)));
     }
 
     /// <summary>
@@ -100,18 +69,27 @@ public abstract class EvoScene : EngineTest
     /// </summary>
     protected static void PetClipsWithBones()
     {
+        PetClips(() =>
+        {
+            var clip = Prefab("PetClip", typeof(GAFMovieClip));
+            foreach (SkinType skin in Enum.GetValues(typeof(SkinType)))
+                Child(Child(Child(clip, AnimationResourceLibrary.GetClipInstanceNameBySkinType(skin)), "Part"), "Bone");
+            return clip;
+        });
+    }
+
+    /// <summary>
+    /// Registers a clip that clip makes at the path of every breed and evolution.
+    /// </summary>
+    private static void PetClips(Func<GameObject> clip)
+    {
         AnimationResourceLibrary.Instance.PetAnimations.Clear();
         for (int i = 0; i < 4; i++)
         {
             var petType = PetTypeManager.Instance.GetDrarovioType(i);
             foreach (var evolution in EvolutionManager.Instance.ToList())
-            {
-                var clip = Prefab("PetClip", typeof(GAFMovieClip));
-                foreach (SkinType skin in Enum.GetValues(typeof(SkinType)))
-                    Child(Child(Child(clip, AnimationResourceLibrary.GetClipInstanceNameBySkinType(skin)), "Part"), "Bone");
                 Resources.Register("flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
-                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip);
-            }
+                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip());
         }
     }
 
@@ -148,64 +126,5 @@ public abstract class EvoScene : EngineTest
     {
         JsonConvert.PopulateObject(data.ToString(), target);
         return target;
-    }
-
-    /// <summary>
-    /// A prefab: out of the scene, its scripts wake only in the copies Instantiate makes.
-    /// </summary>
-    protected static GameObject Prefab(string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        Resources.Register("EvoTests/" + name + ++_prefabs, go);
-        foreach (var type in components)
-            go.AddComponent(type);
-        return go;
-    }
-
-    /// <summary>
-    /// A scene object that wakes once activated, after its fields are wired.
-    /// </summary>
-    protected static GameObject Inactive(string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
-        return go;
-    }
-
-    protected static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        foreach (var type in components)
-            go.AddComponent(type);
-        return go;
-    }
-
-    /// <summary>
-    /// Gives each unset UI field of the component (image, text, button, toggle, slider, input,
-    /// rect or plain object) a blank child of its own, as the prefab does.
-    /// </summary>
-    protected static T Wire<T>(T component) where T : Component
-    {
-        foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (!ReferenceEquals(field.GetValue(component), null))
-                continue;
-            var type = field.FieldType;
-            if (type == typeof(GameObject))
-                field.SetValue(component, Child(component.gameObject, field.Name));
-            else if (type == typeof(RectTransform))
-                field.SetValue(component, Child(component.gameObject, field.Name).transform);
-            else if (type == typeof(Button) || type == typeof(Toggle))
-                field.SetValue(component, Child(component.gameObject, field.Name, typeof(Image), type).GetComponent(type));
-            else if (type == typeof(Image) || type == typeof(Text) || type == typeof(Slider) || type == typeof(InputField))
-                field.SetValue(component, Child(component.gameObject, field.Name, type).GetComponent(type));
-        }
-        return component;
-    }
-
-    protected static List<string> MessageBoxTexts()
-    {
-        return Object.FindObjectsOfType<UiMessageBoxController>().Select(b => b.Message.text).ToList();
     }
 }

@@ -65,35 +65,12 @@ public class FriendsVersusTests : FriendsScene
     }
 
     /// <summary>
-    /// The Whack-a-mole scene the versus loads: its handler, UI and a board of nine holes with
-    /// their moles.
+    /// The Whack-a-mole scene the versus loads, once loaded, with the parts of its end dialog prefab.
     /// </summary>
     private static void WhacAMoleScene()
     {
         Assert.True(Until(() => SceneManager.GetActiveScene().name == "Scenes/MiniGames/WhacAMole" && !SceneHandler.LoadingScene));
-        var go = Inactive("WamGameHandler");
-        var handler = go.AddComponent<WamGameHandler>();
-        handler.CoinPrefab = Prefab("Coin", typeof(SpriteRenderer));
-        handler.FXMoleHitted = Prefab("MissFX");
-        handler.Flash = Child(go, "Flash");
-        handler.EndPanel = Wire(Child(go, "EndPanel").AddComponent<EndGameRoot>());
-        Wire(Child(go, "UI").AddComponent<WamUiController>());
-        handler.Board = Child(go, "Board").AddComponent<WamBoard>();
-        handler.Board.Holes = new List<Hole>();
-        for (int i = 0; i < 9; i++)
-        {
-            var holeGo = Child(handler.Board.gameObject, "Hole" + i, typeof(BoxCollider2D));
-            holeGo.transform.localPosition = new Vector3((i % 3 - 1) * 1.5f, (i / 3 - 1) * 1.5f, 0);
-            var hole = holeGo.AddComponent<Hole>();
-            hole.MyMole = Child(holeGo, "Mole").AddComponent<Mole>();
-            hole.MyMole.Render = Child(hole.MyMole.gameObject, "Render", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hole.MyMole.Bomb = Child(hole.MyMole.gameObject, "Bomb", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hole.MyMole.FXBomb = Prefab("BombFX");
-            hole.MyMole.FXMoleHitted = Prefab("HitFX");
-            handler.Board.Holes.Add(hole);
-        }
-        go.SetActive(true);
-        MiniGameScene(WhacAMoleId, GameHandler.Instance.MiniGameLevel, go);
+        WamScene(GameHandler.Instance.MiniGameLevel);
 
         // The end dialog prefab's canvas, money panel, fading groups and pet.
         var end = ((GameObject)Resources.Load("Prefabs/MiniGameEndDialog")).GetComponent<MiniGameEndDialogController>();

@@ -24,19 +24,7 @@ public abstract class GardenScene : EvoScene
         Make<AdManager>();
 
         // The pet clips the garden shows, with the bones the skins hang on.
-        AnimationResourceLibrary.Instance.PetAnimations.Clear();
-        for (int breed = 0; breed < 4; breed++)
-        {
-            var petType = PetTypeManager.Instance.GetDrarovioType(breed);
-            foreach (var evolution in EvolutionManager.Instance.ToList())
-            {
-                var clip = Prefab("PetClip", typeof(GAFMovieClip));
-                foreach (SkinType skin in Enum.GetValues(typeof(SkinType)))
-                    Child(Child(Child(clip, AnimationResourceLibrary.GetClipInstanceNameBySkinType(skin)), "Part"), "Bone");
-                Resources.Register("flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
-                    + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip);
-            }
-        }
+        PetClipsWithBones();
 
         // The item catalogue asset, priced: 10 and 30 kamas, and 1 gem (weighs 40 kamas).
         Object.DestroyImmediate(ItemManager.Instance.gameObject);

@@ -53,6 +53,41 @@ public abstract class ArcadeScene : EvoScene
     }
 
     /// <summary>
+    /// The Whack-a-mole scene (game 6) at this level: handler, its UI, and a board of nine holes
+    /// (a collider each) with their moles (body and bomb sprites, hit effects).
+    /// </summary>
+    protected static WamGameHandler WamScene(int level)
+    {
+        var go = Inactive("WamGameHandler");
+        var handler = go.AddComponent<WamGameHandler>();
+        handler.CoinPrefab = Prefab("Coin", typeof(SpriteRenderer));
+        handler.FXMoleHitted = Prefab("MissFX");
+        handler.Flash = Child(go, "Flash");
+        handler.EndPanel = Wire(Child(go, "EndPanel").AddComponent<EndGameRoot>());
+        Wire(Child(go, "UI").AddComponent<WamUiController>());
+
+        handler.Board = Child(go, "Board").AddComponent<WamBoard>();
+        handler.Board.Holes = new List<Hole>();
+        for (int i = 0; i < 9; i++)
+        {
+            var holeGo = Child(handler.Board.gameObject, "Hole" + i, typeof(BoxCollider2D));
+            holeGo.transform.localPosition = new Vector3((i % 3 - 1) * 1.5f, (i / 3 - 1) * 1.5f, 0);
+            var hole = holeGo.AddComponent<Hole>();
+            var moleGo = Child(holeGo, "Mole");
+            hole.MyMole = moleGo.AddComponent<Mole>();
+            hole.MyMole.Render = Child(moleGo, "Render", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            hole.MyMole.Bomb = Child(moleGo, "Bomb", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            hole.MyMole.FXBomb = Prefab("BombFX");
+            hole.MyMole.FXMoleHitted = Prefab("HitFX");
+            handler.Board.Holes.Add(hole);
+        }
+
+        go.SetActive(true);
+        MiniGameScene(6, level, go);
+        return handler;
+    }
+
+    /// <summary>
     /// Lets the intro show, taps it away and plays until the game has started.
     /// </summary>
     protected static void TapToStart()

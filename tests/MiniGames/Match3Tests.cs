@@ -147,4 +147,40 @@ public class Match3Tests : ArcadeScene
         Assert.True(handler.IsGameOver());
         Assert.Equal(0, Moves(handler));
     }
+
+    [Fact]
+    public void ASwapMakingALineOfFourLeavesASpeedCellAndOfFiveADynamite()
+    {
+        Match3Scene(0);
+        TapToStart();
+
+        // A board without two equal neighbours, then a line broken at (3, row) whose missing
+        // piece waits just above it; the board is told of the new swap as it learns of its own.
+        void Lay(int row, Match3PieceType color, params int[] columns)
+        {
+            for (int x = 0; x < 9; x++)
+                for (int y = 0; y < 9; y++)
+                {
+                    Board.Get(x, y).PieceType = (Match3PieceType)((x + 2 * y) % 5);
+                    Board.Get(x, y).SpecialType = Match3SpecialType.NONE;
+                }
+            foreach (var x in columns)
+                Board.Get(x, row).PieceType = color;
+            Board.Get(3, row + 1).PieceType = color;
+            Board.TestIsSwappable(Board.Get(3, row));
+        }
+
+        // Four in a line: a speed cell of their colour on the cell the piece was swapped into.
+        Lay(4, Match3PieceType.BLUE, 1, 2, 4);
+        Drag((3, 5, 0, -1));
+        Assert.Equal(Match3SpecialType.SPEED_CELL, Board.Get(3, 4).SpecialType);
+        Assert.Equal(Match3PieceType.BLUE, Type(3, 4));
+        Assert.True(CommonMiniGameHandler.Instance.Score >= 40);
+
+        // Five: a dynamite.
+        Lay(1, Match3PieceType.YELLOW, 1, 2, 4, 5);
+        Drag((3, 2, 0, -1));
+        Assert.Equal(Match3SpecialType.DYNAMITE_CELL, Board.Get(3, 1).SpecialType);
+        Assert.Equal(Match3PieceType.YELLOW, Type(3, 1));
+    }
 }

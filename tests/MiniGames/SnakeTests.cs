@@ -205,4 +205,24 @@ public class SnakeTests : ArcadeScene
         Assert.True(SnakeGameHandler.Instance.IsGameOver());
         Assert.True(CommonMiniGameHandler.Instance.LevelCompletion < 1f);
     }
+
+    [Fact]
+    public void TheShieldBonusLetsTheHeadBreakOneMoleInsteadOfLosing()
+    {
+        SnakeScene(0);
+        TapToStart();
+        Assert.True(FrameDriver.RunUntil(() => Snake.gameObject.activeSelf && Snake.Head != null, 60));
+
+        // The head takes a shield bonus: invulnerable, the shield on its visual.
+        Assert.True(Play(() => Snake.IsInvulnerable(), 6000, p => p.GetComponent<SnakeBonus>() != null && p.GetComponent<SnakeBonus>().Type == SnakeBonusType.INVUL));
+        Assert.Equal(2, Snake.Head.Visual.GetComponentsInChildren<Animator>().Length);
+
+        // Into a mole: the mole dies, the shield is spent and the game goes on.
+        Assert.True(Play(() => !Snake.IsInvulnerable(), 300, p => p.GetComponent<SnakeWall>() != null));
+        var mole = Object.FindObjectsOfType<SnakeWall>().Single(w => w.X == Snake.Head.X && w.Y == Snake.Head.Y);
+        Assert.True(mole.Dying);
+        Assert.False(CommonMiniGameHandler.Instance.IsGameOver());
+        FrameDriver.Run(30);
+        Assert.False(CommonMiniGameHandler.Instance.IsGameOver());
+    }
 }

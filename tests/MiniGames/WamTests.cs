@@ -7,47 +7,10 @@ using Object = UnityEngine.Object;
 
 public class WamTests : ArcadeScene
 {
-    private const int WhacAMoleId = 6;
-
     private readonly List<Mole> _spawned = new List<Mole>();
     private readonly List<MoleType> _types = new List<MoleType>();
     private readonly List<float> _times = new List<float>();
     private readonly Dictionary<Mole, MoleState> _states = new Dictionary<Mole, MoleState>();
-
-    /// <summary>
-    /// The Whack-a-mole scene: handler, its UI, and a board of nine holes (a collider each) with
-    /// their moles (body and bomb sprites, hit effects).
-    /// </summary>
-    private static WamGameHandler WamScene(int level)
-    {
-        var go = Inactive("WamGameHandler");
-        var handler = go.AddComponent<WamGameHandler>();
-        handler.CoinPrefab = Prefab("Coin", typeof(SpriteRenderer));
-        handler.FXMoleHitted = Prefab("MissFX");
-        handler.Flash = Child(go, "Flash");
-        handler.EndPanel = Wire(Child(go, "EndPanel").AddComponent<EndGameRoot>());
-        Wire(Child(go, "UI").AddComponent<WamUiController>());
-
-        handler.Board = Child(go, "Board").AddComponent<WamBoard>();
-        handler.Board.Holes = new List<Hole>();
-        for (int i = 0; i < 9; i++)
-        {
-            var holeGo = Child(handler.Board.gameObject, "Hole" + i, typeof(BoxCollider2D));
-            holeGo.transform.localPosition = new Vector3((i % 3 - 1) * 1.5f, (i / 3 - 1) * 1.5f, 0);
-            var hole = holeGo.AddComponent<Hole>();
-            var moleGo = Child(holeGo, "Mole");
-            hole.MyMole = moleGo.AddComponent<Mole>();
-            hole.MyMole.Render = Child(moleGo, "Render", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hole.MyMole.Bomb = Child(moleGo, "Bomb", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hole.MyMole.FXBomb = Prefab("BombFX");
-            hole.MyMole.FXMoleHitted = Prefab("HitFX");
-            handler.Board.Holes.Add(hole);
-        }
-
-        go.SetActive(true);
-        MiniGameScene(WhacAMoleId, level, go);
-        return handler;
-    }
 
     /// <summary>
     /// One frame; notes each mole that started to come up, its type and when.

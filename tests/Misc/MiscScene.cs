@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using GAF.Core;
 using Pelnerix.OMG.Audio;
 using UnityEngine;
 
@@ -25,15 +23,8 @@ public abstract class MiscScene : EvoScene
         SceneHandler.LoadingScene = false;
         new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<AudioManager>();
 
-        // The pet's clip, with the bones its skins hang on.
-        var petType = GameHandler.Instance.PetDataController.PetType;
-        var evolution = GameHandler.Instance.PetDataController.CurrentLocalEvolution;
-        var clip = Prefab("PetClip", typeof(GAFMovieClip));
-        foreach (SkinType skin in Enum.GetValues(typeof(SkinType)))
-            Child(Child(Child(clip, AnimationResourceLibrary.GetClipInstanceNameBySkinType(skin)), "Part"), "Bone");
-        AnimationResourceLibrary.Instance.PetAnimations.Clear();
-        Resources.Register("flash/pets/" + petType.AnimName + "/" + petType.AnimName + "_" + evolution.AgeType.ToString().ToLower()
-            + (string.IsNullOrEmpty(evolution.AnimName) ? "" : "_" + evolution.AnimName), clip);
+        // The pet clips, with the bones their skins hang on.
+        PetClipsWithBones();
 
         var hud = Inactive("Hud");
         var ui = hud.AddComponent<InGameUIController>();

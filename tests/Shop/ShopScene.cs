@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Pelnerix.Purchasing;
 using UnityEngine;
@@ -22,38 +20,16 @@ public abstract class ShopScene : EngineTest
     protected static readonly Type ItemArticleType = typeof(BaseShopArticle).Assembly.GetTypes()
         .Single(t => t.BaseType == typeof(BaseShopArticle) && t.Namespace != null);
 
-    private static int _prefabs;
-
     protected ShopScene()
     {
-        var saves = Path.Combine(Path.GetTempPath(), "shop-tests");
-        if (Directory.Exists(saves))
-            Directory.Delete(saves, true);
-        Directory.CreateDirectory(saves);
-        Application.persistentDataPath = saves;
-        ConnectionType.Instance.Type = ConnectionType.CType.Offline;
-        // A save that an earlier test left in flight may come back refused (401): the game then
-        // turns saving off, as for an expired session.
-        SaveManager.Instance.SaveEnabled = true;
-        User.Instance.Reset();
+        NewAccount("shop-tests");
         Inventory.Instance.Initialize(new List<SerializedItem>());
 
         Make<TranslationBase>();
         Make<PetSettingsHandler>();
         Make<CommonResources>();
 
-        var handler = Inactive("GameHandler").AddComponent<GameHandler>();
-        handler.GenericLoadingCanvas = Prefab("LoadingCanvas");
-        handler.gameObject.SetActive(true);
-        // A pet with no health: its life does not step while the shop is tested.
-        handler.SetPetData(new PetData { Uid = "pet", Name = "Pet" });
-
-        var boxes = Inactive("MessageBox2").AddComponent<MessageBox2>();
-        var box = Wire(Prefab("MessageBox", typeof(Canvas)).AddComponent<UiMessageBoxController>());
-        box.ButtonLayout = Child(box.gameObject, "Buttons", typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>();
-        Child(box.Button.gameObject, "Label", typeof(Text));
-        boxes.MessageBoxPrefab = box;
-        boxes.gameObject.SetActive(true);
+        GameHandlerAndMessageBoxes();
 
         // The main scene's pet behind the shop, with its bottom menu (kept asleep: only its list is
         // used). The pet wakes to take its place, then is hidden.
@@ -134,67 +110,8 @@ public abstract class ShopScene : EngineTest
         button.OnPointerClick(null);
     }
 
-    protected static List<string> MessageBoxTexts()
-    {
-        return Object.FindObjectsOfType<UiMessageBoxController>().Select(b => b.Message.text).ToList();
-    }
-
     protected static string Translated(string key)
     {
         return TranslationBase.Instance.GetTranslationFor(key);
-    }
-
-    /// <summary>
-    /// A prefab: out of the scene, its scripts wake only in the copies Instantiate makes.
-    /// </summary>
-    protected static GameObject Prefab(string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        Resources.Register("ShopTests/" + name + ++_prefabs, go);
-        foreach (var type in components)
-            go.AddComponent(type);
-        return go;
-    }
-
-    /// <summary>
-    /// A scene object that wakes once activated, after its fields are wired.
-    /// </summary>
-    protected static GameObject Inactive(string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
-        return go;
-    }
-
-    protected static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        foreach (var type in components)
-            go.AddComponent(type);
-        return go;
-    }
-
-    /// <summary>
-    /// Gives each unset UI field of the component (image, text, button, rect or plain object) a blank
-    /// child of its own, as the prefab does.
-    /// </summary>
-    protected static T Wire<T>(T component) where T : Component
-    {
-        foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (!ReferenceEquals(field.GetValue(component), null))
-                continue;
-            var type = field.FieldType;
-            if (type == typeof(GameObject))
-                field.SetValue(component, Child(component.gameObject, field.Name));
-            else if (type == typeof(RectTransform))
-                field.SetValue(component, Child(component.gameObject, field.Name).transform);
-            else if (type == typeof(Button))
-                field.SetValue(component, Child(component.gameObject, field.Name, typeof(Image), typeof(Button)).GetComponent<Button>());
-            else if (type == typeof(Image) || type == typeof(Text))
-                field.SetValue(component, Child(component.gameObject, field.Name, type).GetComponent(type));
-        }
-        return component;
     }
 }
