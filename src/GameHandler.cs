@@ -259,6 +259,13 @@ public class GameHandler : MonoBehaviour
         }
 
         CurrentMiniGameHandler = null;
+        // A pet just made by egg creation or the tutorial is saved once the main scene has it.
+        if (NewPet)
+        {
+            NewPet = false;
+            SaveManager.Instance.SavePet();
+        }
+
         if (ActionAtStart != null)
         {
             IEnumerator action = ActionAtStart;

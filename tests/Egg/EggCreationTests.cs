@@ -58,6 +58,14 @@ public class EggCreationTests : EggScene
         Assert.Equal("Rex", pet.Name);
         Assert.Equal(new[] { 100f, 20f, 10f, 100f }, new[] { pet.Health, pet.Happiness, pet.Hungriness, pet.Energy });
         Assert.True(GameHandler.Instance.NewPet);
+        // The main scene opens on the new pet, which is then saved on the device.
+        Make<ShopPackManager>();
+        var main = Inactive("MainScene").AddComponent<MainScene>();
+        main.ShopWarning = Wire(Child(main.gameObject, "ShopWarning").AddComponent<ShopTimerWarning>());
+        main.CrossPromoSplashScreenPrfab = Prefab("CrossPromo");
+        main.gameObject.SetActive(true);
+        Assert.False(GameHandler.Instance.NewPet);
+        Assert.Equal(("Rex", (int)NetworkDrarovioType.TOFU), (LocalSaveManager.LoadPet().Name, LocalSaveManager.LoadPet().DrarovioTypeId));
 
         // The scene again, another egg and no name: the server's pet is a boon with a made-up name.
         handler = OpenScene();
