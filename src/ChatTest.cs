@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TUIOsharp;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;

@@ -4,7 +4,6 @@ using FB = Facebook.Unity.FB;
 using FBResult = Facebook.Unity.IResult;
 using Facebook.Unity;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
-using com.ootii.Messages;
 using IO.Swagger.Client;
 
 /// <summary>

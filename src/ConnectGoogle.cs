@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
-using com.ootii.Messages;
 using GooglePlayGames.BasicApi;
 using IO.Swagger.Client;
 

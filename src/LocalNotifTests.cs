@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ziplinegames.Moonlight;
 
 public class LocalNotifTests : MonoBehaviour
 {

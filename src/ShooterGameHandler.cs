@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Pelnerix.OMG.Audio;
 using DG.Tweening;
-using I2.Loc;
 using UnityEngine;
 
 /// <summary>
