@@ -54,14 +54,13 @@ public class EvolutionInformationPanel : MonoBehaviour
 		sequence.OnComplete(
 			() =>
 			{
-				// If there is no next evolution, the current evolution is shown instead, with its
-				// EvolutionType set to the selected type.
+				// If there is no next evolution, the current age is shown instead in the selected type,
+				// on a copy: the current evolution is the record EvolutionManager shares.
 				var animType = AnimationHandler.PetDataController.PetType;
 				var evolution = EvolutionManager.Instance.GetNextEvolutionFor(AnimationHandler.PetDataController, type);
 				if (evolution == null)
 				{
-					evolution = AnimationHandler.PetDataController.CurrentLocalEvolution;
-					evolution.EvolutionType = type;
+					evolution = new LocalEvolution { AgeType = AnimationHandler.PetDataController.CurrentLocalEvolution.AgeType, EvolutionType = type };
 				}
 				NextPetImage.sprite = GetSpriteForEvolution(animType, evolution);
 

@@ -20,6 +20,12 @@ public class GameHandler : MonoBehaviour
     /// </summary>
     public bool NewPet;
 
+    /// <summary>
+    /// Set when the current pet has just been loaded from its save: once the main scene's pet is
+    /// there, it lives the time passed since.
+    /// </summary>
+    public bool ReplayPet;
+
     private readonly List<PetDataListener> _petDataListeners = new List<PetDataListener>();
 
     private float _lifeTickTime;
@@ -135,6 +141,24 @@ public class GameHandler : MonoBehaviour
         {
             _lifeTickTime -= tick;
             StepPetLife(tick);
+        }
+    }
+
+    /// <summary>
+    /// To the background with a pet: it is saved with the account (the replay on return starts from
+    /// then) and the notifications are computed; back: they are cancelled.
+    /// </summary>
+    private void OnApplicationPause(bool pauseStatus)
+    {
+        if (!pauseStatus)
+        {
+            NotificationManager.CancelNotifications();
+        }
+        else if (PetDataController != null && PetDataController.PetData != null)
+        {
+            SaveManager.Instance.SaveAccount();
+            SaveManager.Instance.SavePet();
+            NotificationManager.CalculateAndPushNotifications();
         }
     }
 

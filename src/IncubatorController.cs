@@ -320,7 +320,12 @@ public class IncubatorController : MonoBehaviour
 			})
 			);
 		}
-		else if (!BuyButton.gameObject.GetComponent<PelnerixIapButton>())
+		else if (BuyButton.gameObject.GetComponent<PelnerixIapButton>())
+		{
+			// The store button's own listener went with the others: it is joined again.
+			BuyButton.onClick.AddListener(BuyButton.gameObject.GetComponent<PelnerixIapButton>().OnClic);
+		}
+		else
 		{
 			PelnerixIapButton pelnerixIapButton = BuyButton.gameObject.AddComponent<PelnerixIapButton>();
 			pelnerixIapButton.OnPurchaseSuccess = OnPurchaseSuccess;

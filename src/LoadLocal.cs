@@ -99,6 +99,7 @@ public class LoadLocal
 		PetData petData = new PetData();
 		petData.FromLocal(pet);
 		GameHandler.Instance.SetPetData(petData);
+		GameHandler.Instance.ReplayPet = true;
 		_gameCreation.Invoke();
 	}
 

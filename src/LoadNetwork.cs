@@ -142,6 +142,7 @@ public class LoadNetwork
 			}
 		}
 		GameHandler.Instance.SetPetData(petData);
+		GameHandler.Instance.ReplayPet = true;
 		GoToMain.Invoke();
 	}
 

@@ -53,6 +53,10 @@ public class LocalNotifTests : MonoBehaviour
 	
 	public void Test()	
 	{
+		// SendNotification reads the settings' copies, which the notification pass otherwise takes.
+		NotificationManager.PushAllowed = NotificationManager.NotificationEnabled;
+		NotificationManager.PushSoundEnable = NotificationManager.SoundEnabled;
+		NotificationManager.PushVibrationEnable = NotificationManager.VibrationEnabled;
 		foreach (int delay in new [] { 5, 20 })
 		{
 			int currentId;

@@ -89,6 +89,12 @@ public class Pet : MonoBehaviour, PetDataListener
 
     private void Start()
     {
+        if (GameHandler.Instance.ReplayPet)
+        {
+            GameHandler.Instance.ReplayPet = false;
+            PetReloader.ReloadPet();
+        }
+
         PetAnimationHandler.Enabled = true;
         RefreshAnimation();
 

@@ -8,19 +8,85 @@ using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-/// <summary>Base of the tests: each starts in an empty stand-in world.</summary>
+/// <summary>
+/// Base of the tests: each starts in an empty stand-in world, with the game's statics as a new
+/// launch of the app has them, and ends once the work the game sent to worker threads is done.
+/// </summary>
 public abstract class EngineTest : IDisposable
 {
     private static int _prefabs;
 
+    /// <summary>
+    /// Pool threads now running work that the game's frames sent off (its API calls, and the
+    /// in-process server stand-ins' answers to them): that work carries the mark, and a thread
+    /// counts while it runs with it.
+    /// </summary>
+    private static int _busy;
+
+    [ThreadStatic] private static bool _counted;
+
+    private static readonly AsyncLocal<object> Mark = new AsyncLocal<object>(change =>
+    {
+        if (!change.ThreadContextChanged || !Thread.CurrentThread.IsThreadPoolThread)
+            return;
+        if (change.CurrentValue != null && !_counted)
+        {
+            _counted = true;
+            Interlocked.Increment(ref _busy);
+        }
+        else if (change.CurrentValue == null && _counted)
+        {
+            _counted = false;
+            Interlocked.Decrement(ref _busy);
+        }
+    });
+
+    static EngineTest()
+    {
+        // The game's calls hold pool threads while the server stand-in answers on others: the pool
+        // starts with enough of them, however busy the machine is.
+        ThreadPool.SetMinThreads(64, 64);
+    }
+
     protected EngineTest()
     {
+        Mark.Value = new object();
         FrameDriver.Reset();
+        NewLaunch();
     }
 
     public void Dispose()
     {
+        Settle();
         FrameDriver.Reset();
+    }
+
+    /// <summary>
+    /// What the game keeps across scenes in statics and singletons, as a new launch has it (the
+    /// clears are those of SceneHandler.Reconnect).
+    /// </summary>
+    protected static void NewLaunch()
+    {
+        SceneHandler.LoadingScene = false;
+        Tutos.DisplayTutoLocks = 0;
+        MessageBox.MessageBoxOpenned = false;
+        Match3Piece.Moving = false;
+        NotificationManager.PushAllowed = NotificationManager.PushSoundEnable = NotificationManager.PushVibrationEnable = false;
+        I18n.CustomLanguage = SystemLanguage.Unknown;
+        ConnectionType.Instance.Type = ConnectionType.CType.Connecting;
+        DofusPetsApi.Instance.Connected = true;
+        DofusPetsApi.Instance.BadVersion = false;
+        SaveManager.Instance.SaveEnabled = true;
+        User.Instance.Reset();
+        FriendsManager.Instance.Clear();
+        VersusRequestManager.Instance.Clear();
+        VersusResultManager.Instance.Clear();
+        GiftRequestManager.Instance.Clear();
+        GardenMissionManager.Instance.Clear();
+        IncubatorManager.Instance.Clear();
+        // Not loaded yet: no news, no season.
+        foreach (var (holder, field) in new (object, string)[] { (NewsManager.Instance, "_news"), (BeautyContestManager.Instance, "_currentSeason") })
+            holder.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(holder, null);
     }
 
     /// <summary>
@@ -38,6 +104,22 @@ public abstract class EngineTest : IDisposable
             Thread.Sleep(2);
         }
         return true;
+    }
+
+    /// <summary>
+    /// Frames go on until the work the game sent to worker threads is done and its answers have
+    /// run (nothing is queued or running, twice in a row).
+    /// </summary>
+    protected static void Settle()
+    {
+        int idle = 0;
+        var end = DateTime.UtcNow.AddSeconds(60);
+        while (idle < 2 && DateTime.UtcNow < end)
+        {
+            FrameDriver.Step();
+            Thread.Sleep(1);
+            idle = Volatile.Read(ref _busy) == 0 && ThreadPool.PendingWorkItemCount == 0 ? idle + 1 : 0;
+        }
     }
 
     /// <summary>A new active GameObject carrying a component of type T, as a scene would hold it.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using UnityEngine;
 using Xunit;
@@ -18,7 +19,7 @@ public class NotificationTests : EvoScene
     }
 
     [Fact]
-    public void PetStateSchedulesTheComputedNotificationsAndCancelsTheOldOnes()
+    public void GoingToTheBackgroundSchedulesTheComputedNotificationsAndComingBackCancelsThem()
     {
         DateTime now = DateTime.Now;
         Pet(happiness: 50, hungriness: 30, energy: 80, evolution: 40, born: now.AddDays(-3.25), states: 2);
@@ -30,7 +31,7 @@ public class NotificationTests : EvoScene
         User.Instance.BeautyContestVoteCount = 3;
         User.Instance.BeautyContestVoteStartDate = now.AddHours(-12);
 
-        NotificationManager.CalculateAndPushNotifications();
+        FrameDriver.Pause(true);
         FrameDriver.Run(2);
 
         // Sad (40 x 108 s), hungry (20 x 108 s), tired (70 x 144 s): only the soonest is scheduled.
@@ -45,12 +46,23 @@ public class NotificationTests : EvoScene
         Held(held, 6, (now.Date.AddDays(toMonday == 0 ? 7 : toMonday) - now).TotalSeconds, "Beauty contest");
         Assert.Equal(7, held.Count);
         Assert.Equal(1, held[0][5]);
+        FrameDriver.Pause(false);
+        Assert.Empty(Scheduled());
 
-        // The next pass, with notifications turned off, cancels the old ones and schedules nothing.
+        // With notifications turned off in the settings, going to the background schedules nothing.
         NotificationManager.NotificationEnabled = false;
-        NotificationManager.CalculateAndPushNotifications();
+        FrameDriver.Pause(true);
         FrameDriver.Run(2);
         Assert.Empty(Scheduled());
+    }
+
+    [Fact]
+    public void TheNotificationTestSceneSchedulesItsOwnOnPauseWhenTheSettingsAllowIt()
+    {
+        GameHandler.Instance.gameObject.SetActive(false);
+        Make<LocalNotifTests>();
+        FrameDriver.Pause(true);
+        Assert.Equal(new[] { "Pet is yelling 5", "Pet is yelling 20", "Pet is starving !" }, Scheduled().Values.Select(n => (string) n[2]));
     }
 
     [Fact]

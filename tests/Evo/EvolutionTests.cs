@@ -76,4 +76,36 @@ public class EvolutionTests : EvoScene
         Assert.Equal((int)EvolutionType.Fat, saved.EvolutionTypeId);
         Assert.False(User.Instance.CollectionEvolutionEntries.ContainsKey(1));
     }
+
+    [Fact]
+    public void PreviewingAnotherTypeOnTheEvolutionScreenLeavesThePetsOwnEvolution()
+    {
+        MainSceneParts(1);
+        GameHandler.Instance.SetPetData(new PetData
+        {
+            Uid = "pet", Name = "Pet", DrarovioTypeId = 1, Age = (int)AgeType.MATURE, EvolutionTypeId = (int)EvolutionType.Fat, StartDate = DateTime.Now
+        });
+        var own = GameHandler.Instance.PetDataController.CurrentLocalEvolution;
+
+        // The screen with its information panel and the Evil toggle.
+        var root = Inactive("Evolution").AddComponent<EvolutionRoot>();
+        var info = root.InfoPanel = Wire(Child(root.gameObject, "Info").AddComponent<EvolutionInformationPanel>());
+        info.AnimationHandler = Child(info.gameObject, "Pet").AddComponent<PetAnimationHandler>();
+        info.TypeTitles = info.TypeDescriptions = Enumerable.Range(1, 5).Select(i => "Type " + i).ToList();
+        info.Toggles = new System.Collections.Generic.List<EvolutionToggleButton>();
+        var toggle = Wire(Child(root.gameObject, "Evil").AddComponent<EvolutionToggleButton>());
+        toggle.EvoRoot = root;
+        toggle.Type = EvolutionType.Evil;
+        root.ButtonControler = Child(root.gameObject, "Toggles").AddComponent<EvolutionButtonControler>();
+        root.ButtonControler.Toggles = new System.Collections.Generic.List<EvolutionToggleButton> { toggle };
+        Wire(root).gameObject.SetActive(true);
+
+        toggle.OnToggle();
+        FrameDriver.Run(30);
+        Assert.True(info.NextEvolutionInformation.activeSelf);
+        toggle.OnToggle();
+        FrameDriver.Run(30);
+        Assert.Same(own, GameHandler.Instance.PetDataController.CurrentLocalEvolution);
+        Assert.Equal(EvolutionType.Fat, own.EvolutionType);
+    }
 }

@@ -100,7 +100,7 @@ public class IncubatorTests : EvoScene
     }
 
     [Fact]
-    public void SlotBoughtInTheStoreIsNotPaidSoNoPetIsMade()
+    public void SlotBoughtInTheStoreIsNotPaidSoNoPetIsMadeAlsoAfterTheScreenOpensAgain()
     {
         using var server = new EvoServer();
         var screen = OpenScreen(server);
@@ -112,6 +112,15 @@ public class IncubatorTests : EvoScene
         Answer("YES");
         Assert.True(WaitFor(() => MessageBoxTexts().Contains(TranslationBase.Instance.GetTranslationFor("ActionError"))));
         Assert.Single(server.Shop.Orders(), o => !(bool)o["validated"]);
+
+        // Opened again, its buy button still reaches the store, which again is not paid.
+        screen.gameObject.SetActive(false);
+        screen.gameObject.SetActive(true);
+        Settle();
+        screen.BuyButton.onClick.Invoke();
+        Answer("YES");
+        Assert.True(WaitFor(() => server.Shop.Orders().Count == 2));
+        Assert.All(server.Shop.Orders(), o => Assert.False((bool)o["validated"]));
         FrameDriver.Run(30);
         Assert.Empty(server.Of(s => s.Incubators));
         Assert.Empty(IncubatorManager.Instance.Incubators());

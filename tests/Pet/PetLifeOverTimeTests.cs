@@ -45,6 +45,22 @@ public class LifeOverTimeTests : PetScene
     }
 
     [Fact]
+    public void APauseSavesThePetSoTheReturnReplaysOnlyTheTimeAway()
+    {
+        // Saved ten minutes ago, then played for those ten minutes.
+        Data.PetData.StartDate = Data.PetData.SaveDate = System.DateTime.Now.AddMinutes(-10);
+        FrameDriver.Run(60, 10f);
+        var hungriness = Data.Hungriness;
+        FrameDriver.Pause(true);
+        // An hour in the background: the device's clock moves on.
+        Data.PetData.StartDate = Data.PetData.StartDate.AddHours(-1);
+        Data.PetData.SaveDate = Data.PetData.SaveDate.AddHours(-1);
+        FrameDriver.Pause(false);
+        Assert.Equal(hungriness - 3600 / 108f, Data.Hungriness, 1);
+        Assert.Equal(Data.Hungriness, SavedPet().Hungriness, 3);
+    }
+
+    [Fact]
     public void ExhaustionOvereatingAndTooManyDroppingsEachBringTheirSickness()
     {
         // Exhausted, the pet falls asleep, and one time in four catches parasites.
@@ -82,6 +98,22 @@ public class LifeOverTimeTests : PetScene
         }, 20000, 10f));
         Assert.Equal(((int)DiseaseEnum.ROUGEOLE, 5), (Data.GetSickStateId(), Data.PooCount));
         Assert.Equal(2, SicknessStatus.Instance.CurrentSickness);
+    }
+}
+
+public class ColdStartTests : PetScene
+{
+    public ColdStartTests() : base(savedHoursAgo: 1)
+    {
+    }
+
+    [Fact]
+    public void APetSavedAnHourAgoShowsItsGaugesAnHourLower()
+    {
+        // A baby loses a point of hunger and joy every 108 s, of energy every 144 s.
+        Assert.Equal(80 - 3600 / 108f, Data.Hungriness, 1);
+        Assert.Equal(80 - 3600 / 108f, Data.Happiness, 1);
+        Assert.Equal(80 - 3600 / 144f, Data.Energy, 1);
     }
 }
 

@@ -26,18 +26,28 @@ public abstract class PetScene : EggScene
     protected readonly PetDesireManager Desires;
 
     /// <summary>
-    /// The pet's gauges as the test sets them before the scene wakes.
+    /// The pet's gauges as the test sets them before the scene wakes; with savedHoursAgo, the pet was
+    /// saved on the device that long ago and the game starts offline on that save (LoadLocal).
     /// </summary>
-    protected PetScene(float hungriness = 80, float happiness = 80, float energy = 80, float health = 100)
+    protected PetScene(float hungriness = 80, float happiness = 80, float energy = 80, float health = 100, double savedHoursAgo = 0)
     {
         SceneHandler.LoadingScene = false;
         UnityEngine.Random.InitState(8);
         MainSceneParts();
-        GameHandler.Instance.SetPetData(new PetData
+        var data = new PetData
         {
-            Uid = "pet", Name = "Pet", StartDate = DateTime.Now,
+            Uid = "pet", Name = "Pet", StartDate = DateTime.Now.AddHours(-savedHoursAgo), SaveDate = DateTime.Now.AddHours(-savedHoursAgo),
             Hungriness = hungriness, Happiness = happiness, Energy = energy, Health = health
-        });
+        };
+        if (savedHoursAgo > 0)
+        {
+            Inventory.Instance.AddItem(201, 1);
+            LocalSaveManager.SaveAccount(User.Instance.ToLocal());
+            LocalSaveManager.SavePet(data.ToLocal());
+            new LoadLocal(() => { }, () => { }).Start();
+        }
+        else
+            GameHandler.Instance.SetPetData(data);
         Data = GameHandler.Instance.PetDataController;
 
         // The baby's clip with the bones skins hang on; the skin, dropping, sickness and gauge prefabs.

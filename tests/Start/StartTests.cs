@@ -189,10 +189,7 @@ public class StartTests : EngineTest, IDisposable
     private static void Relaunch()
     {
         FrameDriver.Reset();
-        ConnectionType.Instance.Type = ConnectionType.CType.Connecting;
-        SceneHandler.LoadingScene = false;
-        User.Instance.Reset();
-        SaveManager.Instance.SaveEnabled = true;
+        NewLaunch();
     }
 
     private void StartServer()

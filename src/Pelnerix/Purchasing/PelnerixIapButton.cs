@@ -49,7 +49,7 @@ namespace Pelnerix.Purchasing
             PelnerixIapButtonStoreManager.Instance.RemoveButton(this);
         }
 
-        private void OnClic()
+        public void OnClic()
         {
             if (PrePurchaseAction != null)
             {

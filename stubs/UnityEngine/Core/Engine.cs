@@ -227,7 +227,7 @@ namespace UnityEngine
 
         // ---- frame phases ----
 
-        static List<MonoBehaviour> RunningBehaviours()
+        internal static List<MonoBehaviour> RunningBehaviours()
         {
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
             return new List<MonoBehaviour>(s_Behaviours);

@@ -62,6 +62,16 @@ namespace UnityEngine
             return done();
         }
 
+        // The app goes to the background (true) or comes back (false): OnApplicationPause on every active script.
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in Engine.RunningBehaviours())
+            {
+                if (mb.m_Destroyed || !mb.isActiveAndEnabled || Engine.IsAsset(mb.m_GameObject)) continue;
+                Engine.SendMessageTo(mb, "OnApplicationPause", paused);
+            }
+        }
+
         public static void Reset()
         {
             Engine.Reset();
