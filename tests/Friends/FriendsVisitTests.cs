@@ -52,6 +52,21 @@ public class FriendsVisitTests : FriendsScene
         return overlay;
     }
 
+    /// <summary>
+    /// The visit scene: its handler with the visited pet's animation, texts and buttons, the area
+    /// over the pet and the pest prefab.
+    /// </summary>
+    private static FriendVisitSceneHandler VisitScene()
+    {
+        PetClipsWithBones();
+        var root = Inactive("FriendVisit2");
+        var visit = root.AddComponent<FriendVisitSceneHandler>();
+        visit.PetAnimationHandler = Child(root, "Pet").AddComponent<PetAnimationHandler>();
+        visit.CreepPrefab = Prefab("Creep", typeof(Image), typeof(Button)).GetComponent<Button>();
+        Wire(visit).gameObject.SetActive(true);
+        return visit;
+    }
+
     private static int? Like(string pet)
     {
         return Run(DofusPetsApi.Instance.VisitLike(pet));
@@ -64,6 +79,8 @@ public class FriendsVisitTests : FriendsScene
         lock (server.State)
             server.State.Friendships.Add(System.Tuple.Create(server.Me.Uid, server.Rival.Uid));
         var saved = server.PetOf(server.Rival);
+        User.Instance.Creeps = 3;
+        User.Instance.CreepsDate = System.DateTime.Today.AddDays(-1);
         var menu = OpenVisits();
         var panel = menu.PanelFriends.GetComponent<VisitFriendPanel>();
 
@@ -86,11 +103,25 @@ public class FriendsVisitTests : FriendsScene
         Assert.Equal(new[] { server.Rival.Pet }, GameHandler.Instance.FriendVisit.PetUids);
         Assert.Equal(rival.Creeps, GameHandler.Instance.FriendVisit.Creeps);
 
-        // A like counts once a day, and never on one's own pet.
-        Assert.Null(Like(server.Rival.Pet));
-        Assert.Equal(409, Like(server.Rival.Pet));
+        // There, a like counts once a day, and never on one's own pet.
+        var visit = VisitScene();
+        Assert.True(Until(() => visit.LikesTxt.text == "0" && visit.PetName.text == "Brutus"));
+        visit.BtnLike.onClick.Invoke();
+        Assert.True(Until(() => visit.LikesTxt.text == "1"));
+        visit.BtnLike.onClick.Invoke();
+        Close(T("ActionError") + " (409)");
         Assert.Equal(409, Like(server.Me.Pet));
         Assert.Single(server.Of(s => s.Likes));
+
+        // Two of the pests tapped count into the day's (yesterday's count gone), saved.
+        var creeps = visit.CreepArea.GetComponentsInChildren<Button>();
+        Assert.Equal(rival.Creeps, creeps.Length);
+        creeps[0].onClick.Invoke();
+        creeps[1].onClick.Invoke();
+        Assert.Equal(2, User.Instance.Creeps);
+        Assert.Equal(2, LocalSaveManager.LoadAccount().Visit.Creeps);
+        visit.BtnBack.onClick.Invoke();
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == SceneHandler.Main && !SceneHandler.LoadingScene));
 
         // Its owner, back on its pet as saved before, gets one heart, which pops at a tap.
         server.PlayAs(server.Rival);
