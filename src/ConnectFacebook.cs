@@ -7,8 +7,9 @@ using Com.Pelnerix.Dofuspets.Swagger.Model;
 using IO.Swagger.Client;
 
 /// <summary>
-/// Exchanges an auth code for a game session and passes it to the constructor callback. Any error
-/// shows the no-account box, and the callback is never called.
+/// Signs in to Facebook and exchanges its token for a game session, passed to the constructor
+/// callback. A failed sign-in shows the Facebook error box, a refused token the no-account box, and
+/// the callback is then never called.
 /// </summary>
 public class ConnectFacebook
 {
@@ -22,6 +23,13 @@ public class ConnectFacebook
 	public void Start()
 	{
 		Debug.Log("[CONNECT FACEBOOK] Authenticate");
+		Fcb.Instance.Login().OnSuccess(_ => AuthLoginFacebook(AccessToken.CurrentAccessToken.TokenString)).Onerror(() =>
+		{
+			var box = MessageBox2.Instance.Create(MessageBox2.BoxType.Default);
+			box.Message.text = TranslationBase.Instance.GetTranslationFor(I18n.FacebookConnectError);
+			box.SetDefaultButton(UiMessageBoxController.Color.Green, TranslationBase.Instance.GetTranslationFor(I18n.Ok));
+			box.ScrollIn();
+		}).Call();
 	}
 
 	private void AuthLoginFacebook(string authCode)

@@ -237,13 +237,14 @@ public class GameHandler : MonoBehaviour
 
     /// <summary>
     /// Keeps the game and level for the mini-game scene, activates the game's achievements (the end
-    /// dialog deactivates them), then loads it.
+    /// dialog deactivates them) and keeps their values from before the round, then loads it.
     /// </summary>
     public void SelectMiniGame(int gameId, int level)
     {
         CurrentMiniGameId = gameId;
         MiniGameLevel = level;
         MiniGameLibrary.Instance.GetMiniGameView(gameId).ActivateAchievements();
+        AchievementManager.Instance.BuildAchievementValuesHistory(MiniGameLibrary.Instance.GetMiniGameView(gameId).Save.CurrentAchievements);
         SceneHandler.Load(MiniGameLibrary.Instance.GetMiniGameView(gameId).SceneName);
     }
 

@@ -79,7 +79,7 @@ public class InvaderMonster : MonoBehaviour
 				AudioManager.Play("event:/GAME/Invader/GAM_Invader_MobShoot");
 
 				GameObject bullet = BulletObjectPooler.GetPooledObject();
-				bullet.GetComponentInChildren<InvaderBullet>().Enemy = true;
+				bullet.GetComponent<InvaderBullet>().Enemy = true;
 				// Shots spawn one unit below the monster and travel downward.
 				bullet.transform.localPosition = this.transform.position + new Vector3(0, -1, 0);
 				bullet.transform.up = Vector3.down;

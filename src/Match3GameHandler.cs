@@ -211,7 +211,7 @@ public class Match3GameHandler : MonoBehaviour, IMiniGameHandler
 	// Wait for the end of pieces falling
 	private IEnumerator WaitForGameEnd(bool win)
 	{
-		while (!Match3Piece.Moving)
+		while (Match3Piece.Moving)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -59,9 +59,9 @@ public class RelaunchHandler : MonoBehaviour
         // repeated refreshes neither stack tweens nor shift localPosition.
         GemButton.transform.DORewind();
         GemButton.transform.DOKill();
-        // Gems gained this round do not count, e.g. 12 gems with 5 gained against a cost of 10
-        // gives 7, so the button is disabled.
-        if (User.Instance.Gems - _gemGained < PetSettingsHandler.Instance.PetSettings.SpinWheelRetryGemCost || _usedRelaunchType.Contains(RelaunchType.Gems))
+        // Gems gained this round do not count, e.g. 7 gems with 5 gained against a cost of 5
+        // gives 2, so the button is disabled.
+        if (User.Instance.Gems - _gemGained < _gemCount || _usedRelaunchType.Contains(RelaunchType.Gems))
         {
             GemButton.GetComponent<Button>().interactable = false;
             // The selected look is what marks an option as unavailable.

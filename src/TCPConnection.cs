@@ -95,6 +95,7 @@ public class TCPConnection : MonoBehaviour
         catch (Exception e)
         {
             Debug.LogError("Error in retrieving informations." + e.StackTrace);
+            Connecting = false;
         }
     }
 
@@ -102,7 +103,8 @@ public class TCPConnection : MonoBehaviour
     {
         try
         {
-            while (true)
+            // CloseSocket clears SocketReady, which ends this loop.
+            while (SocketReady)
             {
                 ServerToClient message = null;
                 if (mySocket.Connected)
@@ -161,7 +163,7 @@ public class TCPConnection : MonoBehaviour
         }
         catch
         {
-            // Any failure, such as the socket closed by CloseSocket, ends this thread quietly.
+            // Any failure ends this thread quietly.
         }
     }
 

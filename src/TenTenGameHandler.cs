@@ -155,9 +155,9 @@ public class TenTenGameHandler : MonoBehaviour, IMiniGameHandler
 
     public void Clean()
     {
-        Destroy(_shape01);
-        Destroy(_shape02);
-        Destroy(_shape03);
+        Destroy(_shape01.gameObject);
+        Destroy(_shape02.gameObject);
+        Destroy(_shape03.gameObject);
     }
 
     public void UpdateScore()

@@ -266,6 +266,7 @@ public class WamGameHandler : MonoBehaviour, IMiniGameHandler
         // Life and score are both floored at 0. A bomb costs one life and 10 points.
         Life = Mathf.Max(0, Life-1);
         CommonMiniGameHandler.Instance.Score = Math.Max(CommonMiniGameHandler.Instance.Score - 10, 0);
+        WamUiController.Instance.UpdateScore();
 
         WamUiController.Instance.UpdateLife(Life);
 
@@ -293,6 +294,7 @@ public class WamGameHandler : MonoBehaviour, IMiniGameHandler
 
         Life = Mathf.Max(0, Life - 1);
         CommonMiniGameHandler.Instance.Score = Math.Max(CommonMiniGameHandler.Instance.Score-10, 0);
+        WamUiController.Instance.UpdateScore();
 
         WamUiController.Instance.UpdateLife(Life);
 

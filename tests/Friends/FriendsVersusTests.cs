@@ -155,7 +155,7 @@ public class FriendsVersusTests : FriendsScene
         var friends = Panel<VersusCreateFriendPanel>(menu);
         Assert.True(Until(() => Rows<VersusCreateFriend>(friends.List).Any(r => r.PetName.text == "Brutus")));
         var game = Rows<VersusCreateGameButton>(Panel<VersusCreateGamePanel>(menu).List)
-            .Single(b => b.Name.text == T("mini_game_" + WhacAMoleId));
+            .Single(b => b.Name.text == "Whack-a-mole");
         Tap(game);
         var friend = Rows<VersusCreateFriend>(friends.List).Single();
         Assert.Equal("Rival", friend.NickName.text);

@@ -11,9 +11,9 @@ public class InvaderTests : ArcadeScene
     /// <summary>
     /// The Invader scene: handler with the monster and defence spawns, the monsters' bullet pool and
     /// the prefabs it places, the pet on its ground with its own bullet pool and input. Monsters
-    /// hold their fire.
+    /// hold their fire unless shotCoolDown is given.
     /// </summary>
-    private static void InvaderScene(int level, int monsterLife)
+    private static void InvaderScene(int level, int monsterLife, float shotCoolDown = 1000)
     {
         var game = Inactive("InvaderGameHandler");
         var handler = game.AddComponent<InvaderGameHandler>();
@@ -31,7 +31,7 @@ public class InvaderTests : ArcadeScene
         handler.SpecialMonsterPrefab = Body("Special", new Vector2(2, 0.5f), true, typeof(InvaderMonsterSpecial));
         handler.SpecialMonsterPrefab.transform.position = new Vector3(3.5f, 4.7f, 0);
         handler.SpecialMonsterPrefab.GetComponent<InvaderMonsterSpecial>().Score = 50;
-        handler.ShootCoolDownMin = handler.ShootCoolDownMax = 1000;
+        handler.ShootCoolDownMin = handler.ShootCoolDownMax = shotCoolDown;
         handler.SpecialCoolDownMin = 3;
         handler.SpecialCoolDownMax = 5;
         Wire(handler);
@@ -207,5 +207,21 @@ public class InvaderTests : ArcadeScene
         Assert.Equal(0f, CommonMiniGameHandler.Instance.Score);
         Assert.Equal(0f, CommonMiniGameHandler.Instance.LevelCompletion);
         Assert.Equal(4, handler.Life);
+    }
+
+    [Fact]
+    public void MonsterShotsHitThePetAndTheLastLifeLostEndsTheGame()
+    {
+        InvaderScene(0, 1000, 0.3f);
+        TapToStart();
+        var handler = InvaderGameHandler.Instance;
+        var lives = new List<short>();
+        handler.OnLifeChanged += life => lives.Add(life);
+
+        // The pet stays under the nearest monster; every monster shot that reaches it costs a life.
+        Assert.True(Play(() => handler.IsGameOver(), 3000, () => { }));
+        Assert.Equal(new short[] { 3, 2, 1, 0 }, lives);
+        Assert.True(Object.FindObjectsOfType<InvaderMonster>().Min(m => m.transform.position.y) > handler.DefenseSpawn.position.y + 0.5f);
+        Assert.True(StepUntil(() => Object.FindObjectOfType<RelaunchHandler>() != null, 90));
     }
 }

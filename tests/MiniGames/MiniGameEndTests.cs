@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,8 +18,9 @@ public class MiniGameEndTests : ArcadeScene
 
     /// <summary>
     /// Whack-a-mole started at this level, which is the saved one (its gifts open), with the end
-    /// dialog prefab's canvas, money panel, fading groups and pet; the player holds 1000 gold,
-    /// 50 gems and no token, and the round has made 40 coins and 300 points.
+    /// dialog prefab's canvas, money panel, fading groups, pet, effects and achievement cards, and
+    /// the sound; the player holds 1000 gold, 50 gems and no token, and the round has made 40
+    /// coins and 300 points.
     /// </summary>
     private static CommonMiniGameHandler Started(int level)
     {
@@ -31,6 +34,12 @@ public class MiniGameEndTests : ArcadeScene
         foreach (var field in typeof(MiniGameEndDialogController).GetFields().Where(f => f.FieldType == typeof(CanvasGroup)))
             field.SetValue(end, Child(end.gameObject, field.Name, typeof(CanvasGroup)).GetComponent<CanvasGroup>());
         end.PetAnim = Child(end.gameObject, "Pet").AddComponent<PetAnimationHandler>();
+        foreach (var field in typeof(MiniGameEndDialogController).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
+            field.SetValue(end, field.FieldType == typeof(GameObject) ? Prefab(field.Name) : Prefab(field.Name, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+        end.AchievementView1 = AchievementView(end.gameObject);
+        end.AchievementView2 = AchievementView(end.gameObject);
+        end.AchievementView3 = AchievementView(end.gameObject);
+        new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<Pelnerix.OMG.Audio.AudioManager>();
         TapToStart();
 
         User.Instance.Gold = 1000;
@@ -105,6 +114,32 @@ public class MiniGameEndTests : ArcadeScene
         Assert.Equal((1000 + (int)dialog.Coins + rewards, 50, 0), (User.Instance.Gold, User.Instance.Gems, User.Instance.Tokens));
         Assert.Equal((4, 100000L), (Wam.Save.Level, Wam.Save.BestScore));
         Assert.Equal((User.Instance.Gold, 4, 100000L), (LocalSaveManager.LoadAccount().Gold, SavedWam().Level, SavedWam().BestScore));
+    }
+
+    [Fact]
+    public void TheEndDialogsAchievementBarCountsFromTheValueBeforeTheRound()
+    {
+        // The round is picked on the game's map; the achievement stands half way.
+        Make<ScreenFader>();
+        var achievement = Wam.Save.CurrentAchievements.Select(AchievementManager.Instance.GetAchievement).Where(a => !a.IsMask).OrderBy(a => a.MaxValue).Last();
+        int before = achievement.Value = achievement.MaxValue / 2;
+        GameHandler.Instance.SelectMiniGame(WamId, 4);
+        Assert.True(WaitFor(() => !SceneHandler.LoadingScene));
+        var common = Started(4);
+        achievement.Value++;
+
+        common.OnGameOver(true);
+        int rewards;
+        var dialog = Dialog(out rewards);
+        var views = new[] { dialog.AchievementView1, dialog.AchievementView2, dialog.AchievementView3 };
+        var shown = new List<int>();
+        Assert.True(FrameDriver.RunUntil(() =>
+        {
+            shown.AddRange(views.Where(v => v.AchievementId == achievement.Id).Select(v => int.Parse(v.ProgressionText.text.Split(' ')[0])));
+            return dialog.CloseCanvas.alpha == 1;
+        }, 900));
+        Assert.Equal(before + 1, shown.Last());
+        Assert.True(shown.Min() >= before);
     }
 }
 

@@ -224,5 +224,11 @@ public class TenTenGameTests : ArcadeScene
         float counted = new[] { game.Hud.TxtRedCounter, game.Hud.TxtGreenCounter, game.Hud.TxtBlueCounter, game.Hud.TxtPinkCounter, game.Hud.TxtYellowCounter }.Sum(t => int.Parse(t.text));
         Assert.Equal(counted / 25f, common.LevelCompletion);
         Assert.False(Drag(game.Slot01, 9, 0));
+
+        // Turned down, the game ends: the end dialog shows over empty slots.
+        Object.FindObjectOfType<RelaunchHandler>().Cancel();
+        Assert.True(StepUntil(() => Object.FindObjectOfType<MiniGameEndDialogController>() != null, 60));
+        Step();
+        Assert.All(slots, s => Assert.Equal(0, s.transform.childCount));
     }
 }

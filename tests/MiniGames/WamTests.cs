@@ -103,6 +103,7 @@ public class WamTests : ArcadeScene
         Assert.True(handler.IsGameOver());
         Assert.Equal(0, handler.Life);
         Assert.Equal(210f, common.Score);
+        Assert.Equal("210", WamUiController.Instance.LblScore.text);
         float timer = handler.Timer;
         Assert.Equal(1f - timer / 60f, common.LevelCompletion, 3);
 

@@ -1,10 +1,13 @@
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The chat test scene: ChatTest with its socket client, input, send button, bubble prefab and chat
@@ -65,9 +68,9 @@ public class ChatTests : EngineTest
     }
 
     [Fact]
-    public void WithNoServerTheSendButtonStaysOff()
+    public void AChatOpenedBeforeItsRelayConnectsOnceItIsUpAndClosingItEndsItsReader()
     {
-        // A loopback port nobody listens on.
+        // A loopback port nobody listens on yet: the send button stays off.
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -77,5 +80,14 @@ public class ChatTests : EngineTest
         WaitFor(() => false, 1);
         Assert.False(chat.ChatClient.Connected);
         Assert.False(chat.ChatSendButton.interactable);
+
+        using (var relay = ChatRelay.Start(port))
+        {
+            Assert.True(WaitFor(() => relay.Logins.Count == 1 && chat.ChatSendButton.interactable));
+            var reader = (Thread)typeof(TCPConnection).GetField("m_recieverThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chat.ChatClient.TcpConnection);
+            Object.Destroy(chat.ChatClient.gameObject);
+            FrameDriver.Step();
+            Assert.True(reader.Join(2000));
+        }
     }
 }

@@ -160,18 +160,19 @@ public class ShopTests : ShopScene
     {
         Make<AdManager>();
         var cost = PetSettingsHandler.Instance.PetSettings.MiniGameContinueGemCost;
-        User.Instance.Gems = 12;
+        User.Instance.Gems = 7;
         string outcome = null;
         var relaunch = RelaunchPrompt();
         relaunch.InitWith("Continue?", cost, () => outcome = "gems", () => outcome = "ad", () => outcome = "end");
         relaunch.ScrollIn();
         FrameDriver.Step();
 
+        Assert.True(relaunch.GemButton.GetComponent<Button>().interactable);
         Click(relaunch.GemButton.GetComponent<Button>());
         Assert.True(FrameDriver.RunUntil(() => outcome != null, 60));
         Assert.Equal("gems", outcome);
-        Assert.Equal(12 - cost, User.Instance.Gems);
-        Assert.Equal(12 - cost, LocalSaveManager.LoadAccount().Gems);
+        Assert.Equal((5, 2), (cost, User.Instance.Gems));
+        Assert.Equal(2, LocalSaveManager.LoadAccount().Gems);
         Assert.False(relaunch.gameObject.activeSelf);
     }
 
@@ -181,9 +182,8 @@ public class ShopTests : ShopScene
         Make<AdManager>();
         FrameDriver.Step();
         var cost = PetSettingsHandler.Instance.PetSettings.MiniGameContinueGemCost;
-        var needed = PetSettingsHandler.Instance.PetSettings.SpinWheelRetryGemCost;
         // Enough gems in all, but not without the 5 won in this game.
-        User.Instance.Gems = needed + 2;
+        User.Instance.Gems = cost + 2;
         string outcome = null;
         var relaunch = RelaunchPrompt();
         relaunch.InitWith("Continue?", cost, () => outcome = "gems", () => outcome = "ad", () => outcome = "end", 5);
@@ -201,7 +201,7 @@ public class ShopTests : ShopScene
         relaunch.WatchAd();
         Assert.True(FrameDriver.RunUntil(() => outcome != null, 60));
         Assert.Equal("end", outcome);
-        Assert.Equal(needed + 2, User.Instance.Gems);
+        Assert.Equal(cost + 2, User.Instance.Gems);
     }
 
     private static ShopGondolaArticle Gondola(GameObject panel)

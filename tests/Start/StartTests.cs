@@ -141,6 +141,13 @@ public class StartTests : EngineTest, IDisposable
         Assert.Equal(T(I18n.GoogleConnectError), box.Message.text);
         Press(box, "OK");
 
+        // Nor is Facebook sign-in: its box has OK only.
+        login.ConnectFacebookButton.onClick.Invoke();
+        box = NextBox(box);
+        Assert.Equal(T(I18n.FacebookConnectError), box.Message.text);
+        Assert.Equal(new[] { T("OK") }, Labels(box));
+        Press(box, "OK");
+
         // The Facebook button (BtnFacebookController) reports its failed login the same way.
         var facebookButton = new GameObject("BtnFacebook");
         facebookButton.SetActive(false);
