@@ -80,13 +80,7 @@ public class BeautyContestManager
     {
         UnityEngine.Debug.Log("[BeautyContest] CurrentSeason");
 
-        // A cached season is handed over at once, and the callback fires a second time when the
-        // fresh result arrives.
-        if (_currentSeason != null && callback != null)
-        {
-            callback(_currentSeason);
-        }
-
+        // The season is fetched each time and the callback runs once, on the fresh result.
         DofusPetsApi.Instance.BeautyContestCurrentSeason().OnSuccess(result =>
         {
             _currentSeason = result;

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The gift tab: shows the first gift action the account has (GiftRequestManager) as a gift box
-/// with its rewards. Once the box is opened the action leaves the list and the next one shows.
+/// with its rewards. Once the box is opened the action is consumed on the server, leaves the list
+/// and the next one shows.
 /// </summary>
 public class GiftListPanel : MonoBehaviour
 {
@@ -55,6 +56,7 @@ public class GiftListPanel : MonoBehaviour
     private void OnGiftOpened()
     {
         GiftRequestManager.Instance.RemoveAction(Action);
+        DofusPetsApi.Instance.GameActionConsume(Action.Id).Call();
         Action = null;
         Gift = null;
         if (isActiveAndEnabled)

@@ -573,12 +573,23 @@ namespace ServerStandIn
             return candidate;
         }
 
+        /// <summary>
+        /// The account's candidate of the season; without one, the player's own latest candidate of
+        /// an earlier season, once (the game gives that season's prize on it).
+        /// </summary>
         private static object CandidateGet(Call c)
         {
             var player = c.Player;
             var season = c.Required("season");
             var account = c.Query("account") ?? player.Uid;
             var candidate = c.State.Candidates.FirstOrDefault(k => (string) k["account"] == account && (string) k["season"] == season);
+            var last = c.State.Candidates.Where(k => (string) k["account"] == player.Uid && string.CompareOrdinal((string) k["season"], season) < 0)
+                .OrderByDescending(k => (string) k["season"], StringComparer.Ordinal).FirstOrDefault();
+            if (candidate == null && account == player.Uid && last != null && last["prized"] == null)
+            {
+                candidate = last;
+                candidate["prized"] = true;
+            }
             if (candidate == null) throw new ApiError(404, "NO_CANDIDATE");
             return candidate;
         }
@@ -651,9 +662,11 @@ namespace ServerStandIn
         {
             var me = c.Player.Uid;
             var id = c.Long("id");
-            var action = c.State.PetGameActions.FirstOrDefault(a => (long) a["id"] == id && (string) a["account"] == me);
+            var action = c.State.PetGameActions.FirstOrDefault(a => (long) a["id"] == id && (string) a["account"] == me)
+                ?? c.State.AvailableActions.FirstOrDefault(a => (long) a["id"] == id && (long) a["account"] == c.Player.Pelnerix);
             if (action == null) throw new ApiError(404, "NOT_FOUND");
             c.State.PetGameActions.Remove(action);
+            c.State.AvailableActions.Remove(action);
             return null;
         }
     }

@@ -57,8 +57,7 @@ public abstract class BeautyScene : EvoScene, IDisposable
     }
 
     /// <summary>
-    /// Lets the answers still on their way arrive: once the season is cached, the contest asks
-    /// for the player's candidate twice and shows the home page again on the second answer.
+    /// Lets the answers still on their way arrive.
     /// </summary>
     protected static void Settle()
     {
@@ -202,7 +201,7 @@ public abstract class BeautyScene : EvoScene, IDisposable
     /// <summary>
     /// The pet picture: background and corner layers, the pet clip, the droppings and the name.
     /// </summary>
-    private static BeautyContestPetView PetView(GameObject parent, string name)
+    protected static BeautyContestPetView PetView(GameObject parent, string name)
     {
         var view = Wire(Child(parent, name).AddComponent<BeautyContestPetView>());
         foreach (var field in typeof(BeautyContestPetView).GetFields().Where(f => f.FieldType == typeof(SpriteRenderer)))

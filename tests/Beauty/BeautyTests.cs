@@ -1,9 +1,12 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class BeautyTests : BeautyScene
 {
@@ -66,6 +69,7 @@ public class BeautyTests : BeautyScene
         foreach (var name in new[] { "Alice", "Bob", "Carl" })
             Candidate(server, name, 1000);
         User.Instance.BeautyContestVoteCount = 1;
+        User.Instance.BeautyContestVoteStartDate = DateTime.Today;
         User.Instance.Gold = 1000;
         User.Instance.Gems = 5;
         OpenContest();
@@ -77,7 +81,7 @@ public class BeautyTests : BeautyScene
         Assert.True(WaitFor(() => page.BeautyContextPetViewRight.BeautyContestPet != null));
         var left = page.BeautyContextPetViewLeft.BeautyContestPet.Creation.Name;
         Assert.NotEqual(left, page.BeautyContextPetViewRight.BeautyContestPet.Creation.Name);
-        // No time source: the daily reset does not run, the account keeps its votes.
+        // Today's votes began already: the account keeps its vote.
         Assert.Equal(1, User.Instance.BeautyContestVoteCount);
         Assert.False(page.VoteRefillParent.activeSelf);
 
@@ -124,12 +128,12 @@ public class BeautyTests : BeautyScene
     }
 
     [Fact]
-    public void WithoutAPairOrWhenTheServerRefusesTheVoteNoVoteIsSpent()
+    public void VotesRefillOnTheDaysFirstOpenAndNoneIsSpentWithoutAPairOrWhenTheServerRefusesTheVote()
     {
         var server = Online();
         Player(server);
         Candidate(server, "Alice", 1000);
-        User.Instance.BeautyContestVoteCount = 3;
+        User.Instance.BeautyContestVoteStartDate = DateTime.Today.AddDays(-1);
         OpenContest();
         Assert.True(WaitFor(() => Dialog.HomePageRoot.gameObject.activeSelf));
         Settle();
@@ -140,6 +144,8 @@ public class BeautyTests : BeautyScene
         var page = Dialog.VotePageRoot;
         Assert.True(WaitFor(() => MessageBoxTexts().Contains(notEnough)));
         Assert.Null(page.BeautyContextPetViewLeft.BeautyContestPet);
+        Assert.Equal(10, User.Instance.BeautyContestVoteCount);
+        Assert.Equal(DateTime.Today, User.Instance.BeautyContestVoteStartDate);
 
         // A pair once another pet entered and the page is opened again.
         Candidate(server, "Bob", 1000);
@@ -154,7 +160,7 @@ public class BeautyTests : BeautyScene
             StateOf(server).Candidates.Clear();
         page.VoteLeft.onClick.Invoke();
         Assert.True(WaitFor(() => MessageBoxTexts().Contains(notEnough)));
-        Assert.Equal(3, User.Instance.BeautyContestVoteCount);
+        Assert.Equal(10, User.Instance.BeautyContestVoteCount);
         lock (StateOf(server))
             Assert.Empty(StateOf(server).Votes);
     }
@@ -193,18 +199,56 @@ public class BeautyTests : BeautyScene
         Dialog.GoToMainPage();
         Assert.Equal("Pet", Dialog.HomePageRoot.MainPageBeautyContextPetView.PlayerPetname.text);
         Assert.False(Dialog.HomePageRoot.RegisterButton.interactable);
+
+        // The main scene on a newborn pet (no tutorial holds it back) shows the season's best pet, once.
+        var best = Prefab("BestPet");
+        best.AddComponent<BeautyContestBestDialog>().BeautyContestPetView = PetView(best, "Pet");
+        GameHandler.Instance.PetDataController.PetData.StartDate = DateTime.Now;
+        OpenMainScene(bestPetDialog: best);
+        Assert.True(WaitFor(() => Object.FindObjectOfType<BeautyContestBestDialog>() != null));
+        Settle();
+        Assert.Equal("Alice", Object.FindObjectsOfType<BeautyContestBestDialog>().Single().BeautyContestPetView.BeautyContestPet.Creation.Name);
+    }
+
+    [Fact]
+    public void APlayerRankedInLastWeeksSeasonGetsItsPrizeOnce()
+    {
+        var server = Online();
+        Player(server);
+        GiftListPrefab();
+        var lastWeek = DateTime.Now.AddDays(-7);
+        var season = (string)ServerStandIn.State.Season(ISOWeek.GetYear(lastWeek), ISOWeek.GetWeekOfYear(lastWeek))["uid"];
+        Candidate(server, "Pet", 1000, season, server.Player);
+        Candidate(server, "Bob", 700, season);
+        User.Instance.BeautyContestSeason = season;
+        OpenContest();
+
+        // First of its season: 50 gems, 3 tokens and the trophy.
+        Assert.True(WaitFor(() => Object.FindObjectOfType<GiftListDialog>() != null));
+        Object.FindObjectOfType<GiftListDialog>().RetrieveButton.onClick.Invoke();
+        FrameDriver.Step();
+        Assert.Equal((50, 3, 1), (User.Instance.Gems, User.Instance.Tokens, Inventory.Instance.GetItemQuantity(518)));
+
+        // The contest again: no second prize.
+        Object.Destroy(Dialog.transform.parent.gameObject);
+        FrameDriver.Step();
+        OpenContest();
+        Assert.True(WaitFor(() => Dialog.HomePageRoot.gameObject.activeSelf));
+        Settle();
+        Assert.Null(Object.FindObjectOfType<GiftListDialog>());
+        Assert.Equal(50, User.Instance.Gems);
+        // Its saved season is now this week's, in which it has no candidate: the contest is over.
+        Assert.Contains(TranslationBase.Instance.GetTranslationFor("BeautyContestTooLate"), MessageBoxTexts());
     }
 
     /// <summary>
-    /// The rows' candidates in list order, after checking the rows are ranked 1, 2, 3... Each
-    /// candidate may stand twice: the list is loaded once per season callback (cached, then
-    /// fresh).
+    /// The rows' candidates in list order, after checking the rows are ranked 1, 2, 3...
     /// </summary>
     private static string[] Candidates(BeautyContestLeaderboardPage page)
     {
         var rows = Rows(page);
         Assert.Equal(Enumerable.Range(1, rows.Length).Select(i => i.ToString()), rows.Select(r => r.Split(' ')[0]));
-        return rows.Select(r => r.Substring(r.IndexOf(' ') + 1)).Distinct().ToArray();
+        return rows.Select(r => r.Substring(r.IndexOf(' ') + 1)).ToArray();
     }
 
     [Fact]

@@ -64,6 +64,51 @@ public abstract class EvoScene : EngineTest
     }
 
     /// <summary>
+    /// The main scene around the game handler's pet: the pet with its clip, the overlay's frost
+    /// effect, the desire bubble, the tutorial dialogs and the scene's controller with its
+    /// evolution particles and the daily gift and best-pet dialog prefabs. The controller is a
+    /// prefab, returned: each copy of it opens the scene again.
+    /// </summary>
+    protected static GameObject OpenMainScene(GameObject dailyGift = null, GameObject bestPetDialog = null)
+    {
+        new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<Pelnerix.OMG.Audio.AudioManager>();
+        var tutos = Inactive("Tutos").AddComponent<Tutos>();
+        tutos.TutoPrefab = Wire(Prefab("TutoDialog").AddComponent<UiTutoController>());
+        tutos.gameObject.SetActive(true);
+        Make<ShopPackManager>();
+
+        var overlay = Inactive("InGameUI").AddComponent<InGameUIController>();
+        overlay.FrostEffect = Child(overlay.gameObject, "Frost").AddComponent<FrostEffect>();
+        var pet = Inactive("Pet").AddComponent<Pet>();
+        pet.InGameUiController = overlay;
+        pet.PetAnimationHandler = Child(pet.gameObject, "Animation").AddComponent<PetAnimationHandler>();
+        var desire = Inactive("Desire");
+        Wire(desire.AddComponent<PetDesireManager>()).DesireParticleSystem = Child(desire, "Particles").AddComponent<ParticleSystem>();
+        new GameObject("PetFxParent");
+        var main = Prefab("MainScene").AddComponent<MainScene>();
+        main.ShopWarning = Wire(Child(main.gameObject, "ShopWarning").AddComponent<ShopTimerWarning>());
+        main.EvolutionParticleSystem = Prefab("EvolutionFx", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        main.CrossPromoSplashScreenPrfab = Prefab("CrossPromo");
+        main.GiftGo = dailyGift;
+        main.BeautyContestBestDialogPrefab = bestPetDialog;
+
+        pet.gameObject.SetActive(true);
+        desire.SetActive(true);
+        Object.Instantiate(main.gameObject);
+        return main.gameObject;
+    }
+
+    /// <summary>
+    /// The gift list dialog prefab the game handler holds: its rows, list and retrieve button.
+    /// </summary>
+    protected static void GiftListPrefab()
+    {
+        var dialog = Wire(Prefab("GiftListDialog", typeof(Canvas)).AddComponent<GiftListDialog>());
+        dialog.ItemPrefab = Wire(Prefab("GiftListItem").AddComponent<GiftListItem>());
+        GameHandler.Instance.GiftListPrefab = dialog;
+    }
+
+    /// <summary>
     /// The clip of every breed and evolution with the bones the skins hang on, for the screens that
     /// show a pet (over MainSceneParts' plain clips).
     /// </summary>

@@ -6,36 +6,12 @@ using Xunit;
 
 public class EvolutionTests : EvoScene
 {
-    /// <summary>
-    /// The main scene around the saved pet: the pet with its clip, the overlay's frost effect, the
-    /// desire bubble, the tutorial dialogs and the scene's controller with its evolution particles.
-    /// </summary>
     private static void OpenMainScene(PetData saved)
     {
         MainSceneParts(saved.DrarovioTypeId);
         PetClipsWithBones();
         GameHandler.Instance.SetPetData(saved);
-        new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<Pelnerix.OMG.Audio.AudioManager>();
-        var tutos = Inactive("Tutos").AddComponent<Tutos>();
-        tutos.TutoPrefab = Wire(Prefab("TutoDialog").AddComponent<UiTutoController>());
-        tutos.gameObject.SetActive(true);
-        Make<ShopPackManager>();
-
-        var overlay = Inactive("InGameUI").AddComponent<InGameUIController>();
-        overlay.FrostEffect = Child(overlay.gameObject, "Frost").AddComponent<FrostEffect>();
-        var pet = Inactive("Pet").AddComponent<Pet>();
-        pet.InGameUiController = overlay;
-        pet.PetAnimationHandler = Child(pet.gameObject, "Animation").AddComponent<PetAnimationHandler>();
-        var desire = Inactive("Desire");
-        Wire(desire.AddComponent<PetDesireManager>()).DesireParticleSystem = Child(desire, "Particles").AddComponent<ParticleSystem>();
-        new GameObject("PetFxParent");
-        var main = Inactive("MainScene").AddComponent<MainScene>();
-        main.ShopWarning = Wire(Child(main.gameObject, "ShopWarning").AddComponent<ShopTimerWarning>());
-        main.EvolutionParticleSystem = Prefab("EvolutionFx", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-        main.CrossPromoSplashScreenPrfab = Prefab("CrossPromo");
-
-        foreach (var root in new Component[] { pet, desire.transform, main })
-            root.gameObject.SetActive(true);
+        OpenMainScene();
     }
 
     [Theory]

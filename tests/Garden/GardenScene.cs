@@ -43,10 +43,7 @@ public abstract class GardenScene : EvoScene
         });
         items.gameObject.SetActive(true);
 
-        // The gift list dialog prefab: its rows, list and retrieve button.
-        var dialog = Wire(Prefab("GiftListDialog", typeof(Canvas)).AddComponent<GiftListDialog>());
-        dialog.ItemPrefab = Wire(Prefab("GiftListItem").AddComponent<GiftListItem>());
-        GameHandler.Instance.GiftListPrefab = dialog;
+        GiftListPrefab();
     }
 
     private static T Info<T>(int id, ItemType type, Action<T> set) where T : ItemInfo

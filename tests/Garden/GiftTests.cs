@@ -48,6 +48,9 @@ public class GiftTests : GardenScene
     public void AGiftShowsItsRewardsOpensOnceAndTheLastOneOpensWhenTheScreenCloses()
     {
         using var server = new EvoServer();
+        var state = server.Shop.Stub.State;
+        lock (state)
+            state.Accounts[server.Player].Pelnerix = server.Shop.AccountId;
         GiftOnServer(server, (Cheap, 2), (Gem, 3));
         GiftOnServer(server, (Middle, 1));
         var done = false;
@@ -79,21 +82,28 @@ public class GiftTests : GardenScene
         Assert.Equal(1, Inventory.Instance.GetItemQuantity(Middle));
         Assert.Equal(2, Inventory.Instance.GetItemQuantity(Cheap));
         Assert.Empty(GiftRequestManager.Instance.GameActions());
+
+        // Both were consumed on the server: a refresh lists none again.
+        Assert.True(WaitFor(() => { lock (state) return state.AvailableActions.Count == 0; }));
+        done = false;
+        GiftRequestManager.Instance.Refresh(() => done = true);
+        Assert.True(WaitFor(() => done));
+        Assert.Empty(GiftRequestManager.Instance.GameActions());
     }
 
     /// <summary>
-    /// The daily gift panel for the pet's streak: the arrow with its seven reward slots, the
-    /// collect button, and the gift box prefab it drops (with the money panel it flies to).
+    /// The daily gift panel prefab for the pet's streak: the arrow with its seven reward slots,
+    /// the collect button, and the gift box prefab it drops (with the money panel it flies to).
     /// </summary>
-    private static DailyGiftRoot OpenDailyGift()
+    private static GameObject DailyGift()
     {
-        var root = Inactive("DailyGift");
+        var root = Prefab("DailyGift");
         var daily = Wire(root.AddComponent<DailyGiftRoot>());
         daily.VisualParent = Child(root, "Visual").transform;
         daily.DaySteps = new List<float> { 0.1f, 0.3f, 0.5f, 0.7f, 1f };
         daily.speedByProgressionPercent = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
         daily.buttonAnimator = daily.CollectButton.AddComponent<Animator>();
-        Child(daily.CollectButton, "Button", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(daily.OnClic);
+        Child(daily.CollectButton, "Button", typeof(Image), typeof(Button));
         daily.Arrow = Wire(Child(root, "Arrow").AddComponent<DailyGiftArrow>());
         daily.Arrow.Locks = new List<DailyGiftArrowItems>();
         daily.Arrow.Cards = new List<DailyGiftArrowItems>();
@@ -110,35 +120,42 @@ public class GiftTests : GardenScene
         gift.GiftSprite = box.GetComponent<SpriteRenderer>();
         box.AddComponent<GameObjectPooler>().PooledObject = Prefab("Coin", typeof(SpriteRenderer));
         daily.GiftPrefab = box;
-        if (GameObject.Find("pnl_money") == null)
-        {
-            // The main scene's money panel (its labels follow the account) and sound manager.
-            var money = Child(Inactive("Hud"), "pnl_money").AddComponent<UiMoneyController>();
-            money.KamaText = Child(money.gameObject, "Kamas", typeof(Text), typeof(UiGoltText)).GetComponent<Text>();
-            money.GemsText = Child(money.gameObject, "Gems", typeof(Text), typeof(UiGemsText)).GetComponent<Text>();
-            money.transform.parent.gameObject.SetActive(true);
-            var audio = Inactive("AudioManager");
-            audio.tag = "AudioManager";
-            audio.AddComponent<Pelnerix.OMG.Audio.AudioManager>();
-            audio.SetActive(true);
-        }
-        root.SetActive(true);
-        return daily;
+        // The main scene's money panel (its labels follow the account).
+        var money = Child(Inactive("Hud"), "pnl_money").AddComponent<UiMoneyController>();
+        money.KamaText = Child(money.gameObject, "Kamas", typeof(Text), typeof(UiGoltText)).GetComponent<Text>();
+        money.GemsText = Child(money.gameObject, "Gems", typeof(Text), typeof(UiGemsText)).GetComponent<Text>();
+        money.transform.parent.gameObject.SetActive(true);
+        return root;
     }
 
-    [Fact]
-    public void TheDailyGiftGivesTheStreaksRewardsOnceAndMovesToTheNextDay()
+    /// <summary>
+    /// The collect button (wired as the prefab holds it) of the daily gift panel the main scene
+    /// opened, once its bar has filled.
+    /// </summary>
+    private static Button Collect()
     {
-        var pet = GameHandler.Instance.PetDataController;
-        pet.PetData.StartDate = DateTime.Now.AddDays(-3.5);
-        pet.ConsecutifGift = 1;
-
-        var daily = OpenDailyGift();
+        Assert.True(FrameDriver.RunUntil(() => Object.FindObjectOfType<DailyGiftRoot>() != null, 60));
+        var daily = Object.FindObjectOfType<DailyGiftRoot>();
         var collect = daily.CollectButton.GetComponentInChildren<Button>();
+        collect.onClick.AddListener(daily.OnClic);
         FrameDriver.Step();
         Assert.False(collect.interactable);
         Assert.True(FrameDriver.RunUntil(() => collect.interactable, 200));
-        var kamas = int.Parse(daily.Arrow.Rewards[0].GetComponentInChildren<Text>().text);
+        return collect;
+    }
+
+    [Fact]
+    public void TheMainSceneOpensTheDailyGiftOnceADayWithTheStreaksRewards()
+    {
+        var pet = GameHandler.Instance.PetDataController;
+        pet.PetData.StartDate = DateTime.Now.AddDays(-3.5);
+        pet.PetData.Health = 100;
+        pet.LastGiftDate = pet.StartDate.AddDays(2);
+        pet.ConsecutifGift = 1;
+        var scene = OpenMainScene(DailyGift());
+
+        var collect = Collect();
+        var kamas = int.Parse(Object.FindObjectOfType<DailyGiftRoot>().Arrow.Rewards[0].GetComponentInChildren<Text>().text);
         Assert.InRange(kamas, 11, 60);
 
         // Day two: the kamas and three foods.
@@ -152,17 +169,24 @@ public class GiftTests : GardenScene
 
         // The box drops, opens by itself (the kamas fly to the money panel) and goes.
         Assert.True(FrameDriver.RunUntil(() => Object.FindObjectOfType<DailyGift>() != null, 100));
-        Assert.True(FrameDriver.RunUntil(() => Object.FindObjectOfType<DailyGift>() == null && daily == null, 600));
+        Assert.True(FrameDriver.RunUntil(() => Object.FindObjectOfType<DailyGift>() == null && Object.FindObjectOfType<DailyGiftRoot>() == null, 600));
         Assert.Equal(kamas, User.Instance.Gold);
         Assert.Equal(kamas.ToString(), GameObject.Find("pnl_money").GetComponent<UiMoneyController>().KamaText.text);
         Inventory.Instance.Initialize(new List<SerializedItem>());
 
-        // The next day's panel adds two soaps.
-        daily = OpenDailyGift();
-        collect = daily.CollectButton.GetComponentInChildren<Button>();
-        FrameDriver.Step();
-        Assert.True(FrameDriver.RunUntil(() => collect.interactable, 200));
-        collect.onClick.Invoke();
+        // The scene again the same day: no gift. A day later, the day's gift adds two soaps.
+        void Reopen()
+        {
+            Object.Destroy(Object.FindObjectOfType<MainScene>().gameObject);
+            FrameDriver.Step();
+            Object.Instantiate(scene);
+        }
+        Reopen();
+        FrameDriver.Run(60);
+        Assert.Null(Object.FindObjectOfType<DailyGiftRoot>());
+        pet.LastGiftDate = pet.LastGiftDate.AddDays(-1);
+        Reopen();
+        Collect().onClick.Invoke();
         Assert.Equal(3, new[] { Cheap, Middle, Dear }.Sum(Inventory.Instance.GetItemQuantity));
         Assert.Equal(2, Inventory.Instance.GetItemQuantity(Soap));
         Assert.Equal(3, pet.ConsecutifGift);
