@@ -193,10 +193,6 @@ public abstract class EngineTest : IDisposable
         Directory.CreateDirectory(saves);
         Application.persistentDataPath = saves;
         ConnectionType.Instance.Type = ConnectionType.CType.Offline;
-        // A save that an earlier test left in flight may come back refused (401): the game then
-        // turns saving off, as for an expired session.
-        SaveManager.Instance.SaveEnabled = true;
-        User.Instance.Reset();
     }
 
     /// <summary>

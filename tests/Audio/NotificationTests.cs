@@ -15,7 +15,6 @@ public class NotificationTests : EvoScene
     {
         MainSceneParts();
         TranslationBase.Instance.ChangeLangage("en");
-        GardenMissionManager.Instance.Clear();
     }
 
     [Fact]

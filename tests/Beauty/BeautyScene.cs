@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Com.Pelnerix.Dofuspets.Swagger.Model;
 using GAF.Core;
 using Newtonsoft.Json.Linq;
@@ -54,18 +53,6 @@ public abstract class BeautyScene : EvoScene, IDisposable
             _server.Dispose();
         }
         Dispose();
-    }
-
-    /// <summary>
-    /// Lets the answers still on their way arrive.
-    /// </summary>
-    protected static void Settle()
-    {
-        FrameDriver.RunUntil(() =>
-        {
-            Thread.Sleep(10);
-            return false;
-        }, 30);
     }
 
     protected static State StateOf(EvoServer server)

@@ -19,9 +19,6 @@ public class TutorialTests : EggScene
     /// </summary>
     private static void TutorialParts()
     {
-        // The tutorial lock count is static: a test that ends with a screen still holding a lock
-        // (released by a later frame or OnDestroy) leaves it above zero; a new game starts at zero.
-        Tutos.DisplayTutoLocks = 0;
         MainSceneParts();
         PetClipsWithBones();
         new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<AudioManager>();

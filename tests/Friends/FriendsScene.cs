@@ -15,7 +15,6 @@ public abstract class FriendsScene : ArcadeScene
     protected FriendsScene()
     {
         Make<ScreenFader>();
-        SceneHandler.LoadingScene = false;
         GameHandler.Instance.FriendsPrefab = FriendsPrefab();
     }
 

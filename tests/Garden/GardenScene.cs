@@ -17,8 +17,6 @@ public abstract class GardenScene : EvoScene
 
     protected GardenScene()
     {
-        GardenMissionManager.Instance.Clear();
-        GiftRequestManager.Instance.Clear();
         Inventory.Instance.Initialize(new System.Collections.Generic.List<SerializedItem>());
         MainSceneParts();
         Make<AdManager>();

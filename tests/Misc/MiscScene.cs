@@ -20,7 +20,6 @@ public abstract class MiscScene : EvoScene
         Application.persistentDataPath = saves;
         MainSceneParts();
         Make<ScreenFader>();
-        SceneHandler.LoadingScene = false;
         new GameObject("AudioManager") { tag = "AudioManager" }.AddComponent<AudioManager>();
 
         // The pet clips, with the bones their skins hang on.

@@ -31,7 +31,6 @@ public abstract class PetScene : EggScene
     /// </summary>
     protected PetScene(float hungriness = 80, float happiness = 80, float energy = 80, float health = 100, double savedHoursAgo = 0)
     {
-        SceneHandler.LoadingScene = false;
         UnityEngine.Random.InitState(8);
         MainSceneParts();
         var data = new PetData
