@@ -11,8 +11,8 @@ public class NewsManager
     public static readonly NewsManager Instance = new NewsManager();
 
     /// <summary>
-    /// Null until the first Refresh(). Get, SetRead and Clear dereference it directly; only Unread
-    /// handles null, returning 0.
+    /// Null until the first Refresh(). Get and SetRead dereference it directly; Unread returns 0
+    /// and Clear does nothing while it is null.
     /// </summary>
     private List<NewsArticle> _news;
 
@@ -68,6 +68,6 @@ public class NewsManager
 
     public void Clear()
     {
-        _news.Clear();
+        _news?.Clear();
     }
 }

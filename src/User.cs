@@ -59,6 +59,9 @@ public class User
 
     public int GardenSlots;
 
+    /// <summary>
+    /// The pests tapped on CreepsDate's day; an account loaded on a later day counts 0.
+    /// </summary>
     public int Creeps;
     public DateTime CreepsDate;
 
@@ -184,8 +187,8 @@ public class User
         GardenSlots = account.Garden != null ? account.Garden.Slots : 1;
         if (account.Visit != null)
         {
-            Creeps = account.Visit.Creeps;
             CreepsDate = ParseDate(account.Visit.CreepsDate, default(DateTime));
+            Creeps = CreepsDate.Date == DateTime.Today ? account.Visit.Creeps : 0;
         }
 
         BeautyFromLocal(account);
@@ -272,8 +275,8 @@ public class User
             BeautyFromLocal(local);
             if (local.Visit != null)
             {
-                Creeps = local.Visit.Creeps;
                 CreepsDate = ParseDate(local.Visit.CreepsDate, default(DateTime));
+                Creeps = CreepsDate.Date == DateTime.Today ? local.Visit.Creeps : 0;
             }
             foreach (var save in _miniGameSaves)
             {

@@ -154,12 +154,11 @@ public class TutorialTests : EggScene
         item.OnEndDrag(drop);
     }
 
-    [Fact]
-    public void TutorialWalksItsStepsAsThePlayerActsAndEndsWithThePetOnTheServer()
+    /// <summary>
+    /// Walks the tutorial as the player acts, up to the gift that ends it; gives what was said.
+    /// </summary>
+    private static List<string> WalkToTheGift(TutorialSceneHandler handler)
     {
-        using var server = new EvoServer();
-        User.Instance.Uid = server.Player;
-        var handler = OpenTutorial();
         var said = Say(4);
         Assert.True(User.Instance.IsTutorialDone(Tutos.MainTutorialId));
         Egg(handler, NetworkDrarovioType.BOON).SendMessage("OnMouseDown");
@@ -211,6 +210,15 @@ public class TutorialTests : EggScene
         Assert.False(handler.CanvasShop.GetComponent<GraphicRaycaster>().enabled);
         GiveToPet(handler.PanelMenu.ItemSoap, handler);
         said.AddRange(Say(5));
+        return said;
+    }
+
+    [Fact]
+    public void TutorialWalksItsStepsAsThePlayerActsAndEndsWithThePetOnTheServer()
+    {
+        using var server = new EvoServer();
+        User.Instance.Uid = server.Player;
+        var said = WalkToTheGift(OpenTutorial());
 
         // The gift: its items reach the inventory, then the last steps and the pet's creation.
         DailyGift gift = null;
@@ -230,6 +238,37 @@ public class TutorialTests : EggScene
         Assert.Contains(Tutos.MainTutorialId, LocalSaveManager.LoadAccount().Tutorials);
         lock (server.Shop.Stub.State)
             Assert.Contains(Tutos.MainTutorialId, server.Shop.Stub.State.Accounts[server.Player].Body["tutorials"].Values<int>());
+    }
+
+    [Fact]
+    public void ASessionRefusedAtThePetsCreationLeadsBackThroughTheLogin()
+    {
+        using var server = new EvoServer();
+        User.Instance.Uid = server.Player;
+        WalkToTheGift(OpenTutorial());
+        // The server no longer knows the session, before the main menu ever loaded the news.
+        lock (server.Shop.Stub.State)
+            server.Shop.Stub.State.Sessions.Clear();
+        var errors = new List<string>();
+        Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+        Application.logMessageReceived += log;
+        try
+        {
+            DailyGift gift = null;
+            Assert.True(FrameDriver.RunUntil(() => (gift = Object.FindObjectOfType<DailyGift>()) != null, 60));
+            gift.OnPointerClick(null);
+            Say(2);
+            var expired = TranslationBase.Instance.GetTranslationFor("SessionExpired");
+            Assert.True(WaitFor(() => MessageBoxTexts().Contains(expired)));
+            Answer("OK");
+            Assert.True(WaitFor(() => SceneManager.GetActiveScene().name == SceneHandler.Login && !SceneHandler.LoadingScene));
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+        Assert.Empty(errors);
+        Assert.Empty(server.Of(s => s.Pets.Values.ToList()));
     }
 
     [Fact]

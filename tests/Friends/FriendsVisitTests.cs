@@ -136,6 +136,30 @@ public class FriendsVisitTests : FriendsScene
     }
 
     [Fact]
+    public void YesterdaysTenPestsCountAsNoneWhenTheAccountLoadsOnANewDay()
+    {
+        using var server = new FriendsServer();
+        lock (server.State)
+            server.State.Friendships.Add(System.Tuple.Create(server.Me.Uid, server.Rival.Uid));
+        // Yesterday's ten pests, saved on the device; today the account loads after the sign-in.
+        User.Instance.Creeps = 10;
+        User.Instance.CreepsDate = System.DateTime.Today.AddDays(-1);
+        SaveManager.Instance.SaveAccount();
+        var loaded = false;
+        new LoadNetwork { GoToMain = () => loaded = true }.Start();
+        Assert.True(Until(() => loaded));
+
+        var badge = Inactive("Badge").AddComponent<UiVisitFriendRedCount>();
+        badge.Text = Child(badge.gameObject, "Count", typeof(Text)).GetComponent<Text>();
+        badge.gameObject.SetActive(true);
+        FrameDriver.Step();
+        Assert.Equal((1f, "10"), (badge.Cg.alpha, badge.Text.text));
+        var panel = OpenVisits().PanelFriends.GetComponent<VisitFriendPanel>();
+        Assert.True(Until(() => Rows<VisitFriendFriend>(panel.List).Count(r => r.Drarovio != null) == 2));
+        Assert.InRange(Rows<VisitFriendFriend>(panel.List).Single(r => r.Friend.Account == server.Rival.Uid).Creeps, 2, 4);
+    }
+
+    [Fact]
     public void TheLadderRanksPetsByLikesThenAgeAndARandomVisitLeavesOutTheOwnPet()
     {
         using var server = new FriendsServer();
