@@ -34,7 +34,7 @@ public class MonsterRebound : MonoBehaviour {
 
         // Movement is scaled by the handler's CurrentSpeed.x and a factor of 10 per second.
         this.transform.position += new Vector3(_direction.x * ShooterGameHandler.Instance.CurrentSpeed.x, 
-                                         _direction.x * ShooterGameHandler.Instance.CurrentSpeed.x,
-                                         _direction.x * ShooterGameHandler.Instance.CurrentSpeed.x) * 10.0f * Time.deltaTime;
+                                         _direction.y * ShooterGameHandler.Instance.CurrentSpeed.x,
+                                         _direction.z * ShooterGameHandler.Instance.CurrentSpeed.x) * 10.0f * Time.deltaTime;
     }
 }

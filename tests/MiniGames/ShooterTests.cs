@@ -39,7 +39,9 @@ public class ShooterTests : ArcadeScene
         board.DecoPrefab = Prefab("Deco", typeof(SpriteRenderer), typeof(RunnerObstacle));
         board.CloudPrefab = Prefab("Cloud", typeof(SpriteRenderer), typeof(RunnerObstacle));
         board.CloudPrefab.GetComponent<RunnerObstacle>().ContentType = RunnerContentType.Cloud;
-        board.MonstersPrefab = new List<GameObject> { Monster<ShooterMonster>(4).gameObject, Monster<MonsterStatic>(1000).gameObject };
+        var rebound = Monster<ShooterMonster>(4).gameObject;
+        rebound.AddComponent<MonsterRebound>();
+        board.MonstersPrefab = new List<GameObject> { Monster<ShooterMonster>(4).gameObject, Monster<MonsterStatic>(1000).gameObject, rebound };
         var bossMonster = Monster<ShooterBoss1>(12);
         bossMonster.shootTimer = 1000;
         board.BossesPrefab = new List<GameObject> { bossMonster.gameObject };
@@ -224,5 +226,27 @@ public class ShooterTests : ArcadeScene
         // The pet blows up, then the first loss offers to play on.
         Assert.True(StepUntil(() => Object.FindObjectOfType<RelaunchHandler>() != null, 150));
         Assert.False(Pet.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AReboundingMonsterHeadingUpAndLeftMovesUpAndLeft()
+    {
+        var rebound = Pattern(0, At(0.5f, 0.5f, 2));
+        ShooterScene(0, new List<ShooterPattern> { rebound }, rebound, bonus: false);
+        TapToStart();
+
+        // Spawned, it draws its heading at its first frame; from this seed, left and up.
+        Assert.True(StepUntil(() => Object.FindObjectOfType<MonsterRebound>() != null, 900));
+        var monster = Object.FindObjectOfType<MonsterRebound>().transform;
+        Random.InitState(7);
+
+        // Once down in place and hittable, it roams: up and left by the same step, z unchanged.
+        Assert.True(StepUntil(() => monster.GetComponent<BoxCollider2D>().enabled, 300));
+        var before = monster.position;
+        Step();
+        var step = monster.position - before;
+        Assert.True(step.x < 0 && step.y > 0);
+        Assert.Equal(-step.x, step.y, 4);
+        Assert.Equal(before.z, monster.position.z);
     }
 }
