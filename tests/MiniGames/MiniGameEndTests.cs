@@ -141,6 +141,24 @@ public class MiniGameEndTests : ArcadeScene
         Assert.Equal(before + 1, shown.Last());
         Assert.True(shown.Min() >= before);
     }
+
+    [Fact]
+    public void TheEndDialogsAchievementRowsShowTheirTexts()
+    {
+        var common = Started(4);
+        Wam.Save.CurrentAchievements.Clear();
+        Wam.Save.CurrentAchievements.AddRange(new[] { 700, 701, 702 });
+        Wam.ActivateAchievements();
+
+        common.OnGameOver(true);
+        int rewards;
+        var dialog = Dialog(out rewards);
+        Assert.True(FrameDriver.RunUntil(() => dialog.CloseCanvas.alpha == 1, 900));
+        var texts = new[] { dialog.AchievementView1, dialog.AchievementView2, dialog.AchievementView3 }.ToDictionary(v => v.AchievementId, v => v.Description.text);
+        Assert.Equal("Score 300 points in Whack-a-mole.", texts[700]);
+        Assert.Equal("Whack 3 shielded moles.", texts[701]);
+        Assert.Equal("Whack 5 hurried moles.", texts[702]);
+    }
 }
 
 public class MiniGameEndEnergyTests : PetScene

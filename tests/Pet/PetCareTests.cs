@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class FeedingTests : PetScene
 {
@@ -68,6 +69,26 @@ public class CareTests : PetScene
         Give(312);
         Assert.Contains("Your pet does not want to be washed.", MessageBoxTexts());
         Assert.Equal(1, Inventory.Instance.GetItemQuantity(312));
+    }
+
+    [Fact]
+    public void ATreatmentsCellHeldShowsTheItemsNameAndDescriptionInItsTooltip()
+    {
+        // The item tooltip prefab the game handler holds, with its soap panes.
+        var tooltip = Wire(Prefab("Tooltip", typeof(Canvas)).AddComponent<UiItemTooltip>());
+        tooltip.TooltipPanel = tooltip.gameObject.AddComponent<CanvasGroup>();
+        tooltip.DirtyPane = Wire(Child(tooltip.gameObject, "Dirty").AddComponent<UiItemTooltipCharac>());
+        tooltip.BeautyPane = Wire(Child(tooltip.gameObject, "Beauty").AddComponent<UiItemTooltipCharac>());
+        GameHandler.Instance.TooltipPrefab = tooltip;
+        Inventory.Instance.AddItem(313, 1);
+        MenuPet.BtnTreatment.onClick.Invoke();
+        FrameDriver.Step();
+
+        // Held for 0.2 s, the bubble bath's cell shows its tooltip.
+        Object.FindObjectsOfType<MenuListItem>().Single(c => c.Item.ItemId == 313).OnPointerDown(null);
+        FrameDriver.Run(10);
+        var shown = Object.FindObjectsOfType<UiItemTooltip>().Single();
+        Assert.Equal(("Bubble Bath", "A big wash that makes your pet prettier."), (shown.ItemName.text, shown.ItemDesc.text));
     }
 }
 
