@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The microphone menu: MenuMicro with its record, play, stop and back buttons and progress slider,
-/// in the main scene; a microphone is plugged into the stand-in.
+/// in the main scene; a microphone is plugged into the stand-in. The social menu's mic button opens
+/// it once the device grants the permission.
 /// </summary>
 public class MicroTests : MiscScene
 {
@@ -23,6 +24,37 @@ public class MicroTests : MiscScene
         menu.ProgressSlider = Make<Slider>("Progress");
         go.SetActive(true);
         return menu;
+    }
+
+    /// <summary>
+    /// The main scene's menu bar: the social panel shown, the others asleep under it, the
+    /// microphone menu among them.
+    /// </summary>
+    private static MenuMain MenuBar()
+    {
+        var bar = Inactive("MenuMain");
+        var main = bar.AddComponent<MenuMain>();
+        main.MenuPet = Panel<MenuPet>(bar);
+        main.MenuMisc = Panel<MenuMisc>(bar);
+        main.MenuCusto = Panel<MenuCusto>(bar);
+        main.MenuCamera = Panel<MenuCamera>(bar);
+        main.MenuList = Wire(Panel<MenuList>(bar));
+        main.MenuMicro = Menu();
+        main.MenuMicro.gameObject.SetActive(false);
+        main.MenuMicro.transform.SetParent(bar.transform, false);
+        main.MenuSocial = Wire(Child(bar, "MenuSocial").AddComponent<MenuSocial>());
+        bar.SetActive(true);
+        return main;
+    }
+
+    /// <summary>
+    /// A panel of the bar, asleep.
+    /// </summary>
+    private static T Panel<T>(GameObject bar) where T : Component
+    {
+        var go = Child(bar, typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
     }
 
     [Fact]
@@ -77,5 +109,28 @@ public class MicroTests : MiscScene
         FrameDriver.Run(2);
         Assert.True(next.BtnPlay.interactable);
         Assert.Equal(count, next.GetComponent<AudioSource>().clip.samples);
+    }
+
+    [Fact]
+    public void TheSocialMenusMicButtonOpensTheMicrophoneMenuOnceAllowedAndExplainsARefusal()
+    {
+        var main = MenuBar();
+        FrameDriver.Step();
+
+        // The device grants the permission: the bar slides the microphone menu in.
+        main.MenuSocial.BtnMic.onClick.Invoke();
+        FrameDriver.Run(30);
+        Assert.True(main.MenuMicro.gameObject.activeInHierarchy);
+        Assert.False(main.MenuSocial.gameObject.activeSelf);
+
+        // Back to the social menu; refused, the permission is explained in a box.
+        GlobalInputManager.Instance.PlayBack();
+        FrameDriver.Run(30);
+        Assert.True(main.MenuSocial.gameObject.activeInHierarchy);
+        AndroidJavaObject.PermissionGranted = false;
+        main.MenuSocial.BtnMic.onClick.Invoke();
+        FrameDriver.Run(30);
+        Assert.False(main.MenuMicro.gameObject.activeInHierarchy);
+        Assert.Contains("Without the microphone, your voice cannot be recorded. You can allow it in your device's settings.", MessageBoxTexts());
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: JsonUtility, RemoteSettings, UnityEngine.Assertions, UnityEngine.SocialPlatforms and AndroidJavaClass (no Java here: calls are logged and recorded until FrameDriver.Reset). Not the real engine (see README.md).
+// Stand-in for the Unity engine: JsonUtility, RemoteSettings, UnityEngine.Assertions, UnityEngine.SocialPlatforms and AndroidJavaClass (no Java here: calls are logged and recorded until FrameDriver.Reset; the permission plug-in's grantPermission answers as a device does, "true" to the named object's named method unless a test's own call sets PermissionGranted false). Not the real engine (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -68,9 +68,12 @@ namespace UnityEngine
         /// <summary>The static calls made since the last FrameDriver.Reset, in order: "class.method" and the arguments.</summary>
         public static readonly List<KeyValuePair<string, object[]>> StaticCalls = new List<KeyValuePair<string, object[]>>();
 
+        /// <summary>The answer of the permission plug-in's grantPermission: granted unless a test's own call sets it false; true again at FrameDriver.Reset.</summary>
+        public static bool PermissionGranted = true;
+
         static AndroidJavaObject()
         {
-            FrameDriver.ResetDone += () => { lock (StaticCalls) StaticCalls.Clear(); };
+            FrameDriver.ResetDone += () => { lock (StaticCalls) StaticCalls.Clear(); PermissionGranted = true; };
         }
 
         protected readonly string m_ClassName;
@@ -89,6 +92,13 @@ namespace UnityEngine
         {
             Debug.Log("[AndroidJava] " + m_ClassName + "." + methodName + " (no Java here)");
             lock (StaticCalls) StaticCalls.Add(new KeyValuePair<string, object[]>(m_ClassName + "." + methodName, args));
+            // The permission plug-in answers by name: the named object's named method gets "true" or "false".
+            if (m_ClassName == "com.pelnerix.android.plugin.PermissionGranter" && methodName == "grantPermission")
+            {
+                GameObject receiver = GameObject.Find((string)args[2]);
+                if (receiver == null) Debug.LogError("SendMessage: object " + args[2] + " not found!");
+                else receiver.SendMessage((string)args[3], PermissionGranted ? "true" : "false");
+            }
         }
 
         public void Dispose() { }
