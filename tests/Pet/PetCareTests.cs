@@ -169,4 +169,19 @@ public class DressingTests : PetScene
         Assert.Equal(new[] { (SkinType.FACE, 170) }, saved.Skins.Select(s => (s.SkinType, s.ItemId)));
         Assert.Equal((502, 532, 1006), (saved.BottomLeftDecoration, saved.TopRightDecoration, saved.Background));
     }
+
+    [Fact]
+    public void TheFourCornersDecoratedCompleteTheDecorationAchievement()
+    {
+        foreach (var item in new[] { 502, 503, 504, 505 })
+            Inventory.Instance.AddItem(item, 1);
+        MenuCusto.BtnDeco.onClick.Invoke();
+        FrameDriver.Step();
+        Drop(502, Room.BottomLeftDecoration.transform.position);
+        Drop(503, Room.BottomRightDecoration.transform.position);
+        Drop(504, Room.TopLeftDecoration.transform.position);
+        Drop(505, Room.TopRightDecoration.transform.position);
+        var decorate = AchievementManager.Instance.GetAchievement(5031);
+        Assert.Equal((4, true), (decorate.Value, decorate.IsComplete()));
+    }
 }
