@@ -11,6 +11,7 @@ public class ArkanoidRacket : MonoBehaviour
     private bool _canonsActivated;
     private float _canonShootDuration;
     private bool _tapped;
+    private bool _released;
 
     private Vector3 _screenSize;
 
@@ -23,8 +24,8 @@ public class ArkanoidRacket : MonoBehaviour
 
     void Update()
     {
-        // Touch Began is read in Update because FixedUpdate can run zero or several times per
-        // frame and could miss that phase. The flag it sets is consumed later in FixedUpdate.
+        // Touch Began and Ended are read in Update because FixedUpdate can run zero or several times per
+        // frame and could miss those phases. The flags it sets are consumed later in FixedUpdate.
         CheckTap();
 
         if (!_canonsActivated)
@@ -75,6 +76,10 @@ public class ArkanoidRacket : MonoBehaviour
         {
             _tapped = true;
         }
+        else if (Input.GetTouch(0).phase == TouchPhase.Ended && _tapped && CommonMiniGameHandler.Instance.GameStarted)
+        {
+            _released = true;
+        }
     }
 
     void FixedUpdate()
@@ -91,6 +96,13 @@ public class ArkanoidRacket : MonoBehaviour
 
     void ProcessTouchDeviceInput()
     {
+        if (_released)
+        {
+            _released = false;
+            if (_tapped)
+                ProcessLaunch();
+        }
+
         if (Input.touchCount <= 0)
             return;
 
