@@ -34,9 +34,10 @@ public class AudioPlayWhileEnable : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        // FindWithTag returns null when no object has the tag, so the GetComponent call would
-        // throw before the null check.
-        AudioManager component = GameObject.FindWithTag("AudioManager").GetComponent<AudioManager>();
+        // FindWithTag returns null when no object has the tag, so GetComponent is only called
+        // on an object that was found.
+        GameObject audioManagerObject = GameObject.FindWithTag("AudioManager");
+        AudioManager component = (audioManagerObject != null) ? audioManagerObject.GetComponent<AudioManager>() : null;
         if (!ReferenceEquals(null, component))
         {
             Transform transform = (!m_removeSpatialization) ? base.transform : null;
