@@ -566,6 +566,7 @@ public class BackgroundManager : MonoBehaviour
         // finishes and destroys its copies.
         StopCoroutine(_onBackgroundDragCoroutine);
         StartCoroutine(ChangeBackgroundsInternal(CurrentBackgroundItemInfo));
+        ApplyParticle();
     }
 
     public bool IsEquipped(int itemId)
