@@ -81,10 +81,23 @@ public class BeautyContestDialogController : MonoBehaviour
             BeautyContestManager.Instance.CurrentSeason(delegate(Season season)
             {
                 _currentSeason = season;
-                // A failed candidate request is handled the same as having no candidate.
+                // No candidate comes back as an error too; only a lost connection keeps the saved
+                // season, and reports a connection error.
                 BeautyContestManager.Instance.GetOwnCandidateInfo(OnCandidateRecieved, delegate
                 {
-                    OnCandidateRecieved(null);
+                    if (DofusPetsApi.Instance.Connected)
+                    {
+                        OnCandidateRecieved(null);
+                        return;
+                    }
+
+                    GoToMainPage();
+                    Destroy(_loadingCanvas);
+                    var messageBox = MessageBox2.Instance.Create(MessageBox2.BoxType.Default);
+                    messageBox.Message.text = TranslationBase.Instance.GetTranslationFor("PelnerixConnectError");
+                    messageBox.AddButton(UiMessageBoxController.Color.Red,
+                        TranslationBase.Instance.GetTranslationFor("OK"));
+                    messageBox.ScrollIn();
                 });
             }, delegate()
             {
