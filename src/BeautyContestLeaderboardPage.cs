@@ -30,6 +30,7 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
 
     public bool Friends;
     private BeautyContestLeague _currentLeague = BeautyContestLeague.DIAMOND;
+    private int _loadVersion;
     public GameObject ButtonRefreshButton;
 
     // Use this for initialization
@@ -79,6 +80,7 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
             }
             else
             {
+                var version = _loadVersion;
                 BeautyContestManager.Instance.CurrentSeason(delegate (Season s)
                 {
                     DofusPetsApi.Instance.BeautyContestLeaderboard(s.Uid, BeautyContestManager.Instance.GetEloMaxFromLeague(_currentLeague))
@@ -86,7 +88,8 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
                         {
                             // Accounts are resolved one by one after the overlay goes away, so the
                             // list grows while the player watches.
-                            StartCoroutine(LoadAccounts(result));
+                            if (version == _loadVersion)
+                                StartCoroutine(LoadAccounts(result));
                             Destroy(_loadingCanvas);
                         })
                         .OnError((IO.Swagger.Client.ApiException e) =>
@@ -130,6 +133,7 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
         // Hidden until every candidate has been loaded, which keeps a second refresh from mixing
         // into a load already running.
         ButtonRefreshButton.SetActive(false);
+        _loadVersion++;
 
         if (Friends)
             _friendsCandidates.Clear();
@@ -146,12 +150,15 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
     private IEnumerator LoadAccounts(List<BeautyContestCandidate> result)
     {
         var candidates = new Queue<BeautyContestCandidate>(result);
+        var version = _loadVersion;
 
         while (candidates.Count > 0)
         {
             var loaded = false;
             LoadAccount(candidates.Dequeue(), () => loaded = true);
             yield return new WaitUntil(() => loaded);
+            if (version != _loadVersion)
+                yield break;
         }
 
         ButtonRefreshButton.SetActive(true);
@@ -163,8 +170,15 @@ public class BeautyContestLeaderboardPage : MonoBehaviour
     /// </summary>
     private void LoadAccount(BeautyContestCandidate candidate, Func<bool> callBack)
     {
+        var version = _loadVersion;
         NetCache.Instance.Account(candidate.Account, delegate(Account acc)
         {
+            if (version != _loadVersion)
+            {
+                callBack();
+                return;
+            }
+
             _globalCandidates.Add(new KeyValuePair<string, BeautyContestCandidate>(acc.Name, candidate));
 
             _globalCandidates.Sort(delegate(KeyValuePair<string, BeautyContestCandidate> a, KeyValuePair<string, BeautyContestCandidate> b)
