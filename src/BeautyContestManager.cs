@@ -37,6 +37,10 @@ public class BeautyContestManager
             // 200-wide bands lands in band 2, which becomes league 3. If either season bound is
             // null, the result is null.
             league = elo / eloMinMax;
+            if (league > 4)
+            {
+                league = 4;
+            }
         }
 
         return (BeautyContestLeague)(league + 1);
@@ -55,8 +59,8 @@ public class BeautyContestManager
         var eloMaxMin = (GetEloMaxFromLeague(league) - eloMin) / 5;
 
         // Each league band is split into five sub-bands, counted down from 5 at the bottom of the
-        // league.
-        return (5 - ((elo - eloMin) / eloMaxMin));
+        // league; a rating above the top league is in its best sub-league, 1.
+        return Math.Max(1, 5 - ((elo - eloMin) / eloMaxMin));
     }
 
     public int GetEloMaxFromLeague(BeautyContestLeague league)
