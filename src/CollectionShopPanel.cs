@@ -67,9 +67,12 @@ public class CollectionShopPanel : MonoBehaviour
     {
         var prevSelectedBreed = CollectionRoot.Instance.CurrentTransferData.BreedId;
         SelectedPetImage.sprite = collectionArticleView.PetView.sprite;
+        var petColor = SelectedPetImage.color;
+        petColor.a = 1f;
+        SelectedPetImage.color = petColor;
         SelectedPetToImage.sprite = collectionArticleView.PetView.sprite;
         // The target image starts transparent and fades in during OnTransfer.
-        SelectedPetToImage.color = Color.clear;
+        SelectedPetToImage.color = new Color(1f, 1f, 1f, 0f);
         TransferPrice.text = collectionArticleView.GetGemPrice().ToString();
 
         var enabled = collectionArticleView.IsEnabled;
@@ -94,6 +97,13 @@ public class CollectionShopPanel : MonoBehaviour
         // it.
         DofusButton.SelectDofus();
 
+        // All counts are zeroed first; SetCount(0) disables a button, so a missing breed or
+        // evolution key leaves every game disabled.
+        DofusButton.SetCount(0);
+        WakfuButton.SetCount(0);
+        KrosmagaButton.SetCount(0);
+        DofusTouchButton.SetCount(0);
+
         var entries = User.Instance.TransferSaveEntries;
         if (!entries.ContainsKey(collectionArticleView.Breed))
         {
@@ -102,12 +112,6 @@ public class CollectionShopPanel : MonoBehaviour
 
         var entry = entries[collectionArticleView.Breed];
         var gameEntryKey = collectionArticleView.Evolution <= 0 ? -1 : (int) collectionArticleView.Evolution;
-        // All counts are zeroed first; SetCount(0) disables a button, so a missing evolution key
-        // leaves every game disabled.
-        DofusButton.SetCount(0);
-        WakfuButton.SetCount(0);
-        KrosmagaButton.SetCount(0);
-        DofusTouchButton.SetCount(0);
         if (!entry.ContainsKey(gameEntryKey))
         {
             return;
