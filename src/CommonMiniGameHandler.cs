@@ -100,7 +100,9 @@ public class CommonMiniGameHandler : MonoBehaviour
 			return;
 		}
 
-		if (GameHandler.Instance.MiniGameVersusInfo == null)
+		// A save can hold fewer than the three achievements the intro shows; the game then starts on
+		// a tap, as in versus.
+		if (GameHandler.Instance.MiniGameVersusInfo == null && MiniGameLibrary.Instance.GetMiniGameView(GameHandler.Instance.CurrentMiniGameId).Save.CurrentAchievements.Count > 2)
 		{
 			AudioManager.Play("event:/GUI/GUI_LevelStartIn");
 			// Get and display achievement information
@@ -109,10 +111,6 @@ public class CommonMiniGameHandler : MonoBehaviour
 			List<int> achievements = miniGameView.Save.CurrentAchievements;
 			// Highest reward first, so the three most rewarding challenges are the ones shown.
 			List<int> achievementsSorted = achievements.OrderByDescending(element => AchievementManager.Instance.GetAchievementData(element).RewardValue).ToList();
-			if (achievementsSorted.Count <= 2)
-			{
-				return;
-			}
 			RectTransform achievement1 = SpawnAchievement(0, achievementsSorted[0]);
 			RectTransform achievement2 = SpawnAchievement(1, achievementsSorted[1]);
 			RectTransform achievement3 = SpawnAchievement(2, achievementsSorted[2]);
@@ -309,7 +307,7 @@ public class CommonMiniGameHandler : MonoBehaviour
 		yield return StartCoroutine(_specificMiniGameHandler.OnGameOver(win));
 		// The first loss in solo mode always offers a retry, since no relaunch handler exists yet.
 		// After that, the end screen shows once no relaunch type is available.
-		if (GameHandler.Instance.MiniGameVersusInfo != null || win || (_relaunchHandler != null && !_relaunchHandler.HasAvailableRelaunchType()))
+		if ((GameHandler.Instance != null && GameHandler.Instance.MiniGameVersusInfo != null) || win || (_relaunchHandler != null && !_relaunchHandler.HasAvailableRelaunchType()))
 		{
 			DisplayEndUi(win);
 		}
@@ -330,7 +328,7 @@ public class CommonMiniGameHandler : MonoBehaviour
 		dialog.Coins = Coins;
 		dialog.Score = (long)_score;
 		// Versus games always report a completion of 0.5, whatever LevelCompletion holds.
-		dialog.LevelCompletion = GameHandler.Instance.MiniGameVersusInfo == null ? LevelCompletion : VersusCompletionFactor;
+		dialog.LevelCompletion = GameHandler.Instance == null || GameHandler.Instance.MiniGameVersusInfo == null ? LevelCompletion : VersusCompletionFactor;
 	}
 
 	private void ShowRetry()
