@@ -51,6 +51,8 @@ public class DemoHandler : MonoBehaviour
         if (_durationReached) return;
 
         _remainingDuration -= Time.deltaTime;
+        if (TimerText != null)
+            UpdateTimer();
 
         if (_remainingDuration < 0)
         {
