@@ -35,7 +35,7 @@ public class Egg : MonoBehaviour {
         // reuse it.
         _shakeTween.Restart();
         // Taps made while the tap animation is still playing do not count.
-        if (_touched) {
+        if (_touched || _life <= 0) {
             return;
         }
         _touched = true;
