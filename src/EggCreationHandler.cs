@@ -178,7 +178,8 @@ public class EggCreationHandler : MonoBehaviour
         AudioManager.Play("event:/GUI/GUI_MenuStart");
 
         // Init loading Canvas
-        _loadingCanvas = Instantiate(GameHandler.Instance.GenericLoadingCanvas);
+        if (_loadingCanvas == null)
+            _loadingCanvas = Instantiate(GameHandler.Instance.GenericLoadingCanvas);
 
         // CreatePet runs only after the 0.5 s punch has finished.
         PlayBtn.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f).OnComplete(CreatePet);
@@ -221,6 +222,9 @@ public class EggCreationHandler : MonoBehaviour
             .OnError(e =>
             {
                 Debug.LogWarning("DrarovioCreate error : " + e);
+                if (_loadingCanvas != null)
+                    Destroy(_loadingCanvas);
+                _loadingCanvas = null;
                 var messageBox = MessageBox2.Instance.Create(MessageBox2.BoxType.Default);
                 // The message key depends on whether the API still reports a connection.
                 var key = DofusPetsApi.Instance.Connected ? "UpdatePetError" : "VerifyConnection";
