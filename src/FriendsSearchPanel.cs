@@ -25,6 +25,7 @@ public class FriendsSearchPanel : MonoBehaviour
     /// Buttons mirrors the result rows under FriendList, and ClearAll empties both together.
     /// </summary>
     SelectionButtonGroup _btnGroup;
+    int _searchGeneration;
 
     void Awake()
     {
@@ -56,6 +57,7 @@ public class FriendsSearchPanel : MonoBehaviour
     {
         // Destroy is deferred until the end of the frame. Old rows therefore stay in the hierarchy
         // briefly alongside new ones, but they are already out of the group.
+        _searchGeneration++;
         _btnGroup.Buttons.Clear();
         foreach (Transform t in FriendList.transform)
         {
@@ -69,9 +71,12 @@ public class FriendsSearchPanel : MonoBehaviour
         NoFriendPanel.SetActive(false);
 
         // Surrounding whitespace is trimmed. An empty name is still sent.
+        var generation = _searchGeneration;
         DofusPetsApi.Instance.FriendsFind(fName.Trim())
             .OnSuccess(result =>
             {
+                if (generation != _searchGeneration)
+                    return;
                 if (result.Count <= 0)
                 {
                     NoFriendPanel.SetActive(true);
@@ -120,6 +125,7 @@ public class FriendsSearchPanel : MonoBehaviour
 
     void FacebookGetFriends()
     {
+        var generation = _searchGeneration;
         Fcb.Instance.Friends().OnSuccess(dic =>
             {
                 // A "data" value that is not a list counts as having no friends.
@@ -142,7 +148,8 @@ public class FriendsSearchPanel : MonoBehaviour
                         DofusPetsApi.Instance.CredGetFacebook(uid)
                             .OnSuccess(result =>
                             {
-                                ToFacebookUiFriend(user, result);
+                                if (generation == _searchGeneration)
+                                    ToFacebookUiFriend(user, result);
                             })
                             .Call();
                     });
@@ -180,6 +187,7 @@ public class FriendsSearchPanel : MonoBehaviour
         ClearAll();
         NoFriendPanel.SetActive(false);
 
+        var generation = _searchGeneration;
         PelnerixApi.Instance.GameFriends()
             .OnSuccess(list =>
             {
@@ -212,7 +220,11 @@ public class FriendsSearchPanel : MonoBehaviour
                             // Makes one credential lookup per account, and a failed lookup adds no
                             // row.
                             DofusPetsApi.Instance.CredGetPelnerix(account)
-                                .OnSuccess(ToDofusUiFriend)
+                                .OnSuccess(result =>
+                                {
+                                    if (generation == _searchGeneration)
+                                        ToDofusUiFriend(result);
+                                })
                                 .Call();
                         });
                     }
