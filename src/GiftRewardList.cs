@@ -30,6 +30,8 @@ public class GiftRewardList : MonoBehaviour
             Destroy(child.gameObject);
         }
 
+        _curentGiftTile = null;
+
         if (giftPanelGift == null)
         {
             return;
