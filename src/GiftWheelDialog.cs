@@ -71,6 +71,7 @@ public class GiftWheelDialog : MonoBehaviour
 	private IEnumerator StopWheelInternal()
 	{
 		// Completing before killing snaps the wheel to the end of its current turn.
+		_wheelTweener.OnComplete(null);
 		_wheelTweener.Kill(true);
 		yield return _wheelTweener.WaitForKill();
 		Debug.LogError("POUAIT");
