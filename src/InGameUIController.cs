@@ -63,14 +63,16 @@ public class InGameUIController : MonoBehaviour, PetDataListener
         for (int i = 0; i < localToSpawn; i++)
         {
             yield return new WaitForSeconds(0.1f);
-            SpawnHeart();
+            if (_toSpawn > 0L)
+            {
+                SpawnHeart();
+            }
         }
     }
 
 
     public void OnHeartDeleted()
     {
-        _toSpawn--;
         if (_toSpawn > 0L)
         {
             SpawnHeart();
@@ -79,6 +81,7 @@ public class InGameUIController : MonoBehaviour, PetDataListener
 
     private void SpawnHeart()
     {
+        _toSpawn--;
         FriendVisitHeart heart = Instantiate(FriendVisitHeartPrefab, transform, false);
         heart.GetComponent<FriendVisitHeart>().OnClick = OnHeartDeleted;
         // Random spot from -250 to 250 on x and -200 to 100 on y, in the overlay's local space.
