@@ -446,8 +446,11 @@ public class IncubatorController : MonoBehaviour
 					// This resets to the first incubator, because the finished one is removed and
 					// indexes shift.
 					_currentIncubatorIndex = 0;
-					RefreshIncubator();
-					RefreshCurrentIncubator();
+					IncubatorManager.Instance.Refresh(() =>
+					{
+						OnIncubatorRefreshed();
+						RefreshCurrentIncubator();
+					});
 					Destroy(_loadingCanvas);
 				});
 				msgBox.ScrollIn();
