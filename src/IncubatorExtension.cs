@@ -14,8 +14,8 @@ public static class IncubatorExtension
 	public static TimeSpan RemainingTime(this Com.Pelnerix.Dofuspets.Swagger.Model.Incubator incubator)
 	{
 		// Date is parsed with the current culture and compared with local time. The end point is
-		// 20 days after Date.
-		return DateTime.Parse(incubator.Date).AddDays(20).Subtract(DateTime.Now);
+		// TotalSecondsDuration after Date.
+		return DateTime.Parse(incubator.Date).AddSeconds(TotalSecondsDuration).Subtract(DateTime.Now);
 	}
 
 	public static int TotalSecondsDuration = 1209600;
