@@ -128,7 +128,7 @@ public class InvaderMonster : MonoBehaviour
 		if (InvaderGameHandler.Instance.IsGameOver())
 			return;
 
-		if (m_isInvulnerable) return;
+		if (m_killed || m_isInvulnerable) return;
 		LifePoint--;
 
 		if(LifePoint <= 0)
