@@ -82,7 +82,7 @@ public class LevelSelectionDialog : MonoBehaviour
 
 	/// <summary>
 	/// Animates the button after the selected one, or the gift button when level 9 is selected.
-	/// Each step waits on a flag set by its tween's OnComplete.
+	/// Each step waits for its tween to complete.
 	/// </summary>
 	public IEnumerator PlayLevelUpFeedback()
 	{
@@ -127,11 +127,9 @@ public class LevelSelectionDialog : MonoBehaviour
 			yield return null;
 		}
 
-		passed = false;
 		if (_selectedLevel != 9)
 			img.sprite = star;
-		doScale.OnComplete(() => { passed = true; doScale.Complete(); });
-		while (passed == false)
+		while (doScale.IsActive() && !doScale.IsComplete())
 		{
 			yield return null;
 		}
