@@ -287,9 +287,6 @@ public class Match3Board : MonoBehaviour
             }
         }
 
-        //If there are no possible moves you lose
-        if (_possibleSwaps.Count == 0)
-            CommonMiniGameHandler.Instance.OnGameOver(false);
     }
 
     /// <summary>
@@ -700,7 +697,8 @@ public class Match3Board : MonoBehaviour
                 // Started here, each DeletePiece runs up to its first yield at once, so its cell
                 // is already null before CreateSpecialPiece below writes the new piece there.
                 // Reversing the order would clear the special piece.
-                StartCoroutine(DeletePiece(piece, chain.PieceChainType));
+                if (_board[piece.X, piece.Y] == piece)
+                    StartCoroutine(DeletePiece(piece, chain.PieceChainType));
                 avgPos += piece.transform.position;
             }
 
@@ -887,6 +885,10 @@ public class Match3Board : MonoBehaviour
     private void BeginNextTurn()
     {
         DetectPossibleSwaps();
+
+        //If there are no possible moves you lose
+        if (_possibleSwaps.Count == 0)
+            CommonMiniGameHandler.Instance.OnGameOver(false);
 
         Match3Piece.Moving = false;
     }
