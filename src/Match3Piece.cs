@@ -54,6 +54,7 @@ public class Match3Piece : MonoBehaviour
 
 	void OnMouseUp() {
 		m_isclicked = false;
+		_first = true;
 		return;
 	}
 
