@@ -101,13 +101,14 @@ public class MenuMicro : MonoBehaviour
             return;
         }
 
-        // Recording ends by itself when the countdown reaches zero; playback ends once timeSamples
-        // passes the clip's sample count, which pitch does not change.
+        // Recording ends by itself when the countdown reaches zero; playback ends once the source
+        // stops at the clip's end (timeSamples then goes back to 0) or timeSamples passes the
+        // clip's sample count, which pitch does not change.
         if (_currentMicroState == MicroState.Recording && _currentDuration <= 0)
         {
             StopMicRecord();
         }
-        else if (_currentMicroState == MicroState.Playing && _audioSource.timeSamples >= _currentDuration)
+        else if (_currentMicroState == MicroState.Playing && (!_audioSource.isPlaying || _audioSource.timeSamples >= _currentDuration))
         {
             StopPlaying();
         }
@@ -240,7 +241,7 @@ public class MenuMicro : MonoBehaviour
         Pet.Instance.PetAnimationHandler.Enabled = true;
         Pet.Instance.PetAnimationHandler.ResetStaticAnim();
         AudioManager.Get().StopSnapshot(_muteAllSnapshot);
-        BtnPlay.interactable = true;
+        BtnPlay.interactable = _audioSource.clip != null;
         BtnRecord.GetComponent<SelectionButton>().SetSelected(false);
         _currentMicroState = MicroState.Idle;
 
@@ -264,7 +265,7 @@ public class MenuMicro : MonoBehaviour
         var newSamples = new float[position];
         Array.Copy(samples, newSamples, newSamples.Length - 1);
 
-        _audioSource.clip = AudioClip.Create("playRecordClip", newSamples.Length, 1, 44100, false);
+        _audioSource.clip = AudioClip.Create("playRecordClip", newSamples.Length, 1, _maxFreq, false);
         _audioSource.clip.SetData(newSamples, 0);
 
         // Overwrites the single saved record on every finished recording.
