@@ -6,7 +6,7 @@ public class MicrophoneUsing : MonoBehaviour {
 	
 	public void Record() {
 		// Loops over a 10-second 44100 Hz buffer, overwriting the oldest audio.
-		record = Microphone.Start ("Built-in Microphone", true, 10, 44100);
+		record = Microphone.Start (null, true, 10, 44100);
 	}
 
 	public void Play() {
