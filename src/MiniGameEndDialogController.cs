@@ -390,7 +390,9 @@ public class MiniGameEndDialogController : MonoBehaviour
         yield return StartCoroutine(PlayCupFeedback());
         yield return StartCoroutine(PlayKamasAndScoreFeedbacks());
         yield return StartCoroutine(PlayCharacFeedbacks());
-        yield return StartCoroutine(PlayAchievementsFeedbacks());
+        // The three achievement views need three entries: versus fills none, a short save fewer.
+        if (_newAchievements.Count > 2)
+            yield return StartCoroutine(PlayAchievementsFeedbacks());
         yield return StartCoroutine(PlayKamasFeedbacks());
 
         if (Win && GameHandler.Instance.MiniGameVersusInfo == null)
@@ -402,7 +404,8 @@ public class MiniGameEndDialogController : MonoBehaviour
             // such check, because its saved level was reset to 0.
             bool level5      = ((GameHandler.Instance.MiniGameLevel + 1) == (PetSettingsHandler.Instance.PetSettings.MaxMiniGameLevels / 2) && miniGameView.Save.Level == (PetSettingsHandler.Instance.PetSettings.MaxMiniGameLevels / 2));
             Debug.Log(miniGameView.Save.Level + " : " + GameHandler.Instance.MiniGameLevel);
-            if ((level10 && _canDoLevel10) || (level5 && _canDoLevel5))
+            if (GameHandler.Instance.MiniGameLevel == _currentLevel &&
+                ((level10 && _canDoLevel10) || (level5 && _canDoLevel5)))
             {
                 yield return StartCoroutine(PlayGiftFeedbacks());
             }
@@ -587,7 +590,7 @@ public class MiniGameEndDialogController : MonoBehaviour
         
         
         // The achievements are sorted by reward, highest first. View3 gets the highest reward and
-        // View1 the lowest. Indexing [0..2] requires at least three entries in _newAchievements.
+        // View1 the lowest.
         List<int> sortedAchievements = _newAchievements.Keys.ToList()
             .OrderByDescending(element =>
             {
