@@ -34,6 +34,7 @@ public class Mole : MonoBehaviour
     private bool           m_invulnerable;
     private float          m_duration;
     private bool           m_killed;
+    private bool           m_missPending;
     private Sequence       m_goinSequence;
 
     public void Start()
@@ -50,7 +51,7 @@ public class Mole : MonoBehaviour
         m_invulnerable = true;
         State = MoleState.Spawning;
         m_duration = outDuration;
-        m_invulnerable = m_killed = false;
+        m_invulnerable = m_killed = m_missPending = false;
         Type = type;
 
 
@@ -97,7 +98,11 @@ public class Mole : MonoBehaviour
     {
         // The miss is reported 0.3s later. A tap during the hide tween can still kill the mole
         // first and cancel the lost life.
-        StartCoroutine(MissMoleCoroutine());
+        if (!m_missPending)
+        {
+            m_missPending = true;
+            StartCoroutine(MissMoleCoroutine());
+        }
         DeSpawn();
     }
 
