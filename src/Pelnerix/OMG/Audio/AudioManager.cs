@@ -133,7 +133,8 @@ namespace Pelnerix.OMG.Audio
         }
 
 
-        [SerializeField] protected Dictionary<AudioConfiguration.Category, BankState[]> m_banks;
+        [SerializeField] protected Dictionary<AudioConfiguration.Category, BankState[]> m_banks =
+            new Dictionary<AudioConfiguration.Category, BankState[]>();
 
         [SerializeField] protected Music[] m_musics = new Music[0];
 
