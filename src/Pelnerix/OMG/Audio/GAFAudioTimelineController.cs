@@ -104,7 +104,7 @@ namespace Pelnerix.OMG.Audio
                 // Positions are fractions of the sequence: start 10, end 30, frame 20 gives (20 -
                 // 10) / 20 = 0.5.
                 uint duration = m_movieClip.currentSequence.endFrame - m_movieClip.currentSequence.startFrame;
-                float previousPosition = (float) (m_movieClipLastFrame - m_movieClip.currentSequence.startFrame) / duration;
+                float previousPosition = (float) ((long) m_movieClipLastFrame - m_movieClip.currentSequence.startFrame) / duration;
                 float currentPosition = (float) (currentFrame - m_movieClip.currentSequence.startFrame) / duration;
 
                 Run(previousPosition, currentPosition);
