@@ -45,7 +45,7 @@ public class PelnerixApi
     {
         // Reads ApiClient only. The setter keeps both clients' headers in step, so either would
         // give the same value.
-        get { return ApiClient.DefaultHeader["APIKEY"]; }
+        get { string key; return ApiClient.DefaultHeader.TryGetValue("APIKEY", out key) ? key : null; }
         set
         {
             // A null or empty key removes the header from both clients, so later requests go out
