@@ -319,7 +319,12 @@ public class PetAnimation : MonoBehaviour
         {
             string path = AnimationResourceLibrary.GetClipInstanceNameBySkinType(skinType);
             // The bone is the first grandchild of the clip instance named for the skin type.
-            Transform skinBone = this._gafMovieClip.transform.Find(path).GetChild(0).GetChild(0);
+            Transform skinInstance = this._gafMovieClip.transform.Find(path);
+            if (skinInstance == null || skinInstance.childCount == 0 || skinInstance.GetChild(0).childCount == 0)
+            {
+                return;
+            }
+            Transform skinBone = skinInstance.GetChild(0).GetChild(0);
 
             if (skinBone == null)
             {
@@ -556,11 +561,17 @@ public class PetAnimation : MonoBehaviour
             return;
         }
 
+        if (_currentAnimationCoroutine != null)
+        {
+            StopCoroutine(_currentAnimationCoroutine);
+            _currentAnimationCoroutine = null;
+        }
+
         Action playAnim = () =>
         {
             PlayAnim(sequence.StartSequence, GAFWrapMode.Once, clip =>
             {
-                StartCoroutine(WaitForAnimDurationThenEndLoop(sequence, duration));
+                StartCoroutine(_currentAnimationCoroutine = WaitForAnimDurationThenEndLoop(sequence, duration));
             });
         };
 
@@ -575,7 +586,7 @@ public class PetAnimation : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(WaitForAnimDurationThenEndLoop(sequence, duration));
+                    StartCoroutine(_currentAnimationCoroutine = WaitForAnimDurationThenEndLoop(sequence, duration));
                 }
             });
         }
@@ -588,7 +599,7 @@ public class PetAnimation : MonoBehaviour
             }
             else
             {
-                StartCoroutine(WaitForAnimDurationThenEndLoop(sequence, duration));
+                StartCoroutine(_currentAnimationCoroutine = WaitForAnimDurationThenEndLoop(sequence, duration));
             }
         }
     }
