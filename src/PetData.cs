@@ -128,17 +128,17 @@ public class PetData
         {
             Uid = Uid,
             Account = User.Instance.Uid,
-            SaveDate = SaveDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz")
+            SaveDate = SaveDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture)
         };
 
         drarovio.Creation = new Creation
         {
             Name = Name,
-            BirthDate = StartDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz"),
+            BirthDate = StartDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture),
             Breed = DrarovioTypeId
         };
 
-        drarovio.Gift = LastGiftDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz");
+        drarovio.Gift = LastGiftDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture);
         drarovio.ConsecutivGift = ConsecutivDays;
 
         drarovio.Evolution = new Evolution
@@ -187,7 +187,7 @@ public class PetData
         drarovio.Refusals = Refusals.ConvertAll<Refusal>(r => new Refusal
         {
             Bontarian = r.Bontarian,
-            Date = DateTime.FromBinary(r.Date).ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz"),
+            Date = DateTime.FromBinary(r.Date).ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", CultureInfo.InvariantCulture),
             DesireType = (int) r.DesireType
         });
         drarovio.Likes = Likes;
