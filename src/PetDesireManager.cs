@@ -73,6 +73,7 @@ public class PetDesireManager : MonoBehaviour
     /// it.
     /// </summary>
     static PetDesire _freezeDesire;
+    static bool _freezeIsBontarian;
 
     public static PetDesireManager Instance;
     Sequence _desireTween;
@@ -80,6 +81,7 @@ public class PetDesireManager : MonoBehaviour
     const float BumpDelay = 5f;
     bool _isBontarianDesire;
     bool _caressDone;
+    bool _completing;
 
     void Awake()
     {
@@ -120,6 +122,7 @@ public class PetDesireManager : MonoBehaviour
         gameObject.SetActive(false);
         if (_freezeDesire != null)
         {
+            _isBontarianDesire = _freezeIsBontarian;
             OpenDesireManager(_freezeDesire);
             _freezeDesire = null;
         }
@@ -153,6 +156,7 @@ public class PetDesireManager : MonoBehaviour
         // Only keeps the current wish, and only when its item matches.
         if (_currentDesire == null || _currentDesire.LinkedItemId != desireItemId) return;
         _freezeDesire = _currentDesire;
+        _freezeIsBontarian = _isBontarianDesire;
     }
 
     /// <summary>
@@ -498,6 +502,7 @@ public class PetDesireManager : MonoBehaviour
     public void OpenDesireManager(PetDesire desire)
     {
         Openned = true;
+        _completing = false;
         _currentDesire = desire;
         gameObject.SetActive(true);
         // A baby sits at the base position. With an age scale .5 above baby, the dialog moves 125
@@ -574,7 +579,8 @@ public class PetDesireManager : MonoBehaviour
     public void CheckDesire(PetDataController petDataController, DesireType desireType, int linkedItemid = -1)
     {
         // A linkedItemid of -1 matches any item of the current type.
-        if (!IsActualDesire(desireType, linkedItemid)) return;
+        if (_completing || !IsActualDesire(desireType, linkedItemid)) return;
+        _completing = true;
         
         if(petDataController.HasState(PetState.RefusingFood)) petDataController.RemoveState(PetState.RefusingFood);
         
