@@ -136,13 +136,13 @@ public static class PetReloader {
                 // The drain would go past the current energy, so state 5 is added and the rest of
                 // the step is replayed.
                 if (toLose - petDataControllerCopy.Energy > 0) {
+                    float remainingDuration = replayDuration - petDataControllerCopy.Energy * evolution.EnergyDelay / Math.Abs( petDataControllerCopy.GetCurrentEnergyBonus());
                     petDataControllerCopy.AddState(5);
                     
-                    float remainingDuration = replayDuration - petDataControllerCopy.Energy * evolution.EnergyDelay / Math.Abs( petDataControllerCopy.GetCurrentEnergyBonus());
                     // The bonus is read again after AddState(5) rather than reusing the value from
                     // before the state change.
                     int bonus = petDataControllerCopy.GetCurrentEnergyBonus();
-                    petDataControllerCopy.Energy += bonus * remainingDuration / evolution.EnergyDelay;
+                    petDataControllerCopy.Energy = bonus * remainingDuration / evolution.EnergyDelay;
                 } else {
                     petDataControllerCopy.Energy -= toLose;
                 }
