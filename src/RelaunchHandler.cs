@@ -75,7 +75,7 @@ public class RelaunchHandler : MonoBehaviour
             {
                 // After the jump the button punches every 2 s forever; the differing delays (0.5,
                 // 1.5, 2.5) stagger the three buttons.
-                DOTween.Sequence().AppendInterval(2f).Append(GemButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(0.5f).SetLoops(-1);
+                DOTween.Sequence().AppendInterval(2f).Append(GemButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(0.5f).SetLoops(-1).SetTarget(GemButton.transform);
             });
             // Each shown button jumps 0.25 s after the previous one: gems at 1 s, ad at 1.25 s,
             // cancel at 1.5 s.
@@ -96,7 +96,7 @@ public class RelaunchHandler : MonoBehaviour
 
             AdButton.transform.DOLocalJump(AdButton.transform.localPosition, 10f, 1, 0.5f).SetEase(Ease.InOutSine).SetDelay(sequenceDelay).OnComplete(() =>
             {
-                DOTween.Sequence().AppendInterval(2f).Append(AdButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(1.5f).SetLoops(-1);
+                DOTween.Sequence().AppendInterval(2f).Append(AdButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(1.5f).SetLoops(-1).SetTarget(AdButton.transform);
             });
             sequenceDelay += 0.25f;
         }
@@ -105,7 +105,7 @@ public class RelaunchHandler : MonoBehaviour
         CancelButton.transform.DOKill();
         CancelButton.transform.DOLocalJump(CancelButton.transform.localPosition, 10f, 1, 0.5f).SetEase(Ease.InOutSine).SetDelay(sequenceDelay).OnComplete(() =>
         {
-            DOTween.Sequence().AppendInterval(2f).Append(CancelButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(2.5f).SetLoops(-1);
+            DOTween.Sequence().AppendInterval(2f).Append(CancelButton.transform.DOPunchScale(Vector3.one * 0.1f, 0.5f, 10, 1f)).SetDelay(2.5f).SetLoops(-1).SetTarget(CancelButton.transform);
         });
     }
 
