@@ -24,11 +24,12 @@ public class ScreenshotManager
 			? shareText
 			: TranslationBase.Instance.GetTranslationFor("SHARE_DEFAULT_TEXT");
 
-		Application.CaptureScreenshot(ScreenshotName);
-
 		// With a bare file name, CaptureScreenshot writes under persistentDataPath on mobile, so
 		// this path points at that file.
 		string screenPath = Application.persistentDataPath + Path.DirectorySeparatorChar + ScreenshotName;
+
+		File.Delete(screenPath);
+		Application.CaptureScreenshot(ScreenshotName);
 
 		int width = Screen.width;
 		int height = Screen.height;
@@ -37,7 +38,17 @@ public class ScreenshotManager
 		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		tex.Apply();
 		
-		ShareOnAndroid(sharingMessage, sharingFullText, screenPath);
+		// The capture is written at the end of the frame or later: shares once it is there, and
+		// gives up after 5 s (a failed capture) rather than share a later one's file.
+		ShareWhenWritten(sharingMessage, sharingFullText, screenPath, Time.realtimeSinceStartup + 5f);
+	}
+
+	private static void ShareWhenWritten(string title, string text, string screenPath, float giveUpTime)
+	{
+		if (File.Exists(screenPath))
+			ShareOnAndroid(title, text, screenPath);
+		else if (Time.realtimeSinceStartup < giveUpTime)
+			DOVirtual.DelayedCall(0f, () => ShareWhenWritten(title, text, screenPath, giveUpTime));
 	}
 		
 	private static void ShareOnAndroid(string title, string text, string screenPath)
