@@ -155,7 +155,7 @@ public class ShooterBoard : MonoBehaviour {
         GameObject bonus = null;
         var found = false;
 
-        while (!found && bonus == null && allBonuses.Count > 0) {
+        while (!found && allBonuses.Count > 0) {
             bonus = allBonuses[Random.Range(0, allBonuses.Count)];
             var bonusShip =
                 ShooterBonus.CreatBonusFromType(bonus
