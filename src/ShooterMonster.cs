@@ -103,9 +103,10 @@ public class ShooterMonster : MonoBehaviour {
         // Shielded hits only play a squash bounce, from 0.7 back to full scale over 0.2 s. They
         // deal no damage and do not refresh the combo.
         if (_shield != null || IsInvulnerable) {
+            Shield.transform.DOComplete();
             var initialScale = Shield.transform.localScale;
             Shield.transform.localScale = initialScale * 0.7f;
-            var seq = DOTween.Sequence();
+            var seq = DOTween.Sequence().SetTarget(Shield.transform);
             seq.Append(Shield.transform.DOScale(initialScale, 0.2f)
                 .SetEase(Ease.OutBounce, .5f, .5f));
             seq.Play();
