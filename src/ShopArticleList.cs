@@ -165,6 +165,7 @@ public class ShopArticleList : MonoBehaviour
         // Positions are read only after the scroll has stopped, so the card lands on the article.
         yield return new WaitUntil(() => Mathf.Approximately(scroll.velocity.y, 0.0f));
         
+        ClearHighlight();
         _highlightArticle = Instantiate(ArticleSelectedPrefab, ArticleScroll.transform, false);
         // The card is drawn at 90% of the prefab scale.
         _highlightArticle.transform.localScale = _highlightArticle.transform.localScale * 0.9f;
