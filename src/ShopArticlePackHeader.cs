@@ -26,6 +26,7 @@ public class ShopArticlePackHeader : MonoBehaviour
             // Without a pack sprite, the icon comes from the first action of the first reference;
             // a null item id becomes 0.
             int itemId = (int)article.References.First().ReferenceGameaction.Definition.Actions.First().ItemId.GetValueOrDefault();
+            if (ItemManager.Instance.ItemsInfos.ContainsKey(itemId))
             {
                 ItemInfo info = ItemManager.Instance.ItemsInfos[itemId];
                 Pet.sprite = info.Icon;
