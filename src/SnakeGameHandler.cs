@@ -407,7 +407,7 @@ public class SnakeGameHandler : MonoBehaviour, IMiniGameHandler {
             }
         }
 
-        if (_moleDurationTimer < 0) {
+        if (_moleDurationTimer < 0 && Moles.First != null) {
             ResetMoleDestructionTimer();
             // This is the oldest mole; moles are appended in spawn order.
             GameObject firstMole = Moles.First.Value;
