@@ -47,6 +47,9 @@ public class SnakeMonster : SnakePiece {
 
         if (_target == null) {
             FindTarget();
+            if (_target == null) {
+                return;
+            }
         }
 
         Vector3 dir = _target.transform.position - transform.position;
