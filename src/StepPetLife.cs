@@ -83,12 +83,12 @@ public class StepPetLife : DataEvent
     /// <summary>
     /// Sa saleté actuelle
     /// </summary>
-    [JsonProperty("pet_trend_big")] public readonly float Dirtiness = GameHandler.Instance.PetDataController.Dirtiness;
+    [JsonProperty("pet_trend_dirty")] public readonly float Dirtiness = GameHandler.Instance.PetDataController.Dirtiness;
 
     /// <summary>
     /// Son poids actuel
     /// </summary>
-    [JsonProperty("pet_trend_dirty")] public readonly float Weight = GameHandler.Instance.PetDataController.Weight;
+    [JsonProperty("pet_trend_big")] public readonly float Weight = GameHandler.Instance.PetDataController.Weight;
     #endregion
 
     #region Enum...
