@@ -41,10 +41,13 @@ public class TronTrail : MonoBehaviour
 		Vector3 position = transform.position;
 		float now = Time.time;
 
-		// Only the newest section is checked, so sections are removed all together once the newest
-		// is older than time.
-		while (sections.Count > 0 && now > sections.Peek().time + time) {
-			sections.Pop();
+		// Sections older than time are removed, keeping the newest on top.
+		TronTrailSection[] kept = sections.ToArray ();
+		sections.Clear ();
+		for (int i = kept.Length - 1; i >= 0; i--) {
+			if (now <= kept[i].time + time) {
+				sections.Push (kept[i]);
+			}
 		}
 
 		// A section is added only after moving more than minDistance. Squared lengths avoid a
