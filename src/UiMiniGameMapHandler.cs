@@ -192,6 +192,7 @@ public class UiMiniGameMapHandler : MonoBehaviour {
         PetAnim.transform.position = plotview.PetPathPoint.position;
         PetAnim.transform.localPosition = new Vector3 (PetAnim.transform.localPosition.x, PetAnim.transform.localPosition.y, PetAnim.transform.localPosition.z);
         // Reads _gameId and _level at click time, so a level picked with SelectLevel is used.
+        PlayButton.onClick.RemoveAllListeners ();
         PlayButton.onClick.AddListener (delegate {
             GameHandler.Instance.SelectMiniGame(_gameId, _level);
         });
