@@ -28,6 +28,7 @@ public class VersusCreateFriend : MonoBehaviour
 	private Friend               _friend;
 	private List<Domination>     _dominations;
 	private Action               _callback;
+	private int?                 _currentGame;
 
 	private void Awake()
 	{
@@ -99,9 +100,9 @@ public class VersusCreateFriend : MonoBehaviour
 	void InitDomination(List<Domination> dom)
 	{
 		_dominations = dom;
-		// The row starts on the first mini-game in the library. First() throws if that list is
-		// empty.
-		var currentGame = MiniGameLibrary.Instance.MiniGameList.MiniGameInfosList.First().Id;
+		// Unless a game was already chosen, the row starts on the first mini-game in the library.
+		// First() throws if that list is empty.
+		var currentGame = _currentGame ?? MiniGameLibrary.Instance.MiniGameList.MiniGameInfosList.First().Id;
 		ChangeCurrentGame(currentGame);
 		
 		_callback();
@@ -109,6 +110,7 @@ public class VersusCreateFriend : MonoBehaviour
 
 	public void ChangeCurrentGame(int game)
 	{
+		_currentGame = game;
 		// _dominations is null until InitDomination runs, so a game change before then shows the
 		// empty state.
 		var domination = _dominations == null ? null : _dominations.FirstOrDefault(d => d.Game == game);
