@@ -60,6 +60,10 @@ public class VersusResultGainPanel : MonoBehaviour
         {
             DominationElements.ForEach(e => e.SetActive(true));
         }
+        else
+        {
+            DominationElements.ForEach(e => e.SetActive(false));
+        }
 
         // The opponent is whichever side is not AccountFor. Achievements are updated only once
         // domination data for that opponent has come back.
