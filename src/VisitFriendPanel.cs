@@ -83,7 +83,7 @@ public class VisitFriendPanel : MonoBehaviour
                 int maxCreeps = Mathf.Min(creepsRemaining, 5);
                 // The int overload excludes the maximum, so with a cap of 5 a row gets 2, 3 or 4
                 // pests.
-                creeps = UnityEngine.Random.Range(2, maxCreeps);
+                creeps = Mathf.Min(UnityEngine.Random.Range(2, maxCreeps), creepsRemaining);
                 creepsRemaining -= creeps;
                 ToUiFriend(friend, creeps, () => { loaded = true; });
             }
