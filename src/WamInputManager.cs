@@ -9,7 +9,8 @@ public class WamInputManager : MonoBehaviour
 {
     void Update()
     {
-        ProcessEditorInput();
+        if (Input.touchCount == 0)
+            ProcessEditorInput();
         ProcessTouchDeviceInput();
     }
 
