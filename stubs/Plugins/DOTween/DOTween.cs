@@ -107,6 +107,15 @@ namespace DG.Tweening
         }
     }
 
+    public static class DOVirtual
+    {
+        /// <summary>Calls <paramref name="callback"/> once <paramref name="delay"/> seconds have passed (at the next frame for 0).</summary>
+        public static Tween DelayedCall(float delay, TweenCallback callback)
+        {
+            return DOTween.Sequence().AppendInterval(delay).OnComplete(callback);
+        }
+    }
+
     /// <summary>Unclamped interpolations (eases such as OutBack and OutElastic go past the end).</summary>
     internal static class Lerp
     {

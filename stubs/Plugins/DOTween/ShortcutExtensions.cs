@@ -210,6 +210,19 @@ namespace DG.Tweening
             return count;
         }
 
+        /// <summary>Sends the tweens whose target is this component to their end (not those nested in sequences). Returns how many.</summary>
+        public static int DOComplete(this Component target)
+        {
+            int count = 0;
+            foreach (Tween tween in DOTween.Snapshot())
+            {
+                if (!tween.active || tween.sequenceParent != null || !ReferenceEquals(tween.target, target)) continue;
+                tween.Complete();
+                count++;
+            }
+            return count;
+        }
+
         /// <summary>Rewinds (and pauses) the tweens whose target is this component. Returns how many.</summary>
         public static int DORewind(this Component target, bool includeDelay = true)
         {

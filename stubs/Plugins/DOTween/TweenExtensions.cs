@@ -62,6 +62,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The object DOKill, DOComplete and DOTween.IsTweening find the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -137,6 +144,17 @@ namespace DG.Tweening
             if (t == null || !t.active) return;
             t.isBackwards = true;
             if (t.fullPosition > 0f) t.isPlaying = true;
+        }
+
+        /// <summary>False once the tween is killed.</summary>
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
+        public static bool IsComplete(this Tween t)
+        {
+            return t != null && t.active && t.isComplete;
         }
 
         public static bool IsPlaying(this Tween t)
