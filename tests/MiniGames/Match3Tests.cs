@@ -183,4 +183,25 @@ public class Match3Tests : ArcadeScene
         Assert.Equal(Match3SpecialType.DYNAMITE_CELL, Board.Get(3, 1).SpecialType);
         Assert.Equal(Match3PieceType.YELLOW, Type(3, 1));
     }
+
+    [Fact]
+    public void ALineHoldingASpeedCellClearsItsRowEachPieceScoredOnce()
+    {
+        Match3Scene(0);
+        TapToStart();
+
+        // A board without two equal neighbours, then a blue line of three to be made at (3, 4)
+        // whose first piece is a speed cell: it clears the whole row, nine pieces at 10 points.
+        for (int x = 0; x < 9; x++)
+            for (int y = 0; y < 9; y++)
+            {
+                Board.Get(x, y).PieceType = (Match3PieceType)((x + 2 * y) % 5);
+                Board.Get(x, y).SpecialType = Match3SpecialType.NONE;
+            }
+        Board.Get(1, 4).PieceType = Board.Get(2, 4).PieceType = Board.Get(3, 5).PieceType = Match3PieceType.BLUE;
+        Board.Get(1, 4).SpecialType = Match3SpecialType.SPEED_CELL;
+        Board.TestIsSwappable(Board.Get(3, 4));
+        Drag((3, 5, 0, -1));
+        Assert.Equal(90f, CommonMiniGameHandler.Instance.Score);
+    }
 }
