@@ -224,4 +224,23 @@ public class InvaderTests : ArcadeScene
         Assert.True(Object.FindObjectsOfType<InvaderMonster>().Min(m => m.transform.position.y) > handler.DefenseSpawn.position.y + 0.5f);
         Assert.True(StepUntil(() => Object.FindObjectOfType<RelaunchHandler>() != null, 90));
     }
+
+    [Fact]
+    public void AMonsterHitTwiceAsItDiesIsKilledAndScoredOnce()
+    {
+        InvaderScene(0, 1);
+        TapToStart();
+        Assert.True(StepUntil(() => InvaderPet.Instance.Started, 90));
+        Step();
+
+        // Two shots reach a one-life monster in the same frame: one kill, its points counted once.
+        var monster = Object.FindObjectsOfType<InvaderMonster>().OrderByDescending(m => m.transform.position.y).First();
+        float score = CommonMiniGameHandler.Instance.Score;
+        monster.Hit();
+        monster.Hit();
+        Step();
+        Step();
+        Assert.True(monster == null);
+        Assert.Equal(score + monster.Score, CommonMiniGameHandler.Instance.Score);
+    }
 }
