@@ -122,4 +122,28 @@ public class WamTests : ArcadeScene
         Assert.Equal((long)common.Score, dialog.Score);
         Assert.Equal(1f, dialog.LevelCompletion);
     }
+
+    [Fact]
+    public void OneFingerTapOnAShieldMoleOnlyDentsIt()
+    {
+        var handler = WamScene(4);
+        // The holes on the layer the touch path looks at.
+        foreach (var hole in handler.Board.Holes)
+            hole.gameObject.layer = 10;
+        TapToStart();
+        Mole shield = null;
+        Assert.True(FrameDriver.RunUntil(() => (shield = Object.FindObjectsOfType<Mole>().FirstOrDefault(m => m.Type == MoleType.Shield && m.Hittalbe())) != null, 300));
+
+        // The phone reports the finger as a touch and as the mouse: one tap, so a dent and no kill.
+        Vector3 screen = Camera.main.WorldToScreenPoint(shield.transform.parent.position);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = screen });
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, true);
+        FrameDriver.Step();
+        Input.SetTouches();
+        Input.SetMouseButton(0, false);
+        FrameDriver.Run(10);
+        Assert.Equal(0f, CommonMiniGameHandler.Instance.Score);
+        Assert.True(shield.Hittalbe());
+    }
 }
