@@ -159,6 +159,15 @@ public class MiniGameEndTests : ArcadeScene
         Assert.Equal("Whack 3 shielded moles.", texts[701]);
         Assert.Equal("Whack 5 hurried moles.", texts[702]);
     }
+
+    [Fact]
+    public void ASaveWithFewerThanThreeAchievementsStillStartsOnATap()
+    {
+        // The save lists one achievement: the intro has none to show, a tap starts the level.
+        Wam.Save.CurrentAchievements.RemoveRange(1, 2);
+        var common = Started(4);
+        Assert.Equal(4, common.Level);
+    }
 }
 
 public class MiniGameEndEnergyTests : PetScene
