@@ -168,6 +168,23 @@ public class MiniGameEndTests : ArcadeScene
         var common = Started(4);
         Assert.Equal(4, common.Level);
     }
+
+    [Fact]
+    public void AReplayedLevelFiveWinShowsNoGiftItDidNotGive()
+    {
+        // Level 5 was passed already; the player wins level 5 (index 4) again.
+        var common = Started(4);
+        Wam.Save.Level = 5;
+
+        common.OnGameOver(true);
+        int rewards;
+        var dialog = Dialog(out rewards);
+        Assert.True(FrameDriver.RunUntil(() => dialog.CloseCanvas.alpha == 1, 900));
+        FrameDriver.Run(150);
+        Assert.Equal((1000 + (int)dialog.Coins + rewards, 0), (User.Instance.Gold, User.Instance.Tokens));
+        Assert.Equal(0f, dialog.GiftCanvasGroup.alpha);
+        Assert.Equal(User.Instance.Gold.ToString(), dialog.UiMoneyController.KamaText.text);
+    }
 }
 
 public class MiniGameEndEnergyTests : PetScene
