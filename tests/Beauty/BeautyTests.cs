@@ -241,6 +241,32 @@ public class BeautyTests : BeautyScene
         Assert.Contains(TranslationBase.Instance.GetTranslationFor("BeautyContestTooLate"), MessageBoxTexts());
     }
 
+    [Fact]
+    public void APrizeDueIsKeptWhenTheServerCannotBeReachedForTheCandidate()
+    {
+        var server = Online();
+        Player(server);
+        var lastWeek = DateTime.Now.AddDays(-7);
+        var season = (string)ServerStandIn.State.Season(ISOWeek.GetYear(lastWeek), ISOWeek.GetWeekOfYear(lastWeek))["uid"];
+        Candidate(server, "Pet", 1000, season, server.Player);
+        User.Instance.BeautyContestSeason = season;
+
+        // The connection is lost once the season came, before the candidate is asked for.
+        Application.LogCallback cut = (message, stack, type) => { if (message == "[BeautyContest] GetOwnCandidateInfo") server.Shop.Stub.Dispose(); };
+        Application.logMessageReceived += cut;
+        try
+        {
+            OpenContest();
+            Assert.True(WaitFor(() => MessageBoxTexts().Any()));
+        }
+        finally
+        {
+            Application.logMessageReceived -= cut;
+        }
+        Assert.Equal(new[] { TranslationBase.Instance.GetTranslationFor("PelnerixConnectError") }, MessageBoxTexts());
+        Assert.Equal(season, User.Instance.BeautyContestSeason);
+    }
+
     /// <summary>
     /// The rows' candidates in list order, after checking the rows are ranked 1, 2, 3...
     /// </summary>
