@@ -16,6 +16,7 @@ public class VersusCreateFriendPanel : MonoBehaviour
 	public event Action<Friend> OnCreateVersus;
 	
 	private SelectionButtonGroup _btnGroup;
+	private MiniGame _currentGame;
 
 	private void Awake()
 	{
@@ -62,6 +63,8 @@ public class VersusCreateFriendPanel : MonoBehaviour
 	{
 		var friendUi = Instantiate(FriendPrefab, List.transform, false);
 		friendUi.transform.localScale = Vector3.one;
+		if (_currentGame != null)
+			friendUi.ChangeCurrentGame(_currentGame.Id);
 		friendUi.InitWith(friend, callback);
 		friendUi.OnCreateVersus += () =>
 		{
@@ -77,6 +80,7 @@ public class VersusCreateFriendPanel : MonoBehaviour
 
 	public void ChangeCurrentGame(MiniGame game)
 	{
+		_currentGame = game;
 		// Every child of List must carry a VersusCreateFriend, or GetComponent returns null here.
 		foreach (Transform child in List.transform)
 		{
