@@ -191,4 +191,21 @@ public class GiftTests : GardenScene
         Assert.Equal(2, Inventory.Instance.GetItemQuantity(Soap));
         Assert.Equal(3, pet.ConsecutifGift);
     }
+
+    [Fact]
+    public void TheGiftWheelStoppedDuringItsFirstTurnComesToRest()
+    {
+        var wheel = Inactive("GiftWheel").AddComponent<GiftWheelDialog>();
+        wheel.Panel = (RectTransform)Child(wheel.gameObject, "Panel").transform;
+        wheel.WheelStartAnimationCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        wheel.gameObject.SetActive(true);
+        FrameDriver.Run(10);
+
+        // The stop ends the first turn, then three more, and the wheel rests.
+        wheel.StopWheel();
+        FrameDriver.Run(150);
+        var rest = wheel.Panel.localRotation;
+        FrameDriver.Run(10);
+        Assert.Equal(rest, wheel.Panel.localRotation);
+    }
 }
