@@ -126,9 +126,20 @@ namespace UnityEngine
             return mode == UserAuthorization.Microphone && Microphone.devices.Length > 0;
         }
 
+        internal static string s_PendingScreenshot;
+
+        // As in Unity, the file is written at the end of the frame (here blank); a bare name goes under persistentDataPath, as on mobile.
         public static void CaptureScreenshot(string filename)
         {
             Debug.Log("[Application] CaptureScreenshot " + filename + " (nothing is rendered)");
+            s_PendingScreenshot = Path.Combine(persistentDataPath, filename);
+        }
+
+        internal static void WriteScreenshot()
+        {
+            if (s_PendingScreenshot == null) return;
+            File.WriteAllBytes(s_PendingScreenshot, new byte[0]);
+            s_PendingScreenshot = null;
         }
     }
 

@@ -25,6 +25,7 @@ namespace UnityEngine
             RaiseTick();
             Engine.RunMessage("LateUpdate");
             Coroutines.ResumeEndOfFrame();
+            Application.WriteScreenshot();
             Engine.RunDestroys();
             Input.EndFrame();
         }
@@ -83,6 +84,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reset();
             Screen.Reset();
+            Application.s_PendingScreenshot = null;
             Action done = ResetDone;
             if (done != null) done();
         }
