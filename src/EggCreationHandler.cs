@@ -202,7 +202,7 @@ public class EggCreationHandler : MonoBehaviour
         {
             Name = !string.IsNullOrEmpty(NameField.text) ? NameField.text.Trim() : NameGenerator.GenPetName(),
             Breed = (int)_breed,
-            BirthDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz")
+            BirthDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", System.Globalization.CultureInfo.InvariantCulture)
         };
 
         DofusPetsApi.Instance.DrarovioCreate(creation)
