@@ -744,7 +744,7 @@ public partial class TutorialSceneHandler : MonoBehaviour
 		{
 			Name = !string.IsNullOrEmpty(_petName) ? _petName.Trim() : NameGenerator.GenPetName(),
 			Breed = (int)_selectedEgg.GetComponent<TutoEgg>().DrarovioType.NetworkDrarovioType,
-			BirthDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz")
+			BirthDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", System.Globalization.CultureInfo.InvariantCulture)
 		};
 
 		// Success and error both give the game a pet, reset its stats, mark it new and load the
