@@ -117,6 +117,22 @@ public class ColdStartTests : PetScene
     }
 }
 
+public class ExhaustedColdStartTests : PetScene
+{
+    public ExhaustedColdStartTests() : base(energy: 10, savedHoursAgo: 1)
+    {
+    }
+
+    [Fact]
+    public void APetThatRanOutOfEnergyWhileAwaySleptFromEmpty()
+    {
+        // 10 points of energy last 1440 s; asleep from empty for the other 2160 s, it regains 2
+        // points every 144 s.
+        Assert.True(Data.IsSleeping());
+        Assert.Equal(2 * 2160 / 144f, Data.Energy, 1);
+    }
+}
+
 public class DeathTests : PetScene
 {
     public DeathTests() : base(hungriness: 0, happiness: 0, energy: 100, health: 1)
