@@ -192,4 +192,21 @@ public class DesireTests : PetScene
         Assert.Equal(5f, Data.Kindness + Data.Malice);
         Assert.True(FrameDriver.RunUntil(() => !Desires.Openned, 300));
     }
+
+    [Fact]
+    public void ADesireAnsweredTwiceBeforeItClosesCountsOnce()
+    {
+        var wish = Desires.Desires[PetDesireManager.DesireType.Eat];
+        wish.LinkedItemId = 201;
+        Desires.OpenDesireManager(wish);
+        Inventory.Instance.AddItem(201, 2);
+        MenuPet.BtnFood.onClick.Invoke();
+
+        // The second one is given while the wish shows its feedback, still open.
+        Give(201);
+        Give(201);
+        Assert.Equal((0, true), (Inventory.Instance.GetItemQuantity(201), Desires.Openned));
+        Assert.Equal(5f, Data.Kindness + Data.Malice);
+        Assert.True(FrameDriver.RunUntil(() => !Desires.Openned, 300));
+    }
 }
