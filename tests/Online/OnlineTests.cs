@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -126,6 +127,41 @@ public class OnlineTests : EvoScene, IDisposable
         Assert.Equal(404, unknownPet.ErrorCode);
         Assert.Contains("UNKNOWN_PET", unknownPet.ErrorContent.ToString());
         Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, _callbackThreads.Distinct());
+    }
+
+    [Fact]
+    public void APetSavedOnADeviceWithAnotherCalendarIsReadBackWithItsDates()
+    {
+        string session;
+        lock (_server.State)
+        {
+            _server.State.AddAccount("momo", "secret");
+            session = State.NewUid();
+            _server.State.Sessions[session] = _server.State.AddGameAccount("momo").Uid;
+        }
+        var game = DofusPetsApi.Instance;
+        game.ApiClient.DefaultHeader["Authorization"] = "Bearer " + session;
+        Drarovio created = null;
+        game.DrarovioCreate(new Creation { Name = "Kiki", Breed = 2, BirthDate = DateTime.Now.ToString("o") }).OnSuccess(r => created = r).Call();
+        Assert.True(WaitFor(() => created != null));
+        var pet = new PetData();
+        pet.FromNetwork(created);
+        pet.Happiness = 64.5f;
+        GameHandler.Instance.SetPetData(pet);
+
+        // The device counts years in the Buddhist era.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try { SaveManager.Instance.SavePet(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.True(WaitFor(() => { lock (_server.State) return (float?)_server.State.Pets[created.Uid]["meters"]?["joy"] == 64.5f; }));
+
+        Drarovio read = null;
+        game.DrarovioGet().OnSuccess(r => read = r).Call();
+        Assert.True(WaitFor(() => read != null));
+        var back = new PetData();
+        back.FromNetwork(read);
+        Assert.Equal((pet.StartDate, pet.SaveDate), (back.StartDate, back.SaveDate));
     }
 
     /// <summary>
