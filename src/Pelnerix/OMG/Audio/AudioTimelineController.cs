@@ -32,7 +32,8 @@ namespace Pelnerix.OMG.Audio
 
         protected virtual void OnEnable()
         {
-            AudioManager am = GameObject.FindWithTag("AudioManager").GetComponent<AudioManager>();
+            GameObject audioManagerObject = GameObject.FindWithTag("AudioManager");
+            AudioManager am = (null != audioManagerObject) ? audioManagerObject.GetComponent<AudioManager>() : null;
 
             // Without an initialized manager the controller turns itself off and stays off until
             // enabled again.
@@ -61,7 +62,8 @@ namespace Pelnerix.OMG.Audio
         {
             if (m_registered)
             {
-                AudioManager am = GameObject.FindWithTag("AudioManager").GetComponent<AudioManager>();
+                GameObject audioManagerObject = GameObject.FindWithTag("AudioManager");
+                AudioManager am = (null != audioManagerObject) ? audioManagerObject.GetComponent<AudioManager>() : null;
 
                 if (null != am)
                 {
