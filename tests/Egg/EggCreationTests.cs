@@ -76,4 +76,25 @@ public class EggCreationTests : EggScene
         Assert.Equal(NetworkDrarovioType.BOON, GameHandler.Instance.PetDataController.PetType.NetworkDrarovioType);
         Assert.Equal((string)made["creation"]["name"], GameHandler.Instance.PetDataController.Name);
     }
+
+    [Fact]
+    public void OfflineTheLoadingScreenGoesWithTheErrorAndPlayCanBeTappedAgain()
+    {
+        MainSceneParts();
+        var handler = OpenScene();
+        ConnectionType.Instance.Type = ConnectionType.CType.Offline;
+
+        for (int tap = 1; tap <= 2; tap++)
+        {
+            handler.OnPlayButtonClick();
+            Assert.True(WaitFor(() => MessageBoxTexts().Contains(TranslationBase.Instance.GetTranslationFor("UpdatePetError"))));
+            FrameDriver.Step();
+            Assert.Null(GameObject.Find("LoadingCanvas(Clone)"));
+            Answer("OK");
+            Assert.True(WaitFor(() => MessageBoxTexts().Count == 0));
+        }
+
+        using var server = new EvoServer();
+        Create(server, handler, "Rex");
+    }
 }
