@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Pelnerix.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
@@ -124,5 +125,30 @@ public class IncubatorTests : EvoScene
         FrameDriver.Run(30);
         Assert.Empty(server.Of(s => s.Incubators));
         Assert.Empty(IncubatorManager.Instance.Incubators());
+    }
+
+    [Fact]
+    public void AnEggHatchesFourteenDaysAfterItWasPutIn()
+    {
+        using var server = new EvoServer();
+        lock (server.Shop.Stub.State)
+            foreach (var days in new[] { 7, 15 })
+                server.Shop.Stub.State.Incubators.Add(new JObject
+                {
+                    ["uid"] = ServerStandIn.State.NewUid(), ["account"] = server.Player, ["name"] = "Egg" + days,
+                    ["date"] = DateTime.Now.AddDays(-days).ToString("o"), ["breed"] = (int)NetworkDrarovioType.CHACHA, ["type"] = (int)EvolutionType.Evil
+                });
+        var screen = OpenScreen(server);
+        Assert.True(WaitFor(() => screen.SecondIncubatorImage.gameObject.activeSelf));
+        screen.IncubatorButton.GetComponent<Button>().onClick.Invoke();
+
+        // Seven days in, the egg is half way.
+        Assert.Equal("Egg7", screen.IncubatorPetNameText.text);
+        Assert.InRange(screen.IncubatorProgressBar.value, 0.49f, 0.51f);
+        Assert.False(screen.PetParent.activeSelf);
+        // Fifteen days in, it has hatched.
+        screen.NextIncubator();
+        Assert.Equal("Egg15", screen.IncubatorPetNameText.text);
+        Assert.True(screen.PetParent.activeSelf);
     }
 }
