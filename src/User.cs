@@ -306,20 +306,20 @@ public class User
         {
             Uid = Uid ?? string.Empty,
             Name = Name ?? string.Empty,
-            CreationDate = CreationDate.ToString(DateFormat),
+            CreationDate = CreationDate.ToString(DateFormat, CultureInfo.InvariantCulture),
             Gold = Gold,
             Gems = Gems,
             Tokens = Tokens,
-            SaveDate = DateTime.Now.ToString(DateFormat),
+            SaveDate = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture),
             Garden = new PbAccount.Types.Garden { Slots = GardenSlots },
             Visit = new PbAccount.Types.Visit
             {
                 Creeps = Creeps,
-                CreepsDate = CreepsDate != default(DateTime) ? CreepsDate.ToString(DateFormat) : string.Empty
+                CreepsDate = CreepsDate != default(DateTime) ? CreepsDate.ToString(DateFormat, CultureInfo.InvariantCulture) : string.Empty
             },
             BeautyContestSeason = BeautyContestSeason ?? string.Empty,
             BeautyContestVoteCount = BeautyContestVoteCount,
-            BeautyContestVoteStartDate = BeautyContestVoteStartDate != default(DateTime) ? BeautyContestVoteStartDate.ToString(DateFormat) : string.Empty,
+            BeautyContestVoteStartDate = BeautyContestVoteStartDate != default(DateTime) ? BeautyContestVoteStartDate.ToString(DateFormat, CultureInfo.InvariantCulture) : string.Empty,
             BeautyContestVoteBonusMask = BeautyContestVoteBonusMask
         };
 
@@ -372,7 +372,7 @@ public class User
         {
             Uid = Uid,
             Name = Name,
-            CreationDate = CreationDate.ToString(DateFormat),
+            CreationDate = CreationDate.ToString(DateFormat, CultureInfo.InvariantCulture),
             SaveDate = saveDate,
             Gold = Gold,
             Gems = Gems,
@@ -513,8 +513,8 @@ public class User
                 Id = save.Id,
                 Level = save.Level,
                 BestScore = save.BestScore,
-                Level5Date = save.Level5Date.ToString(DateFormat),
-                Level10Date = save.Level10Date.ToString(DateFormat)
+                Level5Date = save.Level5Date.ToString(DateFormat, CultureInfo.InvariantCulture),
+                Level10Date = save.Level10Date.ToString(DateFormat, CultureInfo.InvariantCulture)
             };
             pbSave.Achievements.AddRange(save.CurrentAchievements);
             _miniGameSaves.Add(pbSave);
