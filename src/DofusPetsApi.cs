@@ -462,7 +462,7 @@ public class DofusPetsApi
         IncubatorApi api = new IncubatorApi(Instance.ApiClient);
         // The Create argument order is name, date, breedId, evolutionId. This differs from this
         // method's own parameter order, so keep the two in step when editing.
-        return new ApiResultBuilder<Incubator>(delegate { return api.Create(name, startDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz"), breedId, evolutionId); });
+        return new ApiResultBuilder<Incubator>(delegate { return api.Create(name, startDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffzzz", System.Globalization.CultureInfo.InvariantCulture), breedId, evolutionId); });
     }
 
     public ApiVoidBuilder IncubatorFinish(string id)
