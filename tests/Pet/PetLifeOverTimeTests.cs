@@ -117,6 +117,22 @@ public class ColdStartTests : PetScene
     }
 }
 
+public class ExhaustedColdStartTests : PetScene
+{
+    public ExhaustedColdStartTests() : base(energy: 10, savedHoursAgo: 1)
+    {
+    }
+
+    [Fact]
+    public void APetThatRanOutOfEnergyWhileAwaySleptFromEmpty()
+    {
+        // 10 points of energy last 1440 s; asleep from empty for the other 2160 s, it regains 2
+        // points every 144 s.
+        Assert.True(Data.IsSleeping());
+        Assert.Equal(2 * 2160 / 144f, Data.Energy, 1);
+    }
+}
+
 public class DeathTests : PetScene
 {
     public DeathTests() : base(hungriness: 0, happiness: 0, energy: 100, health: 1)
@@ -173,6 +189,23 @@ public class DesireTests : PetScene
         // as the pet's leaning was.
         Give(wanted);
         Assert.Equal((0, false), (Inventory.Instance.GetItemQuantity(wanted), Data.HasState(PetState.RefusingFood)));
+        Assert.Equal(5f, Data.Kindness + Data.Malice);
+        Assert.True(FrameDriver.RunUntil(() => !Desires.Openned, 300));
+    }
+
+    [Fact]
+    public void ADesireAnsweredTwiceBeforeItClosesCountsOnce()
+    {
+        var wish = Desires.Desires[PetDesireManager.DesireType.Eat];
+        wish.LinkedItemId = 201;
+        Desires.OpenDesireManager(wish);
+        Inventory.Instance.AddItem(201, 2);
+        MenuPet.BtnFood.onClick.Invoke();
+
+        // The second one is given while the wish shows its feedback, still open.
+        Give(201);
+        Give(201);
+        Assert.Equal((0, true), (Inventory.Instance.GetItemQuantity(201), Desires.Openned));
         Assert.Equal(5f, Data.Kindness + Data.Malice);
         Assert.True(FrameDriver.RunUntil(() => !Desires.Openned, 300));
     }
