@@ -1171,7 +1171,7 @@ public class PetDataController
     /// <returns></returns>
     public bool IsSleeping()
     {
-        return HasState(5);
+        return HasState(PetState.Sleeping);
     }
 
     public bool IsFrozen()
@@ -1260,7 +1260,7 @@ public class PetDataController
     public int GetCurrentEnergyBonus()
     {
         // Gives +2 while sleeping and -1 while awake, with a further -1 for illness 0.
-        return (this.HasState(5) ? 2 : -1) + (this.HasState(0) ? -1 : 0);
+        return (this.HasState(PetState.Sleeping) ? 2 : -1) + (this.HasState(0) ? -1 : 0);
     }
 
     public Dictionary<EvolutionType, double> GetEvolutionRates()

@@ -120,7 +120,7 @@ public static class PetReloader {
         
         // INIT HAPPINESS
         {
-            if (petDataControllerCopy.HasState(5)) {
+            if (petDataControllerCopy.HasState(PetState.Sleeping)) {
                 int bonus = petDataControllerCopy.GetCurrentEnergyBonus();
                 // Seconds needed to reach 100. Example: energy 40, bonus 2, delay 60 gives 60 / 2
                 // * 60 = 1800.
@@ -133,14 +133,14 @@ public static class PetReloader {
                 }
             } else {
                 float toLose = - (replayDuration / evolution.EnergyDelay) * petDataControllerCopy.GetCurrentEnergyBonus();
-                // The drain would go past the current energy, so state 5 is added and the rest of
-                // the step is replayed.
+                // The drain would go past the current energy, so the pet falls asleep and the rest
+                // of the step is replayed.
                 if (toLose - petDataControllerCopy.Energy > 0) {
                     float remainingDuration = replayDuration - petDataControllerCopy.Energy * evolution.EnergyDelay / Math.Abs( petDataControllerCopy.GetCurrentEnergyBonus());
-                    petDataControllerCopy.AddState(5);
+                    petDataControllerCopy.AddState(PetState.Sleeping);
                     
-                    // The bonus is read again after AddState(5) rather than reusing the value from
-                    // before the state change.
+                    // The bonus is read again after the pet falls asleep rather than reusing the
+                    // value from before the state change.
                     int bonus = petDataControllerCopy.GetCurrentEnergyBonus();
                     petDataControllerCopy.Energy = bonus * remainingDuration / evolution.EnergyDelay;
                 } else {
