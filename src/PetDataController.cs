@@ -1176,7 +1176,7 @@ public class PetDataController
 
     public bool IsFrozen()
     {
-        return HasState(9);
+        return HasState(PetState.FROZEN);
     }
 
     public bool HasBottomDecoration()

@@ -21,7 +21,7 @@ public static class PetReloader {
         
         PetDataController petDataController = GameHandler.Instance.PetDataController;
         // A pet in state 9 is not replayed at all.
-        if (petDataController == null || petDataController.PetData == null || petDataController.HasState(9)) {
+        if (petDataController == null || petDataController.PetData == null || petDataController.HasState(PetState.FROZEN)) {
             return;
         }
 
