@@ -105,14 +105,7 @@ public class OnlineTests : EvoScene, IDisposable
     [Fact]
     public void RefusedCallsReachTheirErrorActionAsApiExceptions()
     {
-        string session;
-        lock (_server.State)
-        {
-            _server.State.AddAccount("momo", "secret");
-            session = State.NewUid();
-            _server.State.Sessions[session] = _server.State.AddGameAccount("momo").Uid;
-        }
-        DofusPetsApi.Instance.ApiClient.DefaultHeader["Authorization"] = "Bearer " + session;
+        SignIn();
 
         // A refusal of the API (601) and an HTTP error (404) take the builder's two error paths.
         ApiException wrongPassword = null, unknownPet = null;
@@ -132,15 +125,8 @@ public class OnlineTests : EvoScene, IDisposable
     [Fact]
     public void APetSavedOnADeviceWithAnotherCalendarIsReadBackWithItsDates()
     {
-        string session;
-        lock (_server.State)
-        {
-            _server.State.AddAccount("momo", "secret");
-            session = State.NewUid();
-            _server.State.Sessions[session] = _server.State.AddGameAccount("momo").Uid;
-        }
+        SignIn();
         var game = DofusPetsApi.Instance;
-        game.ApiClient.DefaultHeader["Authorization"] = "Bearer " + session;
         Drarovio created = null;
         game.DrarovioCreate(new Creation { Name = "Kiki", Breed = 2, BirthDate = DateTime.Now.ToString("o") }).OnSuccess(r => created = r).Call();
         Assert.True(WaitFor(() => created != null));
@@ -162,6 +148,21 @@ public class OnlineTests : EvoScene, IDisposable
         var back = new PetData();
         back.FromNetwork(read);
         Assert.Equal((pet.StartDate, pet.SaveDate), (back.StartDate, back.SaveDate));
+    }
+
+    /// <summary>
+    /// Gives the game API a session of a new account, "momo".
+    /// </summary>
+    private void SignIn()
+    {
+        string session;
+        lock (_server.State)
+        {
+            _server.State.AddAccount("momo", "secret");
+            session = State.NewUid();
+            _server.State.Sessions[session] = _server.State.AddGameAccount("momo").Uid;
+        }
+        DofusPetsApi.Instance.ApiClient.DefaultHeader["Authorization"] = "Bearer " + session;
     }
 
     /// <summary>
