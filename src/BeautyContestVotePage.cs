@@ -166,11 +166,16 @@ public class BeautyContestVotePage : MonoBehaviour
 
     public void VoteForLeft()
     {
+        // No pair has come yet (its request failed): there is nothing to vote for.
+        if (_pair == null)
+            return;
         VoteFor(_pair[0], BeautyContextPetViewLeft);
     }
 
     public void VoteForRight()
     {
+        if (_pair == null)
+            return;
         VoteFor(_pair[1], BeautyContextPetViewRight);
     }
 

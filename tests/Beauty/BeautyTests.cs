@@ -144,6 +144,7 @@ public class BeautyTests : BeautyScene
         var page = Dialog.VotePageRoot;
         Assert.True(WaitFor(() => MessageBoxTexts().Contains(notEnough)));
         Assert.Null(page.BeautyContextPetViewLeft.BeautyContestPet);
+        page.VoteLeft.onClick.Invoke();
         Assert.Equal(10, User.Instance.BeautyContestVoteCount);
         Assert.Equal(DateTime.Today, User.Instance.BeautyContestVoteStartDate);
 
