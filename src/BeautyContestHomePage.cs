@@ -82,6 +82,7 @@ public class BeautyContestHomePage : MonoBehaviour
     public void SetCandidate(BeautyContestCandidate candidate)
     {
         _candidate = candidate;
+        Init();
     }
 
     private void Init()

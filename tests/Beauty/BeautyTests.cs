@@ -183,6 +183,9 @@ public class BeautyTests : BeautyScene
         Assert.Equal("3", Dialog.SubLeagueText.text);
         Assert.Same(Dialog.GoldMedal, Dialog.LeagueMedal.sprite);
         Settle();
+        // The home page, open as the candidate came, shows it and no longer offers to register.
+        Assert.Equal("Pet", Dialog.HomePageRoot.MainPageBeautyContextPetView.PlayerPetname.text);
+        Assert.False(Dialog.HomePageRoot.RegisterButton.interactable);
 
         Dialog.GoToScorePage();
         var page = Dialog.LeaderboardPageRoot;
