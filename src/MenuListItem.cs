@@ -320,12 +320,12 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     private void EndDragFood(PointerEventData eventData)
     {
         Vector3 screenPos = Camera.main.ScreenToWorldPoint(eventData.position);
+        Pet.Instance.PetAnimationHandler.PlayItemFlying(false);
         // A zero-direction raycast tests the single drop point. Feeding happens only if that point
         // hits a collider in layer mask 256.
         if (Physics2D.Raycast(screenPos, Vector2.zero, Mathf.Infinity, 256).collider == null)
             return;
 
-        Pet.Instance.PetAnimationHandler.PlayItemFlying(false);
         Pet.Instance.Feed((FoodItemInfo)Item);
     }
     #endregion
@@ -339,10 +339,10 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     private void EndDragTreatment(PointerEventData eventData)
     {
         Vector3 screenPos = Camera.main.ScreenToWorldPoint(eventData.position);
+        Pet.Instance.PetAnimationHandler.PlayItemFlying(false);
         if (Physics2D.Raycast(screenPos, Vector2.zero, Mathf.Infinity, 256).collider == null)
             return;
 
-        Pet.Instance.PetAnimationHandler.PlayItemFlying(false);
         Pet.Instance.Heal((TreatmentItemInfo)Item);
     }
     #endregion

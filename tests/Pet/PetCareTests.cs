@@ -22,6 +22,8 @@ public class FeedingTests : PetScene
         Assert.Equal((70f, 45f, 62f, 5f), (Data.Hungriness, Data.Happiness, Data.Health, Data.Weight));
         Drop(202, new Vector3(3.5f, 0f, 0f));
         Assert.Equal((70f, 45f, 1), (Data.Hungriness, Data.Happiness, Inventory.Instance.GetItemQuantity(202)));
+        // Dropped beside it, the pet stops waiting for the food: it goes back to its rest loop.
+        Assert.True(FrameDriver.RunUntil(() => Pet.GetComponentInChildren<GAF.Core.GAFMovieClip>().currentSequence.name == "Idel01", 120));
         // Cake: satiety 10, happiness 25, calories 20.
         Give(202);
         Assert.Equal((80f, 70f, 62f, 25f), (Data.Hungriness, Data.Happiness, Data.Health, Data.Weight));
@@ -30,6 +32,13 @@ public class FeedingTests : PetScene
         Assert.Equal((1, 0), (SavedQuantity(201), SavedQuantity(202)));
         var saved = SavedPet();
         Assert.Equal((80f, 70f, 62f, 25f), (saved.Hungriness, saved.Happiness, saved.Health, saved.Weight));
+
+        // A cure dropped beside it: the pet stops waiting for it too.
+        Inventory.Instance.AddItem(301, 1);
+        MenuPet.BtnTreatment.onClick.Invoke();
+        FrameDriver.Step();
+        Drop(301, new Vector3(3.5f, 0f, 0f));
+        Assert.True(FrameDriver.RunUntil(() => Pet.GetComponentInChildren<GAF.Core.GAFMovieClip>().currentSequence.name == "Idel01", 120));
     }
 }
 
