@@ -1056,7 +1056,7 @@ public class PetDataController
     {
         float delay = CurrentLocalEvolution.HappinessDelay;
 
-        if (GetSickStateId() == 4)
+        if (GetSickStateId() == 3)
         {
             delay = delay / 2f;
         }

@@ -45,6 +45,14 @@ public class LifeOverTimeTests : PetScene
     }
 
     [Fact]
+    public void TheVirusMakesThePetLoseJoyTwiceAsFast()
+    {
+        Data.AddState((int)DiseaseEnum.VARICELLE);
+        FrameDriver.Run(30, 10f);
+        Assert.Equal(80 - 300 / 54f, Data.Happiness, 3);
+    }
+
+    [Fact]
     public void APauseSavesThePetSoTheReturnReplaysOnlyTheTimeAway()
     {
         // Saved ten minutes ago, then played for those ten minutes.
