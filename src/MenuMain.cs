@@ -97,7 +97,7 @@ public class MenuMain : MonoBehaviour
 
         // Both targets are read when the sequence is built, so the bar returns to where it
         // started. With y 0 and height 150 it goes to -150 and back to 0.
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -120,6 +120,8 @@ public class MenuMain : MonoBehaviour
             .AppendCallback(() =>
             {
                 MenuCusto.gameObject.SetActive(false);
+                MenuCamera.gameObject.SetActive(false);
+                MenuMicro.gameObject.SetActive(false);
             })
             .Append(_rect.DOAnchorPosY(_rect.anchoredPosition.y, 0.2f, false))
             .Play();
@@ -132,7 +134,7 @@ public class MenuMain : MonoBehaviour
         if (DOTween.IsTweening(_rect))
             return;
 
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -173,7 +175,7 @@ public class MenuMain : MonoBehaviour
         if (DOTween.IsTweening(_rect))
             return;
 
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -221,7 +223,7 @@ public class MenuMain : MonoBehaviour
         if (DOTween.IsTweening(_rect))
             return;
 
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -267,7 +269,7 @@ public class MenuMain : MonoBehaviour
         if (DOTween.IsTweening(_rect))
             return;
 
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -313,7 +315,7 @@ public class MenuMain : MonoBehaviour
         if (DOTween.IsTweening(_rect))
             return;
 
-        DOTween.Sequence()
+        DOTween.Sequence().SetTarget(_rect)
             .AppendCallback(() =>
             {
                 MenuList.Hide();
@@ -330,6 +332,8 @@ public class MenuMain : MonoBehaviour
             .AppendCallback(() =>
             {
                 MenuMisc.gameObject.SetActive(false);
+                MenuCamera.gameObject.SetActive(false);
+                MenuMicro.gameObject.SetActive(false);
             })
             .AppendCallback(() =>
             {

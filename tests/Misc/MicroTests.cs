@@ -133,4 +133,32 @@ public class MicroTests : MiscScene
         Assert.False(main.MenuMicro.gameObject.activeInHierarchy);
         Assert.Contains("Without the microphone, your voice cannot be recorded. You can allow it in your device's settings.", MessageBoxTexts());
     }
+
+    [Fact]
+    public void FromTheMicrophoneMenuTheBarSwitchesToOnePanelAtATime()
+    {
+        var main = MenuBar();
+        FrameDriver.Step();
+        var bar = main.GetComponent<RectTransform>();
+        var y = bar.anchoredPosition.y;
+
+        // Leaving the microphone menu for the pet panel, then for customization, closes it.
+        main.SwitchToMicro();
+        FrameDriver.Run(30);
+        main.SwitchToPet();
+        FrameDriver.Run(30);
+        Assert.Equal((true, false), (main.MenuPet.gameObject.activeSelf, main.MenuMicro.gameObject.activeSelf));
+        main.SwitchToMicro();
+        FrameDriver.Run(30);
+        main.SwitchToCusto();
+        FrameDriver.Run(30);
+        Assert.Equal((true, false), (main.MenuCusto.gameObject.activeSelf, main.MenuMicro.gameObject.activeSelf));
+
+        // A second button tapped while the bar slides is dropped: the bar comes back to its place.
+        main.SwitchToMisc();
+        FrameDriver.Run(3);
+        main.SwitchToSocial();
+        FrameDriver.Run(30);
+        Assert.Equal((y, true, false), (bar.anchoredPosition.y, main.MenuMisc.gameObject.activeSelf, main.MenuSocial.gameObject.activeSelf));
+    }
 }

@@ -96,12 +96,12 @@ namespace DG.Tweening
             return new TweenerCore<Color, Color, ColorOptions>(null, getter, setter, new Color(0f, 0f, 0f, endValue), duration, Lerp.Alpha);
         }
 
-        /// <summary>True while a live tween (nested in a sequence or not) has this target.</summary>
+        /// <summary>True while a live tween has this target (not those nested in sequences).</summary>
         public static bool IsTweening(object targetOrId)
         {
             foreach (Tween tween in tweens)
             {
-                if (tween.active && Equals(tween.target, targetOrId)) return true;
+                if (tween.active && tween.sequenceParent == null && Equals(tween.target, targetOrId)) return true;
             }
             return false;
         }
